@@ -1,0 +1,18 @@
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace aldeVio.PrinterBT
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class PrintPage : ContentPage
+    {
+        /// <summary>
+        /// The binding context is a PrintPageViewModel created in the XAML.
+        /// </summary>
+        public PrintPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

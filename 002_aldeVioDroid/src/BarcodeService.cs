@@ -5,6 +5,7 @@ using ZXing;
 using ZXing.Common;
 using ZXing.Mobile;
 
+[assembly: Xamarin.Forms.Dependency(typeof(aldeVio.Droid.BarcodeService))]
 namespace aldeVio.Droid
 {
     public class BarcodeService : aldeVio.Services.ZXingBarCode.IBarcodeService

@@ -43,8 +43,8 @@ namespace aldeVio
             string previousBuild = VersionTracking.PreviousBuild;
             string firstInstalledVersion = VersionTracking.FirstInstalledVersion;
             string firstInstalledBuild = VersionTracking.FirstInstalledBuild;
-            string versionHistory = VersionTracking.VersionHistory;
-            string buildHistory = VersionTracking.BuildHistory;
+            string versionHistory = string.Join(",", VersionTracking.VersionHistory);
+            string buildHistory = string.Join(",", VersionTracking.BuildHistory);
             // App.VERSAO is used later as VERSAOAPP when the licence record is updated.
             App.VERSAO = currentVersion;
             // This appends the version to the label text set in the XAML.
@@ -70,7 +70,7 @@ namespace aldeVio
                 {
                     // Without internet the app cannot reach the licence server, so it stops after
                     // the alert.
-                    int num2 = await Application.Current.MainPage.DisplayAlert("ATENÇÃO", "SEM INTERNET, VERIFIQUE E TENTE NOVAMENTE...", "OK") ? 1 : 0;
+                    await Application.Current.MainPage.DisplayAlert("ATENÇÃO", "SEM INTERNET, VERIFIQUE E TENTE NOVAMENTE...", "OK");
                     // Killing the process ends the app at once. No later startup step runs.
                     Process.GetCurrentProcess().Kill();
                 }
@@ -104,7 +104,7 @@ namespace aldeVio
                 }
                 catch
                 {
-                    bool asynctrue = await Application.Current.MainPage.DisplayAlert("ATENÇÃO", "SEM ACESSO À NUVEM, VERIFIQUE SUA INTERNET, tentar novamente quando conexão voltar...", "OK").ConfigureAwait(true);
+                    await Application.Current.MainPage.DisplayAlert("ATENÇÃO", "SEM ACESSO À NUVEM, VERIFIQUE SUA INTERNET, tentar novamente quando conexão voltar...", "OK").ConfigureAwait(true);
                     Process.GetCurrentProcess().Kill();
                 }
 
@@ -117,7 +117,7 @@ namespace aldeVio
                     bool asynctrue = await Application.Current.MainPage.DisplayAlert("Ajuda..", "Deseja ver vídeo de como Iniciar este programa ?", "Sim", "Não").ConfigureAwait(true);
                     if (asynctrue)
                     {
-                        bool imfvp = await Application.Current.MainPage.DisplayAlert("Informação...", "Toque em 'Primeiros Passos', depois de ver o vídeo, toque em 'voltar' e responda 'não' e siga os passos.", "Ok").ConfigureAwait(true);
+                        await Application.Current.MainPage.DisplayAlert("Informação...", "Toque em 'Primeiros Passos', depois de ver o vídeo, toque em 'voltar' e responda 'não' e siga os passos.", "Ok").ConfigureAwait(true);
                         await this.Navigation.PushAsync(new AjudaView(), true).ConfigureAwait(true);
                         return;
                     }
@@ -228,7 +228,7 @@ namespace aldeVio
                             AUT.NOME_APP = "infse";
                             AUT.DESBLOQUEADO_PELO_CNPJ = "11222333000181";
                             AUT.DESBLOQUEADO_PELO_NOME = "lordaFen";
-                            bool aguarde = await Application.Current.MainPage.DisplayAlert("Aguarde...", "Preparando tudo para uso (demora um pouco)....", "Ok").ConfigureAwait(true);
+                            await Application.Current.MainPage.DisplayAlert("Aguarde...", "Preparando tudo para uso (demora um pouco)....", "Ok").ConfigureAwait(true);
                             // IsBusy is bound to the ActivityIndicator in the XAML. The delay
                             // gives the spinner time to show before the network calls.
                             base.IsBusy = true;
@@ -293,7 +293,7 @@ namespace aldeVio
                 // shown to the user, then the app ends.
                 if (!String.IsNullOrEmpty(App.AUTORIZADO.FRAUDE))
                 {
-                    bool asynctrue = await Application.Current.MainPage.DisplayAlert("Aviso !", App.AUTORIZADO.FRAUDE, "OK").ConfigureAwait(true);
+                    await Application.Current.MainPage.DisplayAlert("Aviso !", App.AUTORIZADO.FRAUDE, "OK").ConfigureAwait(true);
                     Process.GetCurrentProcess().Kill();
                 }
 

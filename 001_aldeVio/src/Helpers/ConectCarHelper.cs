@@ -29,11 +29,11 @@ namespace aldeVio.Helpers
             // CriaPadraoConectCar, selects the QA gateway.
             if (!App.ConectCar.PRODUCAO_TESTE)
             {
-                server = "https://conectcarapigateway-qa.azure-api.net/autorizador/estacionamento/api/v1/"; // CASO ESTEJAM TESTANDO USAR ESSE LINK
+                server = Nuvem.Url("https://conectcarapigateway-qa.azure-api.net/autorizador/estacionamento/api/v1/"); // CASO ESTEJAM TESTANDO USAR ESSE LINK
             }
             else
             {
-                server = "https://gateway.ConectCar.com/estacionamento/api/v1/"; // CASO ESTEJAM EM PRODUCAO USAR ESSE LINK
+                server = Nuvem.Url("https://gateway.ConectCar.com/estacionamento/api/v1/"); // CASO ESTEJAM EM PRODUCAO USAR ESSE LINK
             }
             // The plate is inserted without URL encoding, so it must contain only characters that
             // are valid in a query string.
@@ -80,11 +80,11 @@ namespace aldeVio.Helpers
             string server = "";
             if (!App.ConectCar.PRODUCAO_TESTE)
             {
-                server = "https://conectcarapigateway-qa.azure-api.net/autorizador/estacionamento/api/v1/pagamentosPorPlaca/solicitarAutorizacao"; // CASO ESTEJAM TESTANDO USAR ESSE LINK
+                server = Nuvem.Url("https://conectcarapigateway-qa.azure-api.net/autorizador/estacionamento/api/v1/pagamentosPorPlaca/solicitarAutorizacao"); // CASO ESTEJAM TESTANDO USAR ESSE LINK
             }
             else
             {
-                server = "https://gateway.ConectCar.com/estacionamento/api/v1/pagamentosPorPlaca/solicitarAutorizacao"; // CASO ESTEJAM EM PRODUCAO USAR ESSE LINK
+                server = Nuvem.Url("https://gateway.ConectCar.com/estacionamento/api/v1/pagamentosPorPlaca/solicitarAutorizacao"); // CASO ESTEJAM EM PRODUCAO USAR ESSE LINK
             }
 
             ConectCar_Pede_Autorizacao PEDIR = new ConectCar_Pede_Autorizacao();
@@ -152,11 +152,11 @@ namespace aldeVio.Helpers
 
             if (!App.ConectCar.PRODUCAO_TESTE)
             {
-                server = "https://conectcarapigateway-qa.azure-api.net/autorizador/estacionamento/api/v1/"; // CASO ESTEJAM TESTANDO USAR ESSE LINK
+                server = Nuvem.Url("https://conectcarapigateway-qa.azure-api.net/autorizador/estacionamento/api/v1/"); // CASO ESTEJAM TESTANDO USAR ESSE LINK
             }
             else
             {
-                server = "https://gateway.ConectCar.com/estacionamento/api/v1/"; // CASO ESTEJAM EM PRODUCAO USAR ESSE LINK
+                server = Nuvem.Url("https://gateway.ConectCar.com/estacionamento/api/v1/"); // CASO ESTEJAM EM PRODUCAO USAR ESSE LINK
             }
 
 
@@ -212,11 +212,11 @@ namespace aldeVio.Helpers
 
             if (!App.ConectCar.PRODUCAO_TESTE)
             {
-                server = "https://conectcarapigateway-qa.azure-api.net/autorizador/estacionamento/api/v1/"; // CASO ESTEJAM TESTANDO USAR ESSE LINK
+                server = Nuvem.Url("https://conectcarapigateway-qa.azure-api.net/autorizador/estacionamento/api/v1/"); // CASO ESTEJAM TESTANDO USAR ESSE LINK
             }
             else
             {
-                server = "https://gateway.ConectCar.com/estacionamento/api/v1/"; // CASO ESTEJAM EM PRODUCAO USAR ESSE LINK
+                server = Nuvem.Url("https://gateway.ConectCar.com/estacionamento/api/v1/"); // CASO ESTEJAM EM PRODUCAO USAR ESSE LINK
             }
 
 
@@ -261,7 +261,7 @@ namespace aldeVio.Helpers
             // Must finish before any request so the read does not overlap a server update.
             await Database.Verifica_Atualizando_Servidor().ConfigureAwait(true);
 
-            string server = @"https://nfse-backend.example/GetConectCar";
+            string server = Nuvem.Url(@"https://nfse-backend.example/GetConectCar");
             HttpClient client = new HttpClient();
 
             TAB_CONECTCAR CLIENTE = new TAB_CONECTCAR();
@@ -296,7 +296,7 @@ namespace aldeVio.Helpers
             DatabaseHelper Database = new DatabaseHelper();
             await Database.Verifica_Atualizando_Servidor().ConfigureAwait(true);
 
-            string server = @"https://nfse-backend.example/InsertConectCar";
+            string server = Nuvem.Url(@"https://nfse-backend.example/InsertConectCar");
             HttpClient client = new HttpClient();
 
             // Identifier and store are always overwritten with the logged-in values, whatever the
@@ -344,7 +344,7 @@ namespace aldeVio.Helpers
 
             bool result = false;
 
-            string server = @"https://nfse-backend.example/DeleteConectCar";
+            string server = Nuvem.Url(@"https://nfse-backend.example/DeleteConectCar");
             HttpClient client = new HttpClient();
 
             var contentPost = new StringContent(JsonConvert.SerializeObject(ConectCar, Newtonsoft.Json.Formatting.Indented, new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.Unspecified }), Encoding.UTF8, "application/json");
@@ -372,7 +372,7 @@ namespace aldeVio.Helpers
 
             bool result = false;
 
-            string server = @"https://nfse-backend.example/UpdateConectCar";
+            string server = Nuvem.Url(@"https://nfse-backend.example/UpdateConectCar");
             HttpClient client = new HttpClient();
 
             ConectCar.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;

@@ -12,7 +12,7 @@ namespace aldeVio.Helpers
 {
     public partial class DatabaseHelper
     {
-        const string baseAddress = "http://nfse-service.example";
+        static readonly string baseAddress = Nuvem.Url("http://nfse-service.example");
 
         public async Task<List<TAB_CARTOES>> GetAllCartao()
         {

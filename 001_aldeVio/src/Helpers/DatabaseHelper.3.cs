@@ -4,12 +4,10 @@ using System.Linq;
 using System.Text;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
-using Microsoft.Azure.Mobile.Client;
 using aldeVio.Models;
 using aldeVio;
 using Newtonsoft.Json;
 using System.Net.Http;
-using System.Xml;
 using Xamarin.Essentials;
 
 namespace aldeVio.Helpers
@@ -79,7 +77,7 @@ namespace aldeVio.Helpers
         public async Task<List<TAB_CONVENIO>> GetAllConvenio()
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
-            string URL = "http://service.example/GetAllConvenio";
+            string URL = Nuvem.Url("http://service.example/GetAllConvenio");
             List<TAB_CONVENIO> LstConvenio = new List<TAB_CONVENIO>();
             var json = JsonConvert.SerializeObject(new TAB_CONVENIO()
             {
@@ -107,7 +105,7 @@ namespace aldeVio.Helpers
         public async Task<TAB_CONVENIO> GetConvenioCPF(string CPF)
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
-            string URL = "http://service.example/GetConvenioCPF";
+            string URL = Nuvem.Url("http://service.example/GetConvenioCPF");
             TAB_CONVENIO CONV = new TAB_CONVENIO();
             CONV.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
             CONV.NUMERO_LOJA = App.LOJA_SELECIONADA;
@@ -133,7 +131,7 @@ namespace aldeVio.Helpers
         public async Task<TAB_CONVENIO> GetConvenio(string NOME)
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
-            string URL = "http://service.example/GetConvenio";
+            string URL = Nuvem.Url("http://service.example/GetConvenio");
             TAB_CONVENIO CONV = new TAB_CONVENIO();
             CONV.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
             CONV.NUMERO_LOJA = App.LOJA_SELECIONADA;
@@ -159,7 +157,7 @@ namespace aldeVio.Helpers
         public async Task<TAB_CONVENIO> InsertConvenio(TAB_CONVENIO convenio)
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
-            string URL = "http://service.example/InsertConvenio";
+            string URL = Nuvem.Url("http://service.example/InsertConvenio");
 
             convenio.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
             convenio.NUMERO_LOJA = App.LOJA_SELECIONADA;
@@ -202,7 +200,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
             Boolean result = false;
-            string URL = "http://service.example/DeleteConvenio";
+            string URL = Nuvem.Url("http://service.example/DeleteConvenio");
 
             var json = JsonConvert.SerializeObject(convenio, Formatting.Indented, new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.RoundtripKind });
 
@@ -226,7 +224,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
             Boolean result = false;
-            string URL = "http://service.example/UpdateConvenio";
+            string URL = Nuvem.Url("http://service.example/UpdateConvenio");
 
             var json = JsonConvert.SerializeObject(convenio, Formatting.Indented, new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.RoundtripKind });
 
@@ -251,7 +249,7 @@ namespace aldeVio.Helpers
         public async Task<TAB_MSG> GetAllMensagem()
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
-            string URL = "http://service.example/GetAllMensagem";
+            string URL = Nuvem.Url("http://service.example/GetAllMensagem");
 
             TAB_MSG MSG = new TAB_MSG();
             MSG.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
@@ -278,7 +276,7 @@ namespace aldeVio.Helpers
         public async Task<TAB_MSG> InsertMensagem(TAB_MSG mensagem)
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
-            string URL = "http://service.example/InsertMensagem";
+            string URL = Nuvem.Url("http://service.example/InsertMensagem");
             mensagem.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
             mensagem.NUMERO_LOJA = App.LOJA_SELECIONADA;
             TAB_MSG RET = new TAB_MSG();
@@ -304,7 +302,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
             Boolean result = false;
-            string URL = "http://service.example/DeleteMensagem";
+            string URL = Nuvem.Url("http://service.example/DeleteMensagem");
 
             var json = JsonConvert.SerializeObject(mensagem, Formatting.Indented, new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.RoundtripKind });
 
@@ -328,7 +326,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
             Boolean result = false;
-            string URL = "http://service.example/UpdateMensagem";
+            string URL = Nuvem.Url("http://service.example/UpdateMensagem");
 
             var json = JsonConvert.SerializeObject(mensagem, Formatting.Indented, new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.RoundtripKind });
 
@@ -387,7 +385,7 @@ namespace aldeVio.Helpers
         public async Task<TAB_SENHAS> GetAllSenha()
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
-            string URL = "http://service.example/GetAllSenha";
+            string URL = Nuvem.Url("http://service.example/GetAllSenha");
 
             TAB_SENHAS SENHA = new TAB_SENHAS();
             SENHA.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
@@ -414,7 +412,7 @@ namespace aldeVio.Helpers
         public async Task<TAB_SENHAS> InsertSenha(TAB_SENHAS senha)
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
-            string URL = "http://service.example/InsertSenha";
+            string URL = Nuvem.Url("http://service.example/InsertSenha");
             senha.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
             senha.NUMERO_LOJA = App.LOJA_SELECIONADA;
             TAB_SENHAS RET = new TAB_SENHAS();
@@ -440,7 +438,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
             Boolean result = false;
-            string URL = "http://service.example/DeleteSenha";
+            string URL = Nuvem.Url("http://service.example/DeleteSenha");
 
             var json = JsonConvert.SerializeObject(senha, Formatting.Indented, new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.RoundtripKind });
 
@@ -464,7 +462,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
             Boolean result = false;
-            string URL = "http://service.example/UpdateSenha";
+            string URL = Nuvem.Url("http://service.example/UpdateSenha");
 
             var json = JsonConvert.SerializeObject(senha, Formatting.Indented, new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.RoundtripKind });
 
@@ -516,7 +514,7 @@ namespace aldeVio.Helpers
         public async Task<List<TAB_CLIENTES_AVULSOS>> GetAllClienteAvulso()
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
-            string URL = "http://service.example/GetAllClienteAvulso";
+            string URL = Nuvem.Url("http://service.example/GetAllClienteAvulso");
             List<TAB_CLIENTES_AVULSOS> LstClientesAvulsos = new List<TAB_CLIENTES_AVULSOS>();
             var json = JsonConvert.SerializeObject(new TAB_CLIENTES_AVULSOS()
             {
@@ -543,7 +541,7 @@ namespace aldeVio.Helpers
         public async Task<TAB_CLIENTES_AVULSOS> GetClienteAvulso(string CPFCNPJ)
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
-            string URL = "http://service.example/GetClienteAvulso";
+            string URL = Nuvem.Url("http://service.example/GetClienteAvulso");
             TAB_CLIENTES_AVULSOS CLIENTE = new TAB_CLIENTES_AVULSOS();
             CLIENTE.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
             CLIENTE.CPF_CNPJ = CPFCNPJ;

@@ -16,7 +16,7 @@ namespace aldeVio.Helpers
 
 
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
-            string uri = @"http://nfse-api.example/InsertClienteAvulso";
+            string uri = Nuvem.Url(@"http://nfse-api.example/InsertClienteAvulso");
 
             cliente.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
             if (string.IsNullOrEmpty(cliente.CPF_CNPJ))
@@ -57,7 +57,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
             bool retorno = false;
-            string uri = @"http://nfse-api.example/DeleteClienteAvulso";
+            string uri = Nuvem.Url(@"http://nfse-api.example/DeleteClienteAvulso");
             var values = JsonConvert.SerializeObject(cliente, Formatting.Indented, new JsonSerializerSettings() { DateTimeZoneHandling = DateTimeZoneHandling.Local });
             var content = new StringContent(values, Encoding.UTF8, "application/json");
             var response = client.PostAsync(uri, content).Result;
@@ -77,7 +77,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
             bool retorno = false;
-            string uri = @"http://nfse-api.example/UpdateClienteAvulso";
+            string uri = Nuvem.Url(@"http://nfse-api.example/UpdateClienteAvulso");
             cliente.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
             if (string.IsNullOrEmpty(cliente.CPF_CNPJ))
                 cliente.CPF_CNPJ = "";
@@ -129,7 +129,7 @@ namespace aldeVio.Helpers
         public async Task<TAB_CLIENTE_RPS> GetClienteRPS()
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
-            string uri = @"http://nfse-api.example/GetClienteRPS";
+            string uri = Nuvem.Url(@"http://nfse-api.example/GetClienteRPS");
             TAB_CLIENTE_RPS CLIENTE = new TAB_CLIENTE_RPS();
             CLIENTE.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
             CLIENTE.NUMERO_LOJA = App.LOJA_SELECIONADA;
@@ -171,7 +171,7 @@ namespace aldeVio.Helpers
         public async Task<TAB_CLIENTE_RPS> GetEmailClienteRPS(string CNPJ)
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
-            string uri = @"http://nfse-api.example/GetEmailClienteRPS?CNPJ=" + CNPJ;
+            string uri = Nuvem.Url(@"http://nfse-api.example/GetEmailClienteRPS?CNPJ=") + CNPJ;
             TAB_CLIENTE_RPS CLIENTE = new TAB_CLIENTE_RPS();
             CLIENTE.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
             CLIENTE.NUMERO_LOJA = App.LOJA_SELECIONADA;
@@ -214,7 +214,7 @@ namespace aldeVio.Helpers
         {
 
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
-            string uri = @"http://nfse-api.example/InsertClienteRPS";
+            string uri = Nuvem.Url(@"http://nfse-api.example/InsertClienteRPS");
 
             clienterps.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
             clienterps.NUMERO_LOJA = App.LOJA_SELECIONADA;
@@ -279,7 +279,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
             bool retorno = false;
-            string uri = @"http://nfse-api.example/DeleteClienteRPS";
+            string uri = Nuvem.Url(@"http://nfse-api.example/DeleteClienteRPS");
             var values = JsonConvert.SerializeObject(clienterps, Formatting.Indented, new JsonSerializerSettings() { DateTimeZoneHandling = DateTimeZoneHandling.Local });
             var content = new StringContent(values, Encoding.UTF8, "application/json");
             var response = client.PostAsync(uri, content).Result;
@@ -299,7 +299,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
             bool retorno = false;
-            string uri = @"http://nfse-api.example/UpdateClienteRPS";
+            string uri = Nuvem.Url(@"http://nfse-api.example/UpdateClienteRPS");
             clienterps.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
             clienterps.NUMERO_LOJA = App.LOJA_SELECIONADA;
             if (string.IsNullOrEmpty(clienterps.NOME_REVENDA))
@@ -390,7 +390,7 @@ namespace aldeVio.Helpers
         public async Task<TAB_EXTRAS> GetAllExtra()
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
-            string uri = @"http://nfse-api.example/GetAllExtra";
+            string uri = Nuvem.Url(@"http://nfse-api.example/GetAllExtra");
             TAB_EXTRAS EXTRA = new TAB_EXTRAS();
             EXTRA.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
             EXTRA.NUMERO_LOJA = App.LOJA_SELECIONADA;
@@ -413,7 +413,7 @@ namespace aldeVio.Helpers
         {
 
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
-            string uri = @"http://nfse-api.example/InsertExtra";
+            string uri = Nuvem.Url(@"http://nfse-api.example/InsertExtra");
             extra.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
             extra.NUMERO_LOJA = App.LOJA_SELECIONADA;
             if (string.IsNullOrEmpty(extra.EXTRA_S1))
@@ -456,7 +456,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
             bool retorno = false;
-            string uri = @"http://nfse-api.example/DeleteExtra";
+            string uri = Nuvem.Url(@"http://nfse-api.example/DeleteExtra");
             var values = JsonConvert.SerializeObject(extra, Formatting.Indented, new JsonSerializerSettings() { DateTimeZoneHandling = DateTimeZoneHandling.Local });
             var content = new StringContent(values, Encoding.UTF8, "application/json");
             var response = client.PostAsync(uri, content).Result;
@@ -476,7 +476,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
             bool retorno = false;
-            string uri = @"http://nfse-api.example/UpdateExtra";
+            string uri = Nuvem.Url(@"http://nfse-api.example/UpdateExtra");
             var values = JsonConvert.SerializeObject(extra, Formatting.Indented, new JsonSerializerSettings() { DateTimeZoneHandling = DateTimeZoneHandling.Local });
             var content = new StringContent(values, Encoding.UTF8, "application/json");
             var response = client.PostAsync(uri, content).Result;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
-using Microsoft.Azure.Mobile.Client;
 using Newtonsoft.Json;
 using aldeVio.Models;
 using System.Net.Http.Headers;
@@ -21,7 +20,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor();
 
-            string URI = "https://invoice-api.example/GetAllSequencial";
+            string URI = Nuvem.Url("https://invoice-api.example/GetAllSequencial");
             TAB_SEQUENCIAL SEQ = new TAB_SEQUENCIAL();
 
             // The request carries only the company identifier and the selected store. These two
@@ -66,7 +65,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor();
 
-            string URI = "https://invoice-api.example/InsertSequencial";
+            string URI = Nuvem.Url("https://invoice-api.example/InsertSequencial");
 
             sequencial.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
             sequencial.NUMERO_LOJA = App.LOJA_SELECIONADA;
@@ -111,7 +110,7 @@ namespace aldeVio.Helpers
             // or that the call failed.
             var result = false;
 
-            string URI = "https://invoice-api.example/UpdateSequencial";
+            string URI = Nuvem.Url("https://invoice-api.example/UpdateSequencial");
 
             string JSON = JsonConvert.SerializeObject(sequencial, Newtonsoft.Json.Formatting.Indented,
                               new JsonSerializerSettings
@@ -174,7 +173,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor();
 
-            string URI = "https://invoice-api.example/GetOcorrencia";
+            string URI = Nuvem.Url("https://invoice-api.example/GetOcorrencia");
             var RET = new TAB_OCORRENCIAS();
 
             string JSON = JsonConvert.SerializeObject(ocorrencia, Newtonsoft.Json.Formatting.Indented,
@@ -203,7 +202,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor();
 
-            string URI = "https://invoice-api.example/InsertOcorrencia";
+            string URI = Nuvem.Url("https://invoice-api.example/InsertOcorrencia");
 
             ocorrencia.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
             ocorrencia.NUMERO_LOJA = App.LOJA_SELECIONADA;
@@ -241,7 +240,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor();
 
-            string URI = "https://invoice-api.example/UpdateOcorrencia";
+            string URI = Nuvem.Url("https://invoice-api.example/UpdateOcorrencia");
             var RET = new TAB_OCORRENCIAS();
 
             string JSON = JsonConvert.SerializeObject(ocorrencia, Newtonsoft.Json.Formatting.Indented,
@@ -275,7 +274,7 @@ namespace aldeVio.Helpers
             await Verifica_Atualizando_Servidor();
 
             var result = false;
-            string URI = "https://invoice-api.example/DeleteAllOcorrencia";
+            string URI = Nuvem.Url("https://invoice-api.example/DeleteAllOcorrencia");
 
             string JSON = JsonConvert.SerializeObject(new TAB_OCORRENCIAS { IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ, NUMERO_LOJA = App.LOJA_SELECIONADA }, Newtonsoft.Json.Formatting.Indented,
                               new JsonSerializerSettings
@@ -309,7 +308,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor();
 
-            string URI = "https://invoice-api.example/GetEntradaServico?Id=" + Id;
+            string URI = Nuvem.Url("https://invoice-api.example/GetEntradaServico?Id=") + Id;
 
             List<TAB_ENTRADA_SERVICOS> LstServ = new List<TAB_ENTRADA_SERVICOS>();
 
@@ -335,7 +334,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor();
 
-            string URI = "https://invoice-api.example/InsertEntradaServico";
+            string URI = Nuvem.Url("https://invoice-api.example/InsertEntradaServico");
 
             entradaservico.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
             entradaservico.NUMERO_LOJA = App.LOJA_SELECIONADA;
@@ -385,7 +384,7 @@ namespace aldeVio.Helpers
             await Verifica_Atualizando_Servidor();
 
             var result = false;
-            string URI = "https://invoice-api.example/DeleteEntradaServico";
+            string URI = Nuvem.Url("https://invoice-api.example/DeleteEntradaServico");
 
             string JSON = JsonConvert.SerializeObject(value, Newtonsoft.Json.Formatting.Indented,
                               new JsonSerializerSettings
@@ -418,7 +417,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor();
 
-            string URI = "https://invoice-api.example/InsertRPS";
+            string URI = Nuvem.Url("https://invoice-api.example/InsertRPS");
 
             rps.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
             rps.NUMERO_LOJA = App.LOJA_SELECIONADA;
@@ -491,7 +490,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor();
 
-            string URI = "https://invoice-api.example/InsertServicoVendido";
+            string URI = Nuvem.Url("https://invoice-api.example/InsertServicoVendido");
 
             servvendido.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
             servvendido.NUMERO_LOJA = App.LOJA_SELECIONADA;
@@ -534,7 +533,7 @@ namespace aldeVio.Helpers
             await Verifica_Atualizando_Servidor();
 
             var result = false;
-            string URI = "https://invoice-api.example/DeleteAllServicoVendido";
+            string URI = Nuvem.Url("https://invoice-api.example/DeleteAllServicoVendido");
 
             string JSON = JsonConvert.SerializeObject(new TAB_SERVICOS_VENDIDOS { IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ, NUMERO_LOJA = App.LOJA_SELECIONADA }, Newtonsoft.Json.Formatting.Indented,
                               new JsonSerializerSettings
@@ -568,7 +567,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor();
 
-            string URI = "https://invoice-api.example/GetAllConvenioPago";
+            string URI = Nuvem.Url("https://invoice-api.example/GetAllConvenioPago");
 
             var LstConvPago = new List<TAB_CONVENIO_PAGO>();
 
@@ -604,7 +603,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor();
 
-            string URI = "https://invoice-api.example/InsertConvenioPago";
+            string URI = Nuvem.Url("https://invoice-api.example/InsertConvenioPago");
 
             convpago.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
             convpago.NUMERO_LOJA = App.LOJA_SELECIONADA;
@@ -657,7 +656,7 @@ namespace aldeVio.Helpers
             await Verifica_Atualizando_Servidor();
 
             var result = false;
-            string URI = "https://invoice-api.example/DeleteAllConvenioPago";
+            string URI = Nuvem.Url("https://invoice-api.example/DeleteAllConvenioPago");
 
             string JSON = JsonConvert.SerializeObject(convpago, Newtonsoft.Json.Formatting.Indented,
                               new JsonSerializerSettings
@@ -690,7 +689,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor();
 
-            string URI = "https://invoice-api.example/GetAllConvenioDebitoCPFCNPJ";
+            string URI = Nuvem.Url("https://invoice-api.example/GetAllConvenioDebitoCPFCNPJ");
             var LstConvDeb = new List<TAB_CONVENIO_DEBITOS>();
 
             string JSON = JsonConvert.SerializeObject(new PEDE_REL_CAIXA { IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ, NUMERO_LOJA = App.LOJA_SELECIONADA, CPF_CNPJ = CPF_CNPJ_CODIGO_CONV }, Formatting.Indented,
@@ -726,7 +725,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor();
 
-            string URI = "https://invoice-api.example/GetAllConvenioDebito";
+            string URI = Nuvem.Url("https://invoice-api.example/GetAllConvenioDebito");
             var LstConvDeb = new List<TAB_CONVENIO_DEBITOS>();
 
             string JSON = JsonConvert.SerializeObject(new TAB_CONVENIO_DEBITOS { IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ, NUMERO_LOJA = App.LOJA_SELECIONADA }, Formatting.Indented,

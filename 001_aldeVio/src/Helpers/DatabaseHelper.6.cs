@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
-using Microsoft.WindowsAzure.MobileServices;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
 using static aldeVio.Utils.formatar_string;
@@ -19,7 +18,7 @@ namespace aldeVio.Helpers
         {
            
                 await Verifica_Atualizando_Servidor().ConfigureAwait(true);
-                string url = "http://parking-api.example/InsertConvenioDebito";
+                string url = Nuvem.Url("http://parking-api.example/InsertConvenioDebito");
                 convdebito.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
                 convdebito.NUMERO_LOJA = App.LOJA_SELECIONADA;
                 if (string.IsNullOrEmpty(convdebito.CPF_CNPJ_CODIGO_CONV)) { convdebito.CPF_CNPJ_CODIGO_CONV = ""; }
@@ -49,7 +48,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
             bool RET = false;
-            string url = "http://parking-api.example/DeleteAllConvenioDebito";
+            string url = Nuvem.Url("http://parking-api.example/DeleteAllConvenioDebito");
             var content = new StringContent(JsonConvert.SerializeObject(new TAB_CONVENIO_DEBITOS() { IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ, NUMERO_LOJA = App.LOJA_SELECIONADA, CPF_CNPJ_CODIGO_CONV = CPF_CNPJ_CONVENIO }, Formatting.Indented,
                 new JsonSerializerSettings
                 {
@@ -72,7 +71,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
             bool RET = false;
-            string url = "http://parking-api.example/ZeraAllConvenioDebito";
+            string url = Nuvem.Url("http://parking-api.example/ZeraAllConvenioDebito");
             var content = new StringContent(JsonConvert.SerializeObject(new TAB_CONVENIO_DEBITOS() { IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ, NUMERO_LOJA = App.LOJA_SELECIONADA }, Formatting.Indented,
                 new JsonSerializerSettings
                 {
@@ -96,7 +95,7 @@ namespace aldeVio.Helpers
         public async Task<TAB_CAIXA> InsertCaixa(TAB_CAIXA caixa)
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
-            string url = "http://parking-api.example/InsertCaixa";
+            string url = Nuvem.Url("http://parking-api.example/InsertCaixa");
             caixa.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
             caixa.NUMERO_LOJA = App.LOJA_SELECIONADA;
             if (string.IsNullOrEmpty(caixa.NOME_OPERADOR)) { caixa.NOME_OPERADOR = App.NOME_OPERADOR; }
@@ -139,7 +138,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
             bool RET = false;
-                string url = "http://parking-api.example/DeleteAllCaixa";
+                string url = Nuvem.Url("http://parking-api.example/DeleteAllCaixa");
                 var content = new StringContent(JsonConvert.SerializeObject(new PEDE_REL_CAIXA() { IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ, NUMERO_LOJA = App.LOJA_SELECIONADA }, Formatting.Indented,
                 new JsonSerializerSettings
                 {
@@ -161,7 +160,7 @@ namespace aldeVio.Helpers
         public async Task<int> GetCountAllEntrada()
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
-            string url = "http://parking-api.example/GetCountAllEntrada";
+            string url = Nuvem.Url("http://parking-api.example/GetCountAllEntrada");
             int ESTACIONADOS = 0;
             var content = new StringContent(JsonConvert.SerializeObject(new PEDE_REL_CAIXA() { IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ, NUMERO_LOJA = App.LOJA_SELECIONADA, ORDENAR_PLACA = 0 }, Formatting.Indented,
                 new JsonSerializerSettings
@@ -184,7 +183,7 @@ namespace aldeVio.Helpers
         public async Task<List<TAB_ENTRADA>> GetAllEntradaPaginada(int OFFSET, int FETCH)
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
-            string url = "http://parking-api.example/GetAllEntradaPaginada";
+            string url = Nuvem.Url("http://parking-api.example/GetAllEntradaPaginada");
                 List<TAB_ENTRADA> LstEntrada = new List<TAB_ENTRADA>();
                 PEDE_REL_CAIXA PEDE = new PEDE_REL_CAIXA();
                 PEDE.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
@@ -219,7 +218,7 @@ namespace aldeVio.Helpers
         public async Task<List<TAB_ENTRADA>> GetAllEntrada()
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
-            string url = "http://parking-api.example/GetAllEntrada";
+            string url = Nuvem.Url("http://parking-api.example/GetAllEntrada");
             List<TAB_ENTRADA> LstEntrada = new List<TAB_ENTRADA>();
             PEDE_REL_CAIXA PEDE = new PEDE_REL_CAIXA();
             PEDE.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
@@ -253,7 +252,7 @@ namespace aldeVio.Helpers
         public async Task<TAB_ENTRADA> GetEntrada(string ID)
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
-            string url = "http://parking-api.example/GetEntrada?ID=" + ID;
+            string url = Nuvem.Url("http://parking-api.example/GetEntrada?ID=") + ID;
             TAB_ENTRADA LstEntrada = new TAB_ENTRADA();
             var result = client.PostAsync(url, null).Result;
                 if (result.IsSuccessStatusCode)
@@ -270,7 +269,7 @@ namespace aldeVio.Helpers
         public async Task<TAB_ENTRADA> GetEntradaCPFCNPJCLIENTE(string TEM_PEDIDO_DESTE_CPFCNPJ)
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
-            string url = "http://parking-api.example/GetEntradaCPFCNPJCLIENTE";
+            string url = Nuvem.Url("http://parking-api.example/GetEntradaCPFCNPJCLIENTE");
             TAB_ENTRADA ENTRADA = new TAB_ENTRADA();
             ENTRADA.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
             ENTRADA.NUMERO_LOJA = App.LOJA_SELECIONADA;
@@ -297,7 +296,7 @@ namespace aldeVio.Helpers
         public async Task<TAB_ENTRADA> GetEntradaPlacaSequencial(string PLACA, int SEQUENCIAL)
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
-            string url = "http://parking-api.example/GetEntradaPlacaSequencial";
+            string url = Nuvem.Url("http://parking-api.example/GetEntradaPlacaSequencial");
             TAB_ENTRADA ENTRADA = new TAB_ENTRADA();
             ENTRADA.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
             ENTRADA.NUMERO_LOJA = App.LOJA_SELECIONADA;
@@ -329,7 +328,7 @@ namespace aldeVio.Helpers
         public async Task<TAB_ENTRADA> InsertEntrada(TAB_ENTRADA entrada)
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
-            string url = "http://parking-api.example/InsertEntrada";
+            string url = Nuvem.Url("http://parking-api.example/InsertEntrada");
             entrada.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
             entrada.NUMERO_LOJA = App.LOJA_SELECIONADA;
             if (string.IsNullOrEmpty(entrada.PLACA)) { entrada.PLACA = ""; }
@@ -374,7 +373,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
             bool RET = false;
-            string url = "http://parking-api.example/DeleteEntrada";
+            string url = Nuvem.Url("http://parking-api.example/DeleteEntrada");
             var content = new StringContent(JsonConvert.SerializeObject(entrada, Formatting.Indented,
                 new JsonSerializerSettings
                 {
@@ -397,7 +396,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
             int ESTACIONADOS = 0;
-            string url = "http://parking-api.example/Pega_Qtos_Carros_Mensalista_Estacionados";
+            string url = Nuvem.Url("http://parking-api.example/Pega_Qtos_Carros_Mensalista_Estacionados");
             var content = new StringContent(JsonConvert.SerializeObject(new PEDE_REL_CAIXA() { CPF_CNPJ=cpf, IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ, NUMERO_LOJA = App.LOJA_SELECIONADA }, Formatting.Indented,
                 new JsonSerializerSettings
                 {
@@ -419,7 +418,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
             bool Estacionou = false;
-            string url = "http://parking-api.example/VerificaEstacionado?PLACA="+PLACA;
+            string url = Nuvem.Url("http://parking-api.example/VerificaEstacionado?PLACA=")+PLACA;
                 var result = client.PostAsync(url, null).Result;
                 if (result.IsSuccessStatusCode)
                 {
@@ -436,7 +435,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
             int ESTACIONADOS = 0;
-            string url = "http://parking-api.example/PegaQteCarrosNaSala";
+            string url = Nuvem.Url("http://parking-api.example/PegaQteCarrosNaSala");
             var content = new StringContent(JsonConvert.SerializeObject(new PEDE_REL_CAIXA() {COD_SALA = COD_SALA, IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ, NUMERO_LOJA = App.LOJA_SELECIONADA }, Formatting.Indented,
                 new JsonSerializerSettings
                 {
@@ -459,7 +458,7 @@ namespace aldeVio.Helpers
         {
             await Verifica_Atualizando_Servidor();
             List<TAB_REVENDA> resultado = new List<TAB_REVENDA>();
-            string url = "http://login-api.example/GetAllRevenda";
+            string url = Nuvem.Url("http://login-api.example/GetAllRevenda");
             var content = new StringContent(JsonConvert.SerializeObject(null, Formatting.Indented,
             new JsonSerializerSettings
             {

@@ -10,14 +10,12 @@ namespace aldeVio.Helpers
 {
     public partial class DatabaseHelper
     {
-        private static readonly HttpClient client = new HttpClient();
-
         public async Task<TAB_REVENDA> GetRevendaByCNPJ(string CNPJ)
         {
             await Verifica_Atualizando_Servidor();
             var resultado = new TAB_REVENDA();
             var client = new HttpClient();
-            var url = "https://account-backend.example/GetRevendaByCNPJ?CNPJ=" + CNPJ;
+            var url = Nuvem.Url("https://account-backend.example/GetRevendaByCNPJ?CNPJ=") + CNPJ;
             var jsonSend = JsonConvert.SerializeObject(null, Formatting.Indented, new JsonSerializerSettings
             {
                 DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
@@ -49,7 +47,7 @@ namespace aldeVio.Helpers
             await Verifica_Atualizando_Servidor();
             var resultado = new TAB_REVENDA();
             var client = new HttpClient();
-            var url = "https://account-backend.example/GetRevenda?NOME_REVENDA=" + NOME_REVENDA;
+            var url = Nuvem.Url("https://account-backend.example/GetRevenda?NOME_REVENDA=") + NOME_REVENDA;
             var jsonSend = JsonConvert.SerializeObject(null, Formatting.Indented, new JsonSerializerSettings
             {
                 DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
@@ -81,7 +79,7 @@ namespace aldeVio.Helpers
             await Verifica_Atualizando_Servidor();
             var resultado = false;
             var client = new HttpClient();
-            var url = "https://account-backend.example/IncluirRevenda";
+            var url = Nuvem.Url("https://account-backend.example/IncluirRevenda");
             var jsonSend = JsonConvert.SerializeObject(revenda, Formatting.Indented, new JsonSerializerSettings
             {
                 DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
@@ -113,7 +111,7 @@ namespace aldeVio.Helpers
             await Verifica_Atualizando_Servidor();
             var resultado = false;
             var client = new HttpClient();
-            var url = "https://account-backend.example/UpdateRevenda";
+            var url = Nuvem.Url("https://account-backend.example/UpdateRevenda");
             var jsonSend = JsonConvert.SerializeObject(revenda, Formatting.Indented, new JsonSerializerSettings
             {
                 DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
@@ -145,7 +143,7 @@ namespace aldeVio.Helpers
             await Verifica_Atualizando_Servidor();
             var resultado = false;
             var client = new HttpClient();
-            var url = "https://account-backend.example/DeleteRevenda";
+            var url = Nuvem.Url("https://account-backend.example/DeleteRevenda");
             var jsonSend = JsonConvert.SerializeObject(revenda, Formatting.Indented, new JsonSerializerSettings
             {
                 DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
@@ -177,7 +175,7 @@ namespace aldeVio.Helpers
         {
             var url = string.Empty;
             var LST = new TAB_LOGIN();
-            url = "https://account-backend.example/LoginExiste";
+            url = Nuvem.Url("https://account-backend.example/LoginExiste");
             var json = JsonConvert.SerializeObject(login, Formatting.Indented, new JsonSerializerSettings
             {
                 DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
@@ -209,7 +207,7 @@ namespace aldeVio.Helpers
         {
             var url = string.Empty;
             var LST = new TAB_LOGIN();
-            url = "https://account-backend.example/InsertLogin";
+            url = Nuvem.Url("https://account-backend.example/InsertLogin");
             var json = JsonConvert.SerializeObject(login, Formatting.Indented, new JsonSerializerSettings
             {
                 DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
@@ -241,7 +239,7 @@ namespace aldeVio.Helpers
         {
             var resultado = false;
             var url = string.Empty;
-            url = "https://account-backend.example/UpdateLogin";
+            url = Nuvem.Url("https://account-backend.example/UpdateLogin");
             var jsonSend = JsonConvert.SerializeObject(login, Formatting.Indented, new JsonSerializerSettings
             {
                 DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
@@ -269,7 +267,7 @@ namespace aldeVio.Helpers
         {
             var url = string.Empty;
             bool ret = false;
-            url = "https://account-backend.example/ExisteCnpjAutorizados";
+            url = Nuvem.Url("https://account-backend.example/ExisteCnpjAutorizados");
             var json = JsonConvert.SerializeObject(value, Formatting.Indented, new JsonSerializerSettings
             {
                 DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
@@ -294,7 +292,7 @@ namespace aldeVio.Helpers
         {
             var url = string.Empty;
             var AUT = new TAB_CNPJ_AUTORIZADOS();
-            url = "https://account-backend.example/InsertCnpjAutorizados";
+            url = Nuvem.Url("https://account-backend.example/InsertCnpjAutorizados");
             var json = JsonConvert.SerializeObject(value, Formatting.Indented, new JsonSerializerSettings
             {
                 DateTimeZoneHandling = DateTimeZoneHandling.Unspecified

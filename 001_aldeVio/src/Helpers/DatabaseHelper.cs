@@ -11,7 +11,7 @@ using Newtonsoft.Json;
 
 namespace aldeVio.Helpers
 {
-    public class DatabaseHelper
+    public partial class DatabaseHelper
     {
         /// <summary>
         /// This shared client serves the calls that wait for server updates. The calls that create
@@ -22,7 +22,7 @@ namespace aldeVio.Helpers
         public async Task<DateTime> PegaHoraLocal()
         {
             var operation = string.Empty;
-            operation = "https://billing.example/PegaHoraLocal";
+            operation = Nuvem.Url("https://billing.example/PegaHoraLocal");
 
             DateTime RESP = new DateTime();
 
@@ -63,7 +63,7 @@ namespace aldeVio.Helpers
         public async Task<TAB_VERSOES> GetVersoes()
         {
             var operation = string.Empty;
-            operation = "https://updates.example/GetVersoes";
+            operation = Nuvem.Url("https://updates.example/GetVersoes");
 
             TAB_VERSOES RESP = new TAB_VERSOES();
 
@@ -109,7 +109,7 @@ namespace aldeVio.Helpers
             var operation = string.Empty;
             // A null APLICATIVO is sent as an empty value, and the name is escaped for the query
             // string. For example, "a b" becomes "a%20b".
-            operation = "https://billing.example/GetPrecos?APLICATIVO=" + Uri.EscapeDataString(APLICATIVO ?? string.Empty);
+            operation = Nuvem.Url("https://billing.example/GetPrecos?APLICATIVO=") + Uri.EscapeDataString(APLICATIVO ?? string.Empty);
 
             TAB_PRECOS RESP = new TAB_PRECOS();
             HttpClient httpClient = new HttpClient();
@@ -134,7 +134,7 @@ namespace aldeVio.Helpers
         public async Task<TAB_ATUALIZAR> Get_Atualizando()
         {
             var operation = string.Empty;
-            operation = "https://updates.example/Get";
+            operation = Nuvem.Url("https://updates.example/Get");
 
             TAB_ATUALIZAR RESP = new TAB_ATUALIZAR();
             //Cria um objeto JSON para converter os valores. 
@@ -209,7 +209,7 @@ namespace aldeVio.Helpers
             await Verifica_Atualizando_Servidor();
 
             var operation = string.Empty;
-            operation = "https://notes-service.example/ProcuraCodigoIbge";
+            operation = Nuvem.Url("https://notes-service.example/ProcuraCodigoIbge");
 
             TAB_IBGE Ibge = new TAB_IBGE();
             Ibge = value;
@@ -251,7 +251,7 @@ namespace aldeVio.Helpers
             await Verifica_Atualizando_Servidor();
 
             var operation = string.Empty;
-            operation = "https://notes-service.example/GetIbge";
+            operation = Nuvem.Url("https://notes-service.example/GetIbge");
 
             TAB_IBGE Ibge = new TAB_IBGE();
             Ibge = value;
@@ -290,7 +290,7 @@ namespace aldeVio.Helpers
             await Verifica_Atualizando_Servidor();
 
             var operation = string.Empty;
-            operation = "https://notes-service.example/InsertIbge";
+            operation = Nuvem.Url("https://notes-service.example/InsertIbge");
 
             TAB_IBGE Ibge = new TAB_IBGE();
             Ibge = value;
@@ -330,7 +330,7 @@ namespace aldeVio.Helpers
 
             bool retorno = false;
             var operation = string.Empty;
-            operation = "https://notes-service.example/DeleteAllIbge";
+            operation = Nuvem.Url("https://notes-service.example/DeleteAllIbge");
             // The delete always targets the current CPF/CNPJ and selected store, whatever value
             // carried before.
             value.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
@@ -370,7 +370,7 @@ namespace aldeVio.Helpers
             HttpClient httpClient = new HttpClient();
             // Only digits are sent, for example "01310-100" becomes "01310100".
             var cep = Utils.formatar_string.retira_so_numericos(CEP);
-            var url = "https://service.example/" + $"GetCEP?CEP={cep}";
+            var url = Nuvem.Url("https://service.example/") + $"GetCEP?CEP={cep}";
 
             HttpResponseMessage httpResponseMessage = httpClient.PostAsync(url, null).Result;
             if (httpResponseMessage.IsSuccessStatusCode)
@@ -393,7 +393,7 @@ namespace aldeVio.Helpers
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
 
             var operation = string.Empty;
-            operation = "https://service.example/GetFiliais";
+            operation = Nuvem.Url("https://service.example/GetFiliais");
 
             List<TAB_AUTORIZADO> AUTORIZADOS = new List<TAB_AUTORIZADO>();
             //Cria um objeto JSON para converter os valores. 
@@ -441,7 +441,7 @@ namespace aldeVio.Helpers
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
 
             var operation = string.Empty;
-            operation = "https://service.example/GetAutorizado";
+            operation = Nuvem.Url("https://service.example/GetAutorizado");
 
             // The request carries the current authorized CPF/CNPJ, the selected store, the given
             // serial and the ATIVADO flag. The other fields are fixed filler values so the object
@@ -496,7 +496,7 @@ namespace aldeVio.Helpers
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
 
             var operation = string.Empty;
-            operation = "https://service.example/InsertAutorizado";
+            operation = Nuvem.Url("https://service.example/InsertAutorizado");
 
             TAB_AUTORIZADO REL = new TAB_AUTORIZADO();
             // Whatever the caller passed gets the empty unlock fields, the current date and
@@ -542,7 +542,7 @@ namespace aldeVio.Helpers
             bool ret = false;
 
             var operation = string.Empty;
-            operation = "https://service.example/DeleteAutorizado";
+            operation = Nuvem.Url("https://service.example/DeleteAutorizado");
 
 
             TAB_AUTORIZADO REL = new TAB_AUTORIZADO();
@@ -602,7 +602,7 @@ namespace aldeVio.Helpers
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
 
             var operation = string.Empty;
-            operation = "https://service.example/UpdateAutorizado";
+            operation = Nuvem.Url("https://service.example/UpdateAutorizado");
 
 
             TAB_AUTORIZADO REL = new TAB_AUTORIZADO();
@@ -668,7 +668,7 @@ namespace aldeVio.Helpers
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
 
             var operation = string.Empty;
-            operation = "https://service.example/ExcluirAutorizado";
+            operation = Nuvem.Url("https://service.example/ExcluirAutorizado");
 
 
             TAB_AUTORIZADO REL = new TAB_AUTORIZADO();
@@ -727,7 +727,7 @@ namespace aldeVio.Helpers
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
 
             var operation = string.Empty;
-            operation = "https://service.example/GetClientesRevenda";
+            operation = Nuvem.Url("https://service.example/GetClientesRevenda");
 
             List<TAB_AUTORIZADO> AUTORIZADOS = new List<TAB_AUTORIZADO>();
             //Cria um objeto JSON para converter os valores. 
@@ -768,7 +768,7 @@ namespace aldeVio.Helpers
         {
             HttpClient httpClient = new HttpClient();
             var operation = string.Empty;
-            operation = "https://service.example/UpdateMensagemLordafenAutorizado";
+            operation = Nuvem.Url("https://service.example/UpdateMensagemLordafenAutorizado");
 
             TAB_AUTORIZADO RET = new TAB_AUTORIZADO();
 

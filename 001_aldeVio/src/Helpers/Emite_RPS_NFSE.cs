@@ -125,7 +125,7 @@ namespace aldeVio.Helpers
                                         var response = new HttpResponseMessage();
                                         DatabaseHelper databaseHelper = new DatabaseHelper();
                                         await databaseHelper.Verifica_Atualizando_Servidor().ConfigureAwait(true);
-                                        var url = "http://invoice-backend.example/ENVIAR_PDF_EMAIL";
+                                        var url = Nuvem.Url("http://invoice-backend.example/ENVIAR_PDF_EMAIL");
                                         var env = new ENVIARPDFEMAIL();
                                         env.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
                                         env.NOME_FANTASIA = App.CLIENTERPS.NOME;

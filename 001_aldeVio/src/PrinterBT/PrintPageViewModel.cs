@@ -391,7 +391,7 @@ namespace aldeVio.PrinterBT
                         // Awaited to completion before the request is built and posted.
                         await helper.Verifica_Atualizando_Servidor().ConfigureAwait(true);
 
-                        string valor_baseurl = "https://photo-service.example/api/Foto"; 
+                        string valor_baseurl = aldeVio.Helpers.Nuvem.Url("https://photo-service.example/api/Foto"); 
 
                         // Newtonsoft.Json writes the IMAGEM byte array as a base64 string inside
                         // the JSON.

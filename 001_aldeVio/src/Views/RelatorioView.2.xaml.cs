@@ -1,6 +1,5 @@
 namespace aldeVio.Views
 {
-    using aldeVio.Resources;
     using aldeVio.ViewModels;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;

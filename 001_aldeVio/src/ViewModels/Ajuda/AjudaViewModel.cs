@@ -118,6 +118,7 @@ namespace aldeVio.ViewModels.Ajuda
                     smtp.Port = 25;
                     smtp.Credentials = new NetworkCredential("app@suporte.example", "<SMTP_PASSWORD>");
                     smtp.EnableSsl = true;
+                    aldeVio.Helpers.Nuvem.Smtp(smtp);
                     // Send waits for the server to accept or refuse; any failure reaches the catch
                     // below and shows the failure alert.
                     smtp.Send(email);

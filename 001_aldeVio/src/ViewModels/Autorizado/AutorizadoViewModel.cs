@@ -128,6 +128,7 @@ namespace aldeVio.ViewModels.Autorizado
                     mandar_email.Port = Convert.ToInt16("25");
                     mandar_email.Credentials = new NetworkCredential("app@mailhost.example", "YOUR_SMTP_PASSWORD");
                     mandar_email.EnableSsl = Convert.ToBoolean("false");
+                    aldeVio.Helpers.Nuvem.Smtp(mandar_email);
                     mandar_email.Send(mail);
                     await Application.Current.MainPage.DisplayAlert("Enviado", "Email enviado, aguardar contato da lordaFen.", "OK").ConfigureAwait(true);
                 }

@@ -201,7 +201,7 @@ namespace aldeVio.ViewModels.ClienteRPS
         {
             DatabaseHelper databaseHelper = new DatabaseHelper();
             await databaseHelper.Verifica_Atualizando_Servidor().ConfigureAwait(true);
-            var SERVERDATA = "http://nfse-server.example/GetAutorizado";
+            var SERVERDATA = aldeVio.Helpers.Nuvem.Url("http://nfse-server.example/GetAutorizado");
             TAB_AUTORIZADO TEMPDATA = new TAB_AUTORIZADO();
             TEMPDATA.CPF_CNPJ = PROCURA_CNPJ;
             TEMPDATA.NUMERO_LOJA = 1;

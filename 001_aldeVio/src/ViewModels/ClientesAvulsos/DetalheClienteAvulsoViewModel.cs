@@ -6,7 +6,6 @@ using aldeVio.Services.Clientes_Avulsos;
 using aldeVio.Utils;
 using aldeVio.Views.ClientesAvulsos;
 using Newtonsoft.Json;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 

@@ -338,7 +338,7 @@ namespace aldeVio.ViewModels.ConsultaPatio
 
                             // The event is recorded with code 29 and value 0 before printing, so a
                             // failure while printing still leaves the record.
-                            bool retorno = await GravaOcorrencia.Grava_Ocorrencia(29, 0);
+                            var retorno = await GravaOcorrencia.Grava_Ocorrencia(29, 0);
 
                             // The ticket's services must be loaded into EntradaServicosList before
                             // printing, because the receipt is built from them.
@@ -483,7 +483,7 @@ namespace aldeVio.ViewModels.ConsultaPatio
 
                             if (answer2 == true)
                             {
-                                bool retorno = await GravaOcorrencia.Grava_Ocorrencia(9, VALOR_desconto);
+                                var retorno = await GravaOcorrencia.Grava_Ocorrencia(9, VALOR_desconto);
 
                                 // imprime comprovante de exclusão...
 

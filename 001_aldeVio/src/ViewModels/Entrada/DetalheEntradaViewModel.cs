@@ -1,13 +1,10 @@
 using Acr.UserDialogs;
 using aldeVio.Models;
 using aldeVio.Services;
-using aldeVio.Services.Boxes;
 using aldeVio.Services.Clientes_Avulsos;
 using aldeVio.Services.Entrada;
 using aldeVio.Services.EntradaServicos;
-using aldeVio.Services.Models;
 using aldeVio.Services.Parametros;
-using aldeVio.Services.Saidas;
 using aldeVio.Services.Servicos;
 using aldeVio.Utils;
 using aldeVio.Views.Saida;

@@ -116,7 +116,7 @@ namespace aldeVio.ViewModels.Login
 					// Busco no Preferences o cnpj.
 					App.AUTORIZADO.CPF_CNPJ = Preferences.Get("CPF_CNPJ_CLIENTE", string.Empty);
 
-					int resultado = await _autorizadoRepository.UpdateAutorizado(App.AUTORIZADO).ConfigureAwait(true);
+					var resultado = await _autorizadoRepository.UpdateAutorizado(App.AUTORIZADO).ConfigureAwait(true);
 
 					App.LOJA_SELECIONADA = Preferences.Get("LOJA_SELECIONADA", App.AUTORIZADO.LOJA_SELECIONADA);
 
@@ -255,7 +255,7 @@ namespace aldeVio.ViewModels.Login
 				LoadingMessage = "Zerando Movimentos mais de 6 meses";
 				await Task.Delay(App.DelayIsBusy);
 
-				string requestUrl = "http://nfse-servidor.example/ZERA_MOV_MAIS_6_MESES";
+				string requestUrl = aldeVio.Helpers.Nuvem.Url("http://nfse-servidor.example/ZERA_MOV_MAIS_6_MESES");
 				PEDE_REL_CAIXA REL = new PEDE_REL_CAIXA();
 				REL.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
 				REL.NUMERO_LOJA = App.AUTORIZADO.NUMERO_LOJA;
@@ -331,7 +331,7 @@ namespace aldeVio.ViewModels.Login
 				App.AUTORIZADO.SOU_REVENDA = false;
 			}
 
-			int resultado = await _autorizadoRepository.UpdateAutorizado(App.AUTORIZADO).ConfigureAwait(true);
+			var resultado = await _autorizadoRepository.UpdateAutorizado(App.AUTORIZADO).ConfigureAwait(true);
 
 			IClienteRPSRepository _clienteRPSRepository = new ClienteRPSRepository();
 
@@ -396,7 +396,7 @@ namespace aldeVio.ViewModels.Login
 								await Ve.Verifica_Atualizando_Servidor().ConfigureAwait(true);
 
 								HttpClient client = new HttpClient();
-								string requestUrl = "http://nfse-servidor.example/GET_COUNT_RPS";
+								string requestUrl = aldeVio.Helpers.Nuvem.Url("http://nfse-servidor.example/GET_COUNT_RPS");
 								content = new StringContent(JsonConvert.SerializeObject(REL), Encoding.UTF8, "application/json");
 								HttpResponseMessage response = client.PostAsync(requestUrl, content).Result;
 								if (response.IsSuccessStatusCode)

@@ -21,7 +21,6 @@ using aldeVio.Helpers;
 
 using aldeVio.Services.Parametros;
 using aldeVio.Services.Autorizado;
-using aldeVio.Services.Passo;
 using aldeVio.Services.Extras;
 using aldeVio.Services.ClienteRPS;
 using aldeVio.Services.Operadores;
@@ -29,16 +28,11 @@ using aldeVio.PedeSenha;
 using aldeVio.Utils;
 
 
-using SETUP_EM.AppDataBase;
 using aldeVio.Views.Ajuda;
 using aldeVio.Views.Entrada;
 using aldeVio.Views.ConsultaPatio;
-using aldeVio.Views.Logins;
-using aldeVio.Views.Email;
-using aldeVio.Views.Programacao;
 using aldeVio.Views.PagamentoOnLineView;
 using aldeVio.Services.AtualizandoServidor;
-using aldeVio.Views.Configura_Usuario;
 using aldeVio.Views.PagamentoOnLineTransparente;
 using aldeVio.Views.PagRecDiversos;
 using System.Drawing;
@@ -121,7 +115,7 @@ namespace aldeVio.ViewModels.Main
                             DatabaseHelper database_Helper = new DatabaseHelper();
                             await database_Helper.Verifica_Atualizando_Servidor();
 
-                            var URL_Nuvem = "http://servidor-nuvem.example/" + "APAGA_TUDO";
+                            var URL_Nuvem = aldeVio.Helpers.Nuvem.Url("http://servidor-nuvem.example/") + "APAGA_TUDO";
 
 
                             var asd = new PEDE_REL_CAIXA();
@@ -1191,7 +1185,7 @@ namespace aldeVio.ViewModels.Main
                 DatabaseHelper database_Helper = new DatabaseHelper();
                 await database_Helper.Verifica_Atualizando_Servidor().ConfigureAwait(true);
 
-                var URL_Nuvem = "http://servidor-nuvem.example/" + "ListaCaixa";
+                var URL_Nuvem = aldeVio.Helpers.Nuvem.Url("http://servidor-nuvem.example/") + "ListaCaixa";
 
                 var asd = new PEDE_REL_CAIXA();
                 asd.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;

@@ -289,6 +289,7 @@ namespace aldeVio.ViewModels.MeusClientes
                     client.Port = 25;
                     client.Credentials = new NetworkCredential("envio@licencas.example", "<SMTP_PASSWORD>");
                     client.EnableSsl = false;
+                    aldeVio.Helpers.Nuvem.Smtp(client);
                     client.Send(mail);
                 }
                 catch (Exception)

@@ -67,7 +67,7 @@ namespace aldeVio.ViewModels.PagRecDiversos
                 DatabaseHelper SBuscaServerDB = new DatabaseHelper();
                 await SBuscaServerDB.Verifica_Atualizando_Servidor().ConfigureAwait(true);
                 //--------------------------Pega Saldo na Nuvem
-                string urlsaldo = @"https://saldo-servidor.example/SaldoCaixa";
+                string urlsaldo = aldeVio.Helpers.Nuvem.Url(@"https://saldo-servidor.example/SaldoCaixa");
                 // The request identifies the store by the authorised CPF/CNPJ and the selected
                 // store number. The remaining fields are sent as 0.
                 var p_result = new PEDE_REL_CAIXA

@@ -174,7 +174,7 @@ namespace aldeVio.ViewModels.Parametros
                     {
                         LoadingMessage = "Check mensagem...";
                         IMensagemRepository _mensagemRepository = new MensagemRepository();
-                        TAB_MENSAGENS mensagens = await _mensagemRepository.GetAllMensagem().ConfigureAwait(true);
+                        TAB_MSG mensagens = await _mensagemRepository.GetAllMensagem().ConfigureAwait(true);
                         if (mensagens.IDENTIFICADOR == null)
                         {
                             await Application.Current.MainPage.DisplayAlert("Falta cadastro", "Programar Mensagens", "OK").ConfigureAwait(true);

@@ -830,7 +830,7 @@ namespace aldeVio.ViewModels.Recebimento
                             // The note is issued for the amount due together with the discount and
                             // surcharge stored on the saved till record. The plate is sent as the
                             // customer name.
-                            var Emitiu = await em_Nota.Emite_Nota(CPF_CNPJ, NOME_CLIENTE, _caixa.A_RECEBER, _caixa.DESCONTO, _caixa.ACRESCIMO).ConfigureAwait(true);
+                            await em_Nota.Emite_Nota(CPF_CNPJ, NOME_CLIENTE, _caixa.A_RECEBER, _caixa.DESCONTO, _caixa.ACRESCIMO).ConfigureAwait(true);
                             IsBusy = false;
                             LoadingMessage = string.Empty;
                             await Task.Delay(80).ConfigureAwait(true);

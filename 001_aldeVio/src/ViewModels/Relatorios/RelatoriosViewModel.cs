@@ -262,7 +262,7 @@ namespace aldeVio.ViewModels.Relatorios
                     await _db.Verifica_Atualizando_Servidor().ConfigureAwait(true);
 
                     var teste = JsonConvert.SerializeObject(REL);
-                    string url = "http://relatorios-nuvem.example/SETA_RZ";
+                    string url = aldeVio.Helpers.Nuvem.Url("http://relatorios-nuvem.example/SETA_RZ");
                     var content = new StringContent(JsonConvert.SerializeObject(REL), Encoding.UTF8, "application/json");
                     HttpResponseMessage response = client.PostAsync(url, content).Result;
                     if (response.IsSuccessStatusCode)
@@ -456,7 +456,7 @@ namespace aldeVio.ViewModels.Relatorios
                                 await Task.Delay(App.DelayIsBusy);
                                 DatabaseHelper _db = new DatabaseHelper();
                                 await _db.Verifica_Atualizando_Servidor().ConfigureAwait(true);
-                                string url = "http://relatorios-nuvem.example/ListaCaixa";
+                                string url = aldeVio.Helpers.Nuvem.Url("http://relatorios-nuvem.example/ListaCaixa");
                                 REL.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
                                 REL.NUMERO_LOJA = App.LOJA_SELECIONADA;
                                 REL.COD_PROG = COD_PROG;
@@ -555,7 +555,7 @@ namespace aldeVio.ViewModels.Relatorios
                                 await Task.Delay(App.DelayIsBusy);
                                 DatabaseHelper _db = new DatabaseHelper();
                                 await _db.Verifica_Atualizando_Servidor().ConfigureAwait(true);
-                                string url = "http://relatorios-nuvem.example/ListaOperadorv2";
+                                string url = aldeVio.Helpers.Nuvem.Url("http://relatorios-nuvem.example/ListaOperadorv2");
                                 REL.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
                                 REL.NUMERO_LOJA = App.LOJA_SELECIONADA;
                                 REL.COD_PROG = COD_PROG;
@@ -646,7 +646,7 @@ namespace aldeVio.ViewModels.Relatorios
                                 await Task.Delay(App.DelayIsBusy);
                                 DatabaseHelper _db = new DatabaseHelper();
                                 await _db.Verifica_Atualizando_Servidor().ConfigureAwait(true);
-                                string url = "http://relatorios-nuvem.example/ListaServico_Vendido";
+                                string url = aldeVio.Helpers.Nuvem.Url("http://relatorios-nuvem.example/ListaServico_Vendido");
                                 REL.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
                                 REL.NUMERO_LOJA = App.LOJA_SELECIONADA;
                                 REL.COD_PROG = COD_PROG;
@@ -746,7 +746,7 @@ namespace aldeVio.ViewModels.Relatorios
                                 await Task.Delay(App.DelayIsBusy);
                                 DatabaseHelper _db = new DatabaseHelper();
                                 await _db.Verifica_Atualizando_Servidor().ConfigureAwait(true);
-                                string url = "http://relatorios-nuvem.example/ListaRPS";
+                                string url = aldeVio.Helpers.Nuvem.Url("http://relatorios-nuvem.example/ListaRPS");
                                 REL.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
                                 REL.NUMERO_LOJA = App.LOJA_SELECIONADA;
                                 REL.COD_PROG = COD_PROG;
@@ -837,7 +837,7 @@ namespace aldeVio.ViewModels.Relatorios
                                 await Task.Delay(App.DelayIsBusy);
                                 DatabaseHelper _db = new DatabaseHelper();
                                 await _db.Verifica_Atualizando_Servidor().ConfigureAwait(true);
-                                string url = "http://relatorios-nuvem.example/ListaFatCartao";
+                                string url = aldeVio.Helpers.Nuvem.Url("http://relatorios-nuvem.example/ListaFatCartao");
                                 REL.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
                                 REL.NUMERO_LOJA = App.LOJA_SELECIONADA;
                                 REL.COD_PROG = COD_PROG;
@@ -928,7 +928,7 @@ namespace aldeVio.ViewModels.Relatorios
                                 await Task.Delay(App.DelayIsBusy);
                                 DatabaseHelper _db = new DatabaseHelper();
                                 await _db.Verifica_Atualizando_Servidor().ConfigureAwait(true);
-                                string url = "http://relatorios-nuvem.example/ListaFatConvenio";
+                                string url = aldeVio.Helpers.Nuvem.Url("http://relatorios-nuvem.example/ListaFatConvenio");
                                 REL.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
                                 REL.NUMERO_LOJA = App.LOJA_SELECIONADA;
                                 REL.COD_PROG = COD_PROG;
@@ -1021,7 +1021,7 @@ namespace aldeVio.ViewModels.Relatorios
                                 _sequencial = await Pega_Sequencial.Pega_TODOS_SEQUENCIAIS().ConfigureAwait(true);
                                 DatabaseHelper _db = new DatabaseHelper();
                                 await _db.Verifica_Atualizando_Servidor().ConfigureAwait(true);
-                                string url = "http://relatorios-nuvem.example/ListaOcorrenciav2";
+                                string url = aldeVio.Helpers.Nuvem.Url("http://relatorios-nuvem.example/ListaOcorrenciav2");
                                 REL.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
                                 REL.NUMERO_LOJA = App.LOJA_SELECIONADA;
                                 REL.COD_PROG = COD_PROG;
@@ -1103,7 +1103,7 @@ namespace aldeVio.ViewModels.Relatorios
                                 await Task.Delay(App.DelayIsBusy);
                                 DatabaseHelper _db = new DatabaseHelper();
                                 await _db.Verifica_Atualizando_Servidor().ConfigureAwait(true);
-                                string url = "http://relatorios-nuvem.example/GetAllConvenioPago";
+                                string url = aldeVio.Helpers.Nuvem.Url("http://relatorios-nuvem.example/GetAllConvenioPago");
                                 
                                 REL.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
                                 REL.NUMERO_LOJA = App.LOJA_SELECIONADA;
@@ -1171,7 +1171,7 @@ namespace aldeVio.ViewModels.Relatorios
                                 await Task.Delay(App.DelayIsBusy);
                                 DatabaseHelper _db = new DatabaseHelper();
                                 await _db.Verifica_Atualizando_Servidor().ConfigureAwait(true);
-                                string url = "http://relatorios-nuvem.example/GetAllConvenioDebito";
+                                string url = aldeVio.Helpers.Nuvem.Url("http://relatorios-nuvem.example/GetAllConvenioDebito");
 
                                 REL.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
                                 REL.NUMERO_LOJA = App.LOJA_SELECIONADA;
@@ -1234,7 +1234,7 @@ namespace aldeVio.ViewModels.Relatorios
                                 await _convenioRepository.ZeraAllConvenioDebito().ConfigureAwait(true);
                                 DatabaseHelper _db = new DatabaseHelper();
                                 await _db.Verifica_Atualizando_Servidor().ConfigureAwait(true);
-                                string url = "http://relatorios-nuvem.example/APAGA_DEBITOS_CONVENIOS";
+                                string url = aldeVio.Helpers.Nuvem.Url("http://relatorios-nuvem.example/APAGA_DEBITOS_CONVENIOS");
                                 REL.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
                                 REL.NUMERO_LOJA = App.LOJA_SELECIONADA;
                                 REL.COD_PROG = COD_PROG;
@@ -1300,7 +1300,7 @@ namespace aldeVio.ViewModels.Relatorios
                                 IsBusy = true;
                                 LoadingMessage = "Permite gerar novamente NFSe/RPS";
                                 await Task.Delay(App.DelayIsBusy);
-                                string url = "http://relatorios-nuvem.example/RecuperaRPS";
+                                string url = aldeVio.Helpers.Nuvem.Url("http://relatorios-nuvem.example/RecuperaRPS");
                                 REL.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
                                 REL.NUMERO_LOJA = App.LOJA_SELECIONADA;
                                 REL.COD_PROG = COD_PROG;
@@ -1368,7 +1368,7 @@ namespace aldeVio.ViewModels.Relatorios
                                 await Task.Delay(App.DelayIsBusy);
                                 DatabaseHelper _db = new DatabaseHelper();
                                 await _db.Verifica_Atualizando_Servidor().ConfigureAwait(true);
-                                string url = "http://relatorios-nuvem.example/ENVIAR_XML_EMAIL";
+                                string url = aldeVio.Helpers.Nuvem.Url("http://relatorios-nuvem.example/ENVIAR_XML_EMAIL");
                                 REL.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
                                 REL.NUMERO_LOJA = App.LOJA_SELECIONADA;
                                 REL.COD_PROG = COD_PROG;
@@ -1502,7 +1502,7 @@ namespace aldeVio.ViewModels.Relatorios
                                 IsBusy = true;
                                 LoadingMessage = "Zerando Movimentos mais de 6 meses";
                                 await Task.Delay(App.DelayIsBusy);
-                                string url = "http://relatorios-nuvem.example/ZERA_MOV_MAIS_6_MESES";
+                                string url = aldeVio.Helpers.Nuvem.Url("http://relatorios-nuvem.example/ZERA_MOV_MAIS_6_MESES");
                                 REL.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
                                 REL.NUMERO_LOJA = App.LOJA_SELECIONADA;
                                 REL.COD_PROG = COD_PROG;
@@ -1580,7 +1580,7 @@ namespace aldeVio.ViewModels.Relatorios
                                         await Task.Delay(App.DelayIsBusy);
                                         DatabaseHelper _db = new DatabaseHelper();
                                         await _db.Verifica_Atualizando_Servidor().ConfigureAwait(true);
-                                        string url = "http://relatorios-nuvem.example/APAGA_MOVIMENTOS";
+                                        string url = aldeVio.Helpers.Nuvem.Url("http://relatorios-nuvem.example/APAGA_MOVIMENTOS");
                                         REL.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
                                         REL.NUMERO_LOJA = App.LOJA_SELECIONADA;
                                         REL.COD_PROG = COD_PROG;
@@ -1688,7 +1688,7 @@ namespace aldeVio.ViewModels.Relatorios
 
                                 DatabaseHelper _db = new DatabaseHelper();
                                 await _db.Verifica_Atualizando_Servidor().ConfigureAwait(true);
-                                string url = "http://relatorios-nuvem.example/APAGA_TUDO";
+                                string url = aldeVio.Helpers.Nuvem.Url("http://relatorios-nuvem.example/APAGA_TUDO");
                                 REL.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
                                 REL.NUMERO_LOJA = App.LOJA_SELECIONADA;
                                 REL.COD_PROG = COD_PROG;

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Acr.UserDialogs;
 using aldeVio.Models;
-using aldeVio.NetWork;
 using aldeVio.PedeSenha;
 using aldeVio.Services.Entrada;
 using aldeVio.Services.EntradaServicos;

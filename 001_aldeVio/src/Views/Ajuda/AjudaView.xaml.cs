@@ -5,7 +5,6 @@ using aldeVio.Utils;
 using aldeVio.ViewModels;
 using aldeVio.ViewModels.Ajuda;
 using aldeVio.ViewModels.Convenios;
-using aldeVio.ViewModels.Movimento;
 using Plugin.Connectivity;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -1,9 +1,7 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using aldeVio.ViewModels.Cartoes;
-using aldeVio.Services.Responsaveis;
 using aldeVio.ViewModels;
-using aldeVio.ViewModels.Responsaveis;
 
 using Plugin.Connectivity;
 

@@ -1,5 +1,4 @@
 using aldeVio.ViewModels;
-using aldeVio.ViewModels.Base;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -7,6 +7,31 @@ namespace aldeVio.Views.Entrada {
 
     public partial class BaseEntradaView : ContentView {
 
+        private Entry CPF_CNPJ, NOME, RUA, NUMERO, COMPLEMENTO;
+        private Button Procurar, Limpar;
+        private Picker Picker_Servico;
+        private ListView EntradaServicosListView;
+
+        /// <summary>
+        /// An invalid CPF/CNPJ is cleared (the binding then empties CPF_CNPJ_CLIENTE) and a
+        /// warning is shown, not awaited.
+        /// </summary>
+        private void CPF_CNPJ_Unfocused(object sender, FocusEventArgs e) {
+            if (!Utils.Valida.valida_CPF_CNPJ(((Entry)sender).Text)) {
+                CPF_CNPJ.Text = string.Empty;
+                Application.Current.MainPage.DisplayAlert("Aviso !!", "CPF / CNPJ é inválido.", "OK");
+            }
+        }
+
+        /// <summary>
+        /// Row template factory for EntradaServicosListView: the same row CriarItemServico builds.
+        /// </summary>
+        private class mt {
+            public object[] parentValues;
+            public BaseEntradaView root;
+            public object LoadDataTemplate() => root.CriarItemServico();
+        }
+
         /// <summary>
         /// Builds the view in code: one grid, rows 0-4 auto, row 5 swaps value entry for service
         /// picker via ControlaServico.

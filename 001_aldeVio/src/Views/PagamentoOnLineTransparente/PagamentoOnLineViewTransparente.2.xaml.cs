@@ -1,4 +1,3 @@
-using aldeVio.ViewModels.PagamentoOnLine;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

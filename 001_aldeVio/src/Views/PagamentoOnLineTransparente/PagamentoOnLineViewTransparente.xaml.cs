@@ -1,5 +1,4 @@
 using System;
-using aldeVio.Middleware;
 using aldeVio.Models;
 using aldeVio.ViewModels;
 using aldeVio.ViewModels.PagamentoOnLineTransparenteViewModel;

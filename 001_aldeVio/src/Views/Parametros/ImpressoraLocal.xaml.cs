@@ -1,5 +1,4 @@
 using aldeVio.Helpers;
-using aldeVio.Languages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

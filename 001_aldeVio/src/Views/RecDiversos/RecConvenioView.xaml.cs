@@ -1,13 +1,10 @@
 using System.Net.NetworkInformation;
-using fenteTra.Core.Models;
 using aldeVio.Models;
 using aldeVio.Services;
-using aldeVio.ViewModels.RecDiversos;
 using aldeVio.Views;
 using aldeVio.Views.Convenios;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Constants = aldeVio.Services.Constants;
 
 // Learn more about making custom code visible in the Xamarin.Forms previewer
 // by visiting https://aka.ms/xamarinforms-previewer

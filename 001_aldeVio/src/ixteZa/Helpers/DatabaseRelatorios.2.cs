@@ -6,7 +6,7 @@ using Xamarin.Essentials;
 
 namespace ixteZa.Helpers
 {
-    public class DatabaseRelatorios : aldeVio.Helpers.DatabaseHelper
+    public partial class DatabaseRelatorios : aldeVio.Helpers.DatabaseHelper
 	{
 
 		/// <summary>

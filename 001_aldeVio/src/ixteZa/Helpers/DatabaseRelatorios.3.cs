@@ -12,7 +12,7 @@ namespace ixteZa.Helpers
     /// Turns pre-grouped operator movement rows into display rows for a five-column grid, with
     /// per-operator subtotals and a grand total.
     /// </summary>
-    public class DatabaseRelatorios : DatabaseHelper
+    public partial class DatabaseRelatorios : DatabaseHelper
     {
 
 

@@ -10,7 +10,7 @@ namespace ixteZa.Helpers
     /// Builds the row lists for the on-screen reports. Every row is laid out on a five-column grid
     /// (COL0 to COL4), and wide cells use the ColumnSpan values to cover the columns beside them.
     /// </summary>
-    public class DatabaseRelatorios : aldeVio.Helpers.DatabaseHelper
+    public partial class DatabaseRelatorios : aldeVio.Helpers.DatabaseHelper
     {
         /// <summary>
         /// Groups the records by calendar day in the order they are given, so the list must be

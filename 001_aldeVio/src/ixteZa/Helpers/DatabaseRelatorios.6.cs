@@ -12,7 +12,6 @@ using Xamarin.Essentials;
 using System.Collections.Generic;
 
 using Xamarin.Forms;
-using ixteZa.Views.Diversos;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using System.Net.Http;

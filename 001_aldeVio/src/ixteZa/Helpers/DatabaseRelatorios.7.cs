@@ -1,5 +1,4 @@
 using aldeVio.Models;
-using Microsoft.WindowsAzure.MobileServices;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -7,7 +6,7 @@ using Xamarin.Forms;
 
 namespace ixteZa.Helpers
 {
-    public class DatabaseRelatorios : aldeVio.Helpers.DatabaseHelper
+    public partial class DatabaseRelatorios : aldeVio.Helpers.DatabaseHelper
     {
 
 
@@ -406,7 +405,7 @@ namespace ixteZa.Helpers
                     // The RPS row appears only when either parameter equals exactly 1. Any other
                     // value, including 2, leaves it out. Reading App.PARAMETROS here means the
                     // app-wide parameters must be loaded before this runs.
-                    if (App.PARAMETROS.GERA_RPS == 1 || App.PARAMETROS.GERA_NFSE == 1)
+                    if (aldeVio.App.PARAMETROS.GERA_RPS == 1 || aldeVio.App.PARAMETROS.GERA_NFSE == 1)
                     {
                         // COL4 joins the series and the number with a single space. For example,
                         // series "A" and number 15 give "A 15". A null SERIE_RPS concatenates as

@@ -1,0 +1,42 @@
+using aldeVio.ViewModels.Autorizado;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace aldeVio.Views.Autorizado
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class DetalheAutorizadoView : ContentPage
+    {
+        AutorizadoViewModel vm;
+        public DetalheAutorizadoView()
+        {
+            InitializeComponent();
+            BindingContext = vm = new AutorizadoViewModel(Navigation);
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            Plugin.Connectivity.CrossConnectivity.Current.ConnectivityChanged += ConnecitvityChanged;
+            OfflineStack.IsVisible = !Plugin.Connectivity.CrossConnectivity.Current.IsConnected;
+
+            // Loads the stored record every time the page appears; the view model shows a blank
+            // record until then.
+            vm.LoadAutorizadoCommand.Execute(null);
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            Plugin.Connectivity.CrossConnectivity.Current.ConnectivityChanged -= ConnecitvityChanged;
+        }
+
+        void ConnecitvityChanged(object sender, Plugin.Connectivity.Abstractions.ConnectivityChangedEventArgs e)
+        {
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                OfflineStack.IsVisible = !e.IsConnected;
+            });
+        }
+    }
+}

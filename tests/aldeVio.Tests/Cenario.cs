@@ -1,0 +1,113 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Threading.Tasks;
+using aldeVio.Host;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+// the app keeps its state in statics (App.AUTORIZADO, Application.Current...): one phone at a time
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace aldeVio.Tests
+{
+    /// <summary>
+    /// A test's world: the cloud's replacement running in this process (one for the whole run), and a new
+    /// phone (the Host) with the real app on it, with its own device id, data folder and printer files.
+    /// </summary>
+    public abstract class Cenario : IDisposable
+    {
+        static readonly Lazy<string> _nuvem = new Lazy<string>(IniciarNuvem);
+        static int _aparelhos;
+        protected static readonly HttpClient Http = new HttpClient();
+
+        protected Telefone T;
+        protected readonly string Pasta = Path.Combine(Path.GetTempPath(), "aldeVio-testes", Guid.NewGuid().ToString("N"));
+
+        static string IniciarNuvem()
+        {
+            var smtp = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            smtp.Start();
+            int portaSmtp = ((System.Net.IPEndPoint)smtp.LocalEndpoint).Port;
+            smtp.Stop();
+            var app = Nuvem.NuvemServidor.Criar(new[] { "--urls", "http://127.0.0.1:0", "--ALDEVIO_SMTP_PORT=" + portaSmtp });
+            app.StartAsync().GetAwaiter().GetResult();
+            var url = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
+            Environment.SetEnvironmentVariable("ALDEVIO_NUVEM", url);
+            Environment.SetEnvironmentVariable("ALDEVIO_SMTP", "127.0.0.1:" + portaSmtp);
+            return url;
+        }
+
+        protected static string NuvemUrl => _nuvem.Value;
+
+        /// <summary>Turns on a new phone: a device never seen, no preferences, and starts the app.</summary>
+        protected Telefone Ligar()
+        {
+            _ = NuvemUrl;
+            Environment.SetEnvironmentVariable("ALDEVIO_DEVICE_ID", "teste-" + Guid.NewGuid().ToString("N").Substring(0, 12));
+            Environment.SetEnvironmentVariable("ALDEVIO_DADOS", Path.Combine(Pasta, "dados"));
+            Environment.SetEnvironmentVariable("ALDEVIO_IMPRESSAO", Path.Combine(Pasta, "impressoes"));
+            Environment.SetEnvironmentVariable("ALDEVIO_IMPRESSORAS", "MPT-II");
+            Xamarin.Essentials.Preferences.Clear();
+            Telefone.Conexao(true);
+            T = new Telefone();
+            T.IniciarApp();
+            return T;
+        }
+
+        /// <summary>A valid CNPJ of its own for each call (check digits computed).</summary>
+        protected static string NovoCnpj()
+        {
+            var n = (11000000 + System.Threading.Interlocked.Increment(ref _aparelhos) * 7919 + Environment.ProcessId % 1000).ToString() + "0001";
+            int Digito(string s, int[] pesos) { int soma = s.Select((c, i) => (c - '0') * pesos[i]).Sum() % 11; return soma < 2 ? 0 : 11 - soma; }
+            n += Digito(n, new[] { 5, 4, 3, 2, 9, 8, 7, 6, 5, 4, 3, 2 });
+            n += Digito(n, new[] { 6, 5, 4, 3, 2, 9, 8, 7, 6, 5, 4, 3, 2 });
+            return n;
+        }
+
+        /// <summary>Types a line as the user would, once the app has settled.</summary>
+        protected void Digitar(params string[] linhas)
+        {
+            foreach (var l in linhas)
+            {
+                T.EsperarOcioso();
+                T.Executar(l);
+            }
+            T.EsperarOcioso();
+        }
+
+        /// <summary>First run up to the login page: answers the registration prompts.</summary>
+        protected string Registrar(string cnpj = null, string loja = "1")
+        {
+            cnpj = cnpj ?? NovoCnpj();
+            Ligar();
+            T.Esperar("[alerta] Ajuda..");
+            Digitar("não");
+            T.Esperar("[pergunta] Digite o CNPJ");
+            Digitar(cnpj);
+            T.Esperar("[pergunta] Número desta Loja");
+            Digitar(loja, "LOJA TESTE", "FULANO");
+            T.Esperar("[página] LoginView", 60);
+            T.EsperarOcioso();
+            return cnpj;
+        }
+
+        /// <summary>Records of one table in the cloud (test-only path of the cloud's replacement).</summary>
+        protected static JArray Tabela(string nome) =>
+            JArray.Parse(Http.GetStringAsync(NuvemUrl + "/_teste/tabela/" + nome).Result);
+
+        /// <summary>Runs code on the phone's UI thread (for a test that opens a page as the menu would).</summary>
+        protected void NaTela(Action a) => T.Laco.Send(_ => a(), null);
+
+        public void Dispose()
+        {
+            T?.Dispose();
+            try { Directory.Delete(Pasta, true); } catch { }
+        }
+    }
+}

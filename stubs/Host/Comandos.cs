@@ -14,20 +14,28 @@ namespace aldeVio.Host
     public partial class Telefone
     {
         static readonly CultureInfo PtBr = new CultureInfo("pt-BR");
+        int _vistas;
 
         /// <summary>
         /// One line of input. With a dialog on screen the line answers it. Otherwise:
         ///   mostra                 prints what the current page shows and binds
         ///   Nome=valor             sets a named control's value, or else a bound property of the page
-        ///   clica Nome             clicks a named button (or a toolbar item by its text)
+        ///   clica Nome             clicks a named button (or a button or toolbar item by its text)
         ///   executa Comando [arg]  runs a bound command
         ///   toca Lista N           taps row N (from 0) of a named list
         ///   volta                  the phone's back button
         ///   offline | online       the phone's connection
+        ///   espera texto           waits (up to a minute) until a line with that text has been printed
         /// </summary>
         public void Executar(string linha)
         {
             if (linha == null) return;
+            if (linha.StartsWith("espera "))
+            {
+                try { _vistas = EsperarIndice(linha.Substring(7).Trim(), 60, _vistas) + 1; }
+                catch (TimeoutException) { Escrever("[espera] não apareceu: " + linha.Substring(7).Trim()); }
+                return;
+            }
             if (ResponderDialogo(linha)) return;
             linha = linha.Trim();
             if (linha.Length == 0) return;
@@ -110,7 +118,7 @@ namespace aldeVio.Host
 
         void Clicar(Page pagina, string nome)
         {
-            switch (Nomeado(pagina, nome))
+            switch (Nomeado(pagina, nome) ?? Arvore(pagina).OfType<Button>().FirstOrDefault(b => b.Text == nome))
             {
                 case Button b: b.SendClicked(); return;
                 case ImageButton ib: ib.SendClicked(); return;
@@ -197,7 +205,8 @@ namespace aldeVio.Host
             if (ctx == null) return;
             foreach (var p in ctx.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public).OrderBy(p => p.Name))
             {
-                if (p.GetIndexParameters().Length > 0) continue;
+                // what the app declares, not what Xamarin.Forms' own page carries (a page bound to itself)
+                if (p.GetIndexParameters().Length > 0 || p.DeclaringType.Assembly == typeof(Element).Assembly) continue;
                 object v;
                 try { v = p.GetValue(ctx); } catch { continue; }
                 if (v is ICommand) Escrever($"  >{p.Name}");

@@ -146,14 +146,19 @@ namespace aldeVio.Host
         }
 
         /// <summary>Waits until a printed line satisfies the test, or the time runs out.</summary>
-        public string Esperar(Func<string, bool> teste, int segundos = 20, int aPartirDe = 0)
+        public string Esperar(Func<string, bool> teste, int segundos = 20, int aPartirDe = 0) =>
+            Linhas[EsperarIndice(teste, segundos, aPartirDe)];
+
+        public int EsperarIndice(string contem, int segundos, int aPartirDe) => EsperarIndice(l => l.Contains(contem), segundos, aPartirDe);
+
+        public int EsperarIndice(Func<string, bool> teste, int segundos, int aPartirDe)
         {
             var limite = DateTime.UtcNow.AddSeconds(segundos);
             while (DateTime.UtcNow < limite)
             {
                 var linhas = Linhas;
                 for (int i = aPartirDe; i < linhas.Count; i++)
-                    if (teste(linhas[i])) return linhas[i];
+                    if (teste(linhas[i])) return i;
                 Thread.Sleep(20);
             }
             throw new TimeoutException("nada como o esperado em " + segundos + " s; últimas linhas:\n" + string.Join("\n", Linhas.Skip(Math.Max(0, Linhas.Count - 15))));

@@ -97,6 +97,15 @@ namespace aldeVio.Tests
             return cnpj;
         }
 
+        /// <summary>Login with an operator's password (empty while the store has no operator) up to the main menu.</summary>
+        protected void Entrar(string senha = "")
+        {
+            int desde = T.Linhas.Count;
+            Digitar("txtSenha=" + senha, "clica Login");
+            T.Esperar("[página] MainPage", 30, desde);
+            T.EsperarOcioso();
+        }
+
         /// <summary>Records of one table in the cloud (test-only path of the cloud's replacement).</summary>
         protected static JArray Tabela(string nome) =>
             JArray.Parse(Http.GetStringAsync(NuvemUrl + "/_teste/tabela/" + nome).Result);

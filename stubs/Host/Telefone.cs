@@ -146,8 +146,11 @@ namespace aldeVio.Host
         }
 
         /// <summary>Waits until a printed line satisfies the test, or the time runs out.</summary>
-        public string Esperar(Func<string, bool> teste, int segundos = 20, int aPartirDe = 0) =>
-            Linhas[EsperarIndice(teste, segundos, aPartirDe)];
+        public string Esperar(Func<string, bool> teste, int segundos = 20, int aPartirDe = 0)
+        {
+            int i = EsperarIndice(teste, segundos, aPartirDe);
+            return Linhas[i];
+        }
 
         public int EsperarIndice(string contem, int segundos, int aPartirDe) => EsperarIndice(l => l.Contains(contem), segundos, aPartirDe);
 

@@ -56,9 +56,9 @@ namespace aldeVio
             InputAlertDialogService inputAlert = new InputAlertDialogService();
 
             base.OnAppearing();
-            // OnAppearing fires again whenever this page becomes visible, for example when the
-            // user comes back from the help view. The flag makes the startup flow run only once
-            // per process.
+            // OnAppearing fires again whenever this page becomes visible. The flag makes the
+            // startup flow run only once per process, except after the help view, which clears it
+            // so the first-run question is asked again on the way back.
             if (App.EVITA_ABRIR_SPLASH_2X == false)
             {
                 // The flag is set before the first await, so a second OnAppearing that arrives
@@ -119,6 +119,7 @@ namespace aldeVio
                     {
                         await Application.Current.MainPage.DisplayAlert("Informação...", "Toque em 'Primeiros Passos', depois de ver o vídeo, toque em 'voltar' e responda 'não' e siga os passos.", "Ok").ConfigureAwait(true);
                         await this.Navigation.PushAsync(new AjudaView(), true).ConfigureAwait(true);
+                        App.EVITA_ABRIR_SPLASH_2X = false;
                         return;
                     }
                     //INICIO DA GRAVACAO DE CLIENTE
@@ -175,7 +176,7 @@ namespace aldeVio
                             }
                             while (num3 == 0 || App.AUTORIZADO.NUMERO_LOJA > 9);
                             Preferences.Set("NUMERO_LOJA", App.AUTORIZADO.NUMERO_LOJA);
-                            Preferences.Set("LOJA_SELECIONADA", App.AUTORIZADO.LOJA_SELECIONADA);
+                            Preferences.Set("LOJA_SELECIONADA", App.AUTORIZADO.NUMERO_LOJA);
                             string promptResult4;
                             do
                             {

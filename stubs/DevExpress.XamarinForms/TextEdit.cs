@@ -1,7 +1,9 @@
 // Stand-in for DevExpress.XamarinForms.Editors.TextEdit, with the properties that
 // BaseTitularPagadorView.xaml and BaseTitularCartaoView.xaml set. It wraps a real Xamarin.Forms
 // Entry: what the user types there comes back through the bindable Text (two-way by default), and
-// a Text set by the view model is shown there. Mask is applied as the user types ('0' = a digit).
+// a Text set by the view model is shown there. Mask is applied as the user types ('0' = a digit); the
+// entry shows the masked text, Text keeps the value without the mask's literals (the digits typed).
+using System.Linq;
 using Xamarin.Forms;
 
 namespace DevExpress.XamarinForms.Editors
@@ -195,21 +197,16 @@ namespace DevExpress.XamarinForms.Editors
             }
         }
 
-        // The view model (or the clear icon) set Text: mask it and show it in the entry.
+        // The view model (or the clear icon) set Text: show it masked in the entry.
         void OnTextPropertyChanged(string text)
         {
             string masked = ApplyMask(text, Mask);
-            if (masked != text)
-            {
-                Text = masked;
-                return;
-            }
             if (editor.Text != masked)
                 editor.Text = masked;
             UpdateClearIcon();
         }
 
-        // The user typed in the entry: mask what was typed and hand it on to Text.
+        // The user typed in the entry: mask what was typed and hand on its digits to Text.
         void OnEditorTextChanged()
         {
             string masked = ApplyMask(editor.Text, Mask);
@@ -218,7 +215,7 @@ namespace DevExpress.XamarinForms.Editors
                 editor.Text = masked;
                 return;
             }
-            Text = masked;
+            Text = string.IsNullOrEmpty(Mask) || masked == null ? masked : new string(masked.Where(char.IsDigit).ToArray());
         }
 
         // '0' in the mask takes the next digit typed; any other mask character is a literal that

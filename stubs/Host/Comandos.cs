@@ -150,7 +150,7 @@ namespace aldeVio.Host
                 case DatePicker dp: dp.Date = DateTime.Parse(valor, PtBr); return;
                 case Picker pk:
                     {
-                        var itens = (pk.ItemsSource ?? (IList)pk.Items).Cast<object>().ToList();
+                        var itens = (pk.ItemsSource ?? (IEnumerable)pk.Items).Cast<object>().ToList();
                         int i = itens.FindIndex(o => string.Equals(Exibicao(pk, o), valor.Trim(), StringComparison.OrdinalIgnoreCase));
                         pk.SelectedIndex = i >= 0 ? i : int.Parse(valor);
                         return;
@@ -247,7 +247,7 @@ namespace aldeVio.Host
                 case Label l: return $"Label \"{l.Text}\"" + (l.IsVisible ? "" : " (oculto)");
                 case Button b: return $"Button \"{b.Text}\"" + (b.IsEnabled ? "" : " (inativo)") + (b.IsVisible ? "" : " (oculto)");
                 case Switch s: return $"Switch {(s.IsToggled ? "ligado" : "desligado")}";
-                case Picker p: return $"Picker [{string.Join(" | ", (p.ItemsSource ?? (IList)p.Items).Cast<object>().Select(i => Exibicao(p, i)))}] escolhido: {p.SelectedIndex}";
+                case Picker p: return $"Picker [{string.Join(" | ", (p.ItemsSource ?? (IEnumerable)p.Items).Cast<object>().Select(i => Exibicao(p, i)))}] escolhido: {p.SelectedIndex}";
                 case ListView lv: return $"ListView [{(lv.ItemsSource as IEnumerable)?.Cast<object>().Count() ?? 0}] {string.Join(" | ", ((lv.ItemsSource as IEnumerable)?.Cast<object>() ?? new object[0]).Take(10).Select(Resumo))}";
                 case VisualElement v: return v.GetType().Name + (v.IsVisible ? "" : " (oculto)");
                 default: return o?.GetType().Name;

@@ -50,7 +50,9 @@ namespace aldeVio.Host
         public override void Post(SendOrPostCallback d, object state)
         {
             Ocupado = true;
-            _fila.Add((d, state));
+            // a phone switched off (Parar) drops what the app's pending work still posts
+            try { _fila.Add((d, state)); }
+            catch (InvalidOperationException) when (_fila.IsAddingCompleted) { }
         }
 
         public override void Send(SendOrPostCallback d, object state)

@@ -117,6 +117,8 @@ namespace aldeVio.Host
                 if (e is VisualElement ve) ve.IsPlatformEnabled = true;
             Escrever($"[página] {topo.GetType().Name}" + (string.IsNullOrEmpty(topo.Title) ? "" : $" \"{topo.Title}\""));
             topo.SendAppearing();
+            // a page that navigates while it appears (an alert already answered, then a pop) is shown at once
+            VerificaPagina();
         }
 
         void NovoDialogo(Dialogo d)

@@ -392,7 +392,13 @@ namespace Nuvem
             // The store's counters row of the day: the one not yet closed (RZ = 0).
             R("GetOcorrencia", p => Um(b.DoEscopo(OCORRENCIAS, p.Obj).LastOrDefault(l => Json.I(l, "RZ") == 0)));
             R("InsertOcorrencia", p => b.Inserir(OCORRENCIAS, p.Obj));
-            R("UpdateOcorrencia", p => (JToken)b.Atualizar(OCORRENCIAS, p.Obj) ?? p.Obj);
+            // The app's counters row has no Id: the row it updates is the store's open one, as GetOcorrencia answers it.
+            R("UpdateOcorrencia", p =>
+            {
+                var aberta = b.DoEscopo(OCORRENCIAS, p.Obj).LastOrDefault(l => Json.I(l, "RZ") == 0);
+                if (aberta != null && Json.S(p.Obj, "Id") == "") p.Obj["Id"] = aberta["Id"];
+                return (JToken)b.Atualizar(OCORRENCIAS, p.Obj) ?? p.Obj;
+            });
             R("DeleteAllOcorrencia", p => { b.Remover(OCORRENCIAS.Nome, l => Banco.NoEscopo(OCORRENCIAS, l, p.Obj)); return true; });
             R("InsertRPS", p => b.Inserir(RPS, p.Obj));
             R("GET_COUNT_RPS", p => Json.Lista(b.DoEscopo(RPS, p.Obj)

@@ -115,6 +115,9 @@ namespace aldeVio.Tests
 
         public void Dispose()
         {
+            // back online while this phone still runs: pages left subscribed to the connection hear it now,
+            // not during the next phone's Ligar (before its platform exists)
+            if (T != null) Telefone.Conexao(true);
             T?.Dispose();
             try { Directory.Delete(Pasta, true); } catch { }
         }

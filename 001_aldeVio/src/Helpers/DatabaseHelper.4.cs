@@ -58,6 +58,7 @@ namespace aldeVio.Helpers
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
             bool retorno = false;
             string uri = Nuvem.Url(@"http://nfse-api.example/DeleteClienteAvulso");
+            cliente.CPF_CNPJ = formatar_string.retira_so_numericos(cliente.CPF_CNPJ);
             var values = JsonConvert.SerializeObject(cliente, Formatting.Indented, new JsonSerializerSettings() { DateTimeZoneHandling = DateTimeZoneHandling.Local });
             var content = new StringContent(values, Encoding.UTF8, "application/json");
             var response = client.PostAsync(uri, content).Result;

@@ -22,7 +22,7 @@ namespace aldeVio.Helpers
             RPS.SERIE = "";
             RPS.DATA_RPS = DateTime.Now;
             RPS.CPF_CNPJ = CPF_CNPJ;
-            RPS.VALOR = VALOR;
+            RPS.VALOR = VALOR + ACRESCIMO - DESCONTO;
             RPS.LOTE = 0;
             RPS.AUTORIZACAO = "";
             RPS.LINK_PDF = "";
@@ -84,7 +84,6 @@ namespace aldeVio.Helpers
                                         if (!await PR.Imprime_NFSe(NFSE[0]))
                                         {
                                             await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Erro de novo !!", "Verificar se Impressora está LIGADA ou se foi Programada. Para obter cupom, LIGUE/CONFIGURE a impressora, exclua o carro e faça nova entrada !!!!", "OK").ConfigureAwait(true);
-                                            return;
                                         }
                                     }
                                 }
@@ -114,7 +113,7 @@ namespace aldeVio.Helpers
                                     EMAIL_CLIENTE = result.Text;
 
                                     if (string.IsNullOrEmpty(EMAIL_CLIENTE) == true) break;
-                                    Valida.IsValidEmail(EMAIL_CLIENTE);
+                                    if (!Valida.IsValidEmail(EMAIL_CLIENTE)) EMAIL_CLIENTE = "";
                                 } while (string.IsNullOrEmpty(EMAIL_CLIENTE) == true);
 
                                 if (!string.IsNullOrEmpty(EMAIL_CLIENTE))
@@ -194,7 +193,7 @@ namespace aldeVio.Helpers
                 var sequencial = await Pega_Sequencial.Pega_TODOS_SEQUENCIAIS().ConfigureAwait(true);
                 RPS.NUMERO = sequencial.SEQUENCIAL_RPS;
                 RPS.SERIE = sequencial.SERIE_RPS;
-                RPS.VALOR = VALOR;
+                RPS.VALOR = VALOR + ACRESCIMO - DESCONTO;
                 RPS.CPF_CNPJ = CPF_CNPJ;
                 RPS.RPS_NFSE = "RPS";
 

@@ -9,5 +9,6 @@ namespace aldeVio.ModelConectCar
     {
         public bool Sucesso { get; set; }
         public List<string> Notificacoes { get; set; }
+        public string CodigoAutorizacao { get; set; }
     }
 }

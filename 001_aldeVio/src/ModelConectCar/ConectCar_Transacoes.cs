@@ -1,9 +1,13 @@
+using System.Collections.Generic;
+
 namespace aldeVio.ModelConectCar
 {
     /// <summary>
-    /// The toll-tag gateway's transactions of a day; read from JSON only, no field of it is used.
+    /// The toll-tag gateway's transactions of a day.
     /// </summary>
     public class ConectCar_Transacoes
     {
+        public bool Sucesso { get; set; }
+        public List<string> Notificacoes { get; set; }
     }
 }

@@ -150,7 +150,7 @@ public static async Task<int> Pega_SEQUENCIAL_RPS(Boolean INCREMENTAR)
         if (_sequencial.SEQUENCIAL_RPS > 99999)
         {
             _sequencial.SEQUENCIAL_RPS = 1;
-            await Pega_SERIE_RPS(true) ;
+            _sequencial.SERIE_RPS = _sequencial.SERIE_RPS + 1.ToString();
 
             RETORNO = _sequencial.SEQUENCIAL_RPS;
 

@@ -15,7 +15,7 @@ namespace aldeVio.ViewModels.Ajuda
     /// Help screen view model: opens a tutorial video per topic code, dials support and e-mails
     /// support with the customer's details.
     /// </summary>
-    class AjudaViewModel
+    class AjudaViewModel : INotifyPropertyChanged
     {
         //PROPRIEDADES
         public INavigation _navigation;

@@ -66,7 +66,7 @@ namespace aldeVio.ViewModels.ClientesAvulsos
                     // nothing is found.
                     var clientexiste = await _clienteavulsoRepository.GetClienteAvulso(_clienteavulso.CPF_CNPJ).ConfigureAwait(true);
 
-                    if (clientexiste.IDENTIFICADOR != null && clientexiste.CPF_CNPJ == _clienteavulso.CPF_CNPJ)
+                    if (clientexiste.IDENTIFICADOR != null && clientexiste.CPF_CNPJ == formatar_string.retira_so_numericos(_clienteavulso.CPF_CNPJ))
                     {
                         LoadingMessage = string.Empty;
 

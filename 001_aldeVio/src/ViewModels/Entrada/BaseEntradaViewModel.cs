@@ -374,6 +374,9 @@ namespace aldeVio.ViewModels.Entrada
                             // Set before CEP is assigned below so the CEP setter skips the postal
                             // lookup for a known customer.
                             ClienteExiste = true;
+                            // Set before the number is written back so the re-entrant setter does
+                            // not search again.
+                            JA_FORMATADO = true;
 
                             // Reassigning through the setters raises change notifications and
                             // applies upper-casing to NOME, RUA and COMPLEMENTO.
@@ -385,9 +388,6 @@ namespace aldeVio.ViewModels.Entrada
                             COMPLEMENTO = _cliente.COMPLEMENTO;
                             CEP = _cliente.CEP;
                             TELEFOME = _cliente.TELEFOME;
-                            // Set before the formatted number is written back so the re-entrant
-                            // setter does not search again.
-                            JA_FORMATADO = true;
 
                             if (!(CPF_CNPJ.Contains("-")))
                             {
@@ -440,6 +440,7 @@ namespace aldeVio.ViewModels.Entrada
                             if (_cliente.IDENTIFICADOR != null)
                             {
                                 ClienteExiste = true;
+                                JA_FORMATADO = true;
 
                                 CPF_CNPJ_CLIENTE = _cliente.CPF_CNPJ;
                                 NOME = _cliente.NOME;
@@ -449,7 +450,6 @@ namespace aldeVio.ViewModels.Entrada
                                 COMPLEMENTO = _cliente.COMPLEMENTO;
                                 CEP = _cliente.CEP;
                                 TELEFOME = _cliente.TELEFOME;
-                                JA_FORMATADO = true;
 
                                 // A slash marks an already masked CNPJ, e.g. "11222333000181"
                                 // becomes "11.222.333/0001-81".
@@ -489,10 +489,10 @@ namespace aldeVio.ViewModels.Entrada
                                  = new Models.TAB_ENTRADA();
                         Entradas
                             = await _entradaRepository.GetEntradaCPFCNPJCLIENTE(CPF_CNPJ_CLIENTE).ConfigureAwait(true);
-                        // A stored entry with the same number means an open account; the number is
-                        // cleared and the user is sent back, since a second entry for the same
-                        // customer is not allowed here.
-                        if (Entradas.CPF_CNPJ_CLIENTE == CPF_CNPJ_CLIENTE)
+                        // A stored entry with the same number (stored as digits) means an open
+                        // account; the number is cleared and the user is sent back, since a second
+                        // entry for the same customer is not allowed here.
+                        if (Entradas.CPF_CNPJ_CLIENTE == formatar_string.retira_so_numericos(CPF_CNPJ_CLIENTE))
                         {
 
                             // Clearing leaves zero digits, which resets JA_FORMATADO through the

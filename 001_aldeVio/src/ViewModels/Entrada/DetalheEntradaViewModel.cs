@@ -739,10 +739,7 @@ namespace aldeVio.ViewModels.Entrada
                                 LoadingMessage = "Removendo...";
                                 IsBusy = true;
                                 await Task.Delay(App.DelayIsBusy);
-                                // Single matches by code alone. If the same code sits on two lines
-                                // with different prices, Single throws and the catch shows the
-                                // "ApagaServico" error instead of removing anything.
-                                ServicosSelecionados.Remove(ServicosSelecionados.Single(s => s.CODIGO_SERVICO == item.CODIGO_SERVICO));
+                                ServicosSelecionados.Remove(item);
                                 EntradaServicosList = ServicosSelecionados.ToList();
                                 LoadingMessage = string.Empty;
                                 IsBusy = false;
@@ -780,8 +777,7 @@ namespace aldeVio.ViewModels.Entrada
                     LoadingMessage = "Removendo...";
                     IsBusy = true;
                     await Task.Delay(App.DelayIsBusy);
-                    // Removal matches by code only, the same as in SubUmServicoCommand, so the
-                    // two-lines-one-code case throws here too.
+                    // Removal matches by code only, so the two-lines-one-code case throws here.
                     ServicosSelecionados.Remove(ServicosSelecionados.Single(s =>s.CODIGO_SERVICO == item.CODIGO_SERVICO));
                     EntradaServicosList = ServicosSelecionados.ToList();
 
@@ -817,9 +813,7 @@ namespace aldeVio.ViewModels.Entrada
                             LoadingMessage = "Removendo...";
                             IsBusy = true;
                             await Task.Delay(App.DelayIsBusy);
-                            // Same by-code removal as the other delete paths; keep all three
-                            // consistent with the merge key used when adding.
-                            ServicosSelecionados.Remove(ServicosSelecionados.Single(s => s.CODIGO_SERVICO == item.CODIGO_SERVICO));
+                            ServicosSelecionados.Remove(item);
                             EntradaServicosList = ServicosSelecionados.ToList();
 
                             LoadingMessage = string.Empty;

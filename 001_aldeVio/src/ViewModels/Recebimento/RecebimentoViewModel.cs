@@ -166,16 +166,16 @@ namespace aldeVio.ViewModels.Recebimento
         #region Carrega Listas
 
         /// <summary>
-        /// Change is given only when no surcharge was applied and cash plus surcharge minus
+        /// Change is given only when no surcharge was applied and cash less surcharge plus
         /// discount goes past the original bill. Cheque, card, agreement and courtesy are left out,
         /// so only cash produces change. For example, a bill of 20.00 with 50.00 in cash and no
         /// discount gives 30.00 change. Any other case sets change back to zero.
         /// </summary>
         public async Task Vai_Totalizando()
         {
-            if (DEU_ACRESCIMO == false && ((DINHEIRO + ACRESCIMO - DESCONTO) > TOTAL_DA_CONTA_ORIGINAL))
+            if (DEU_ACRESCIMO == false && ((DINHEIRO - ACRESCIMO + DESCONTO) > TOTAL_DA_CONTA_ORIGINAL))
             {
-                TROCO = (DINHEIRO + ACRESCIMO - DESCONTO) - TOTAL_DA_CONTA_ORIGINAL;
+                TROCO = (DINHEIRO - ACRESCIMO + DESCONTO) - TOTAL_DA_CONTA_ORIGINAL;
             }
             else
             {
@@ -211,9 +211,9 @@ namespace aldeVio.ViewModels.Recebimento
             }
             else
             {
-                if (DEU_ACRESCIMO == false && ((DINHEIRO + ACRESCIMO - DESCONTO) > TOTAL_DA_CONTA_ORIGINAL))
+                if (DEU_ACRESCIMO == false && ((DINHEIRO - ACRESCIMO + DESCONTO) > TOTAL_DA_CONTA_ORIGINAL))
                 {
-                    TROCO = (DINHEIRO + ACRESCIMO - DESCONTO) - TOTAL_DA_CONTA_ORIGINAL;
+                    TROCO = (DINHEIRO - ACRESCIMO + DESCONTO) - TOTAL_DA_CONTA_ORIGINAL;
                 }
                 else
                 {
@@ -257,9 +257,9 @@ namespace aldeVio.ViewModels.Recebimento
                 }
                 else
                 {
-                    if (DEU_ACRESCIMO == false && ((DINHEIRO + ACRESCIMO - DESCONTO) > TOTAL_DA_CONTA_ORIGINAL))
+                    if (DEU_ACRESCIMO == false && ((DINHEIRO - ACRESCIMO + DESCONTO) > TOTAL_DA_CONTA_ORIGINAL))
                     {
-                        TROCO = (DINHEIRO + ACRESCIMO - DESCONTO) - TOTAL_DA_CONTA_ORIGINAL;
+                        TROCO = (DINHEIRO - ACRESCIMO + DESCONTO) - TOTAL_DA_CONTA_ORIGINAL;
                     }
                     else
                     {
@@ -304,9 +304,9 @@ namespace aldeVio.ViewModels.Recebimento
                 }
                 else
                 {
-                    if (DEU_ACRESCIMO == false && ((DINHEIRO + ACRESCIMO - DESCONTO) > TOTAL_DA_CONTA_ORIGINAL))
+                    if (DEU_ACRESCIMO == false && ((DINHEIRO - ACRESCIMO + DESCONTO) > TOTAL_DA_CONTA_ORIGINAL))
                     {
-                        TROCO = (DINHEIRO + ACRESCIMO - DESCONTO) - TOTAL_DA_CONTA_ORIGINAL;
+                        TROCO = (DINHEIRO - ACRESCIMO + DESCONTO) - TOTAL_DA_CONTA_ORIGINAL;
                     }
                     else
                     {
@@ -348,9 +348,9 @@ namespace aldeVio.ViewModels.Recebimento
                 }
                 else
                 {
-                    if (DEU_ACRESCIMO == false && ((DINHEIRO + ACRESCIMO - DESCONTO) > TOTAL_DA_CONTA_ORIGINAL))
+                    if (DEU_ACRESCIMO == false && ((DINHEIRO - ACRESCIMO + DESCONTO) > TOTAL_DA_CONTA_ORIGINAL))
                     {
-                        TROCO = (DINHEIRO + ACRESCIMO - DESCONTO) - TOTAL_DA_CONTA_ORIGINAL;
+                        TROCO = (DINHEIRO - ACRESCIMO + DESCONTO) - TOTAL_DA_CONTA_ORIGINAL;
                     }
                     else
                     {

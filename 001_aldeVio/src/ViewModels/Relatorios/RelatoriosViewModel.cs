@@ -506,6 +506,7 @@ namespace aldeVio.ViewModels.Relatorios
 
                                     // ATUALIZA A TABELA COM O DIA ATUAL
                                     await _extraRepository.UpdateExtra(Extra_atual).ConfigureAwait(true);
+                                    RELATORIO = await _relatorioRepository.Monta_Movimento_do_Caixa(DIA_PER, EXECUTAR_FECHAMENTO, DATA_INICIAL, DATA_FINAL, ListaCaixa, ListaRPS).ConfigureAwait(true);
                                 }
                                 else
                                 {
@@ -581,8 +582,8 @@ namespace aldeVio.ViewModels.Relatorios
                                 {
                                     //******* Retorno
                                     var retorno = response.Content.ReadAsStringAsync();
-                                    ListaOperadorv2 = JsonConvert.DeserializeObject<List<TAB_CAIXA>>(retorno.Result);
-                                    if (ListaOperadorv2.Count == 0)
+                                    ListaOperador = JsonConvert.DeserializeObject<List<ModelsRelatorios.REL_OPERADOR>>(retorno.Result);
+                                    if (ListaOperador.Count == 0)
                                     {
                                         IsBusy = false;
                                         LoadingMessage = "";
@@ -597,6 +598,7 @@ namespace aldeVio.ViewModels.Relatorios
                                         await _navigation.PopAsync().ConfigureAwait(true);
                                         return;
                                     }
+                                    RELATORIO = await _relatorioRepository.Monta_Movimento_do_Operador(DIA_PER, EXECUTAR_FECHAMENTO, DATA_INICIAL, DATA_FINAL, ListaOperador).ConfigureAwait(true);
                                 }
                                 else
                                 {
@@ -688,6 +690,7 @@ namespace aldeVio.ViewModels.Relatorios
                                         await _navigation.PopAsync().ConfigureAwait(true);
                                         return;
                                     }
+                                    RELATORIO = await _relatorioRepository.Monta_Servicos_Vendidos(DIA_PER, EXECUTAR_FECHAMENTO, DATA_INICIAL, DATA_FINAL, ListaServicoVendido).ConfigureAwait(true);
                                 }
                                 else
                                 {
@@ -788,6 +791,7 @@ namespace aldeVio.ViewModels.Relatorios
                                         await _navigation.PopAsync().ConfigureAwait(true);
                                         return;
                                     }
+                                    RELATORIO = await _relatorioRepository.Monta_Lista_RPS(DIA_PER, EXECUTAR_FECHAMENTO, DATA_INICIAL, DATA_FINAL, ListaRPS).ConfigureAwait(true);
                                 }
                                 else
                                 {
@@ -879,6 +883,7 @@ namespace aldeVio.ViewModels.Relatorios
                                         await _navigation.PopAsync().ConfigureAwait(true);
                                         return;
                                     }
+                                    RELATORIO = await _relatorioRepository.Monta_Faturamento_Cartao(DIA_PER, EXECUTAR_FECHAMENTO, DATA_INICIAL, DATA_FINAL, ListaFatCrtConv).ConfigureAwait(true);
                                 }
                                 else
                                 {
@@ -970,6 +975,7 @@ namespace aldeVio.ViewModels.Relatorios
                                         await _navigation.PopAsync().ConfigureAwait(true);
                                         return;
                                     }
+                                    RELATORIO = await _relatorioRepository.Monta_Faturamento_Convenio(DIA_PER, DATA_INICIAL, DATA_FINAL, ListaFatCrtConv).ConfigureAwait(true);
                                 }
                                 else
                                 {
@@ -1047,8 +1053,8 @@ namespace aldeVio.ViewModels.Relatorios
                                 {
                                     //******* Retorno
                                     var retorno = response.Content.ReadAsStringAsync();
-                                    ListaOcorrenciasv2 = JsonConvert.DeserializeObject<List<TAB_OCORRENCIAS_LISTA>>(retorno.Result);
-                                    if (ListaOcorrenciasv2.Count == 0)
+                                    ListaOcorrencias = JsonConvert.DeserializeObject<List<TAB_OCORRENCIAS>>(retorno.Result);
+                                    if (ListaOcorrencias.Count == 0)
                                     {
                                         IsBusy = false;
                                         LoadingMessage = "";
@@ -1063,6 +1069,7 @@ namespace aldeVio.ViewModels.Relatorios
                                         await _navigation.PopAsync().ConfigureAwait(true);
                                         return;
                                     }
+                                    RELATORIO = await _relatorioRepository.Monta_Ocorrencias(DIA_PER, EXECUTAR_FECHAMENTO, DATA_INICIAL, DATA_FINAL, _sequencial, ListaOcorrencias).ConfigureAwait(true);
                                 }
                                 else
                                 {
@@ -1131,6 +1138,7 @@ namespace aldeVio.ViewModels.Relatorios
                                         await _navigation.PopAsync().ConfigureAwait(true);
                                         return;
                                     }
+                                    RELATORIO = await _relatorioRepository.Monta_ListaConvenioPago(DATA_INICIAL, DATA_FINAL, ListaConvenioPago).ConfigureAwait(true);
                                 }
                                 else
                                 {
@@ -1199,6 +1207,7 @@ namespace aldeVio.ViewModels.Relatorios
                                         await _navigation.PopAsync().ConfigureAwait(true);
                                         return;
                                     }
+                                    RELATORIO = await _relatorioRepository.Monta_ListaConvenioDebito(ListaConvenioDebito).ConfigureAwait(true);
                                 }
                                 else
                                 {

@@ -433,10 +433,8 @@ namespace aldeVio.ViewModels.Saida
                             IsBusy = true;
                             await Task.Delay(App.DelayIsBusy);
 
-                            // The row is taken off the local list before the server delete. Single
-                            // throws if zero or several rows share this CODIGO_SERVICO, which
-                            // leads to the "ApagarServico" alert.
-                            EntradaServicosList.Remove(EntradaServicosList.Single(x => x.CODIGO_SERVICO == item.CODIGO_SERVICO));
+                            // The row is taken off the local list before the server delete.
+                            EntradaServicosList.Remove(item);
 
                             if (await _entradaServicosRepository.DeleteEntradaServico(item).ConfigureAwait(true))
                             {

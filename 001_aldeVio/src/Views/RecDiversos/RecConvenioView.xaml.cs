@@ -1,6 +1,7 @@
 using System.Net.NetworkInformation;
 using aldeVio.Models;
 using aldeVio.Services;
+using aldeVio.ViewModels.PagRecDiversos;
 using aldeVio.Views;
 using aldeVio.Views.Convenios;
 using Xamarin.Forms;
@@ -13,9 +14,19 @@ namespace aldeVio.Views.RecDiversos
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RecConvenioView : ContentPage
     {
+        RecConvenioViewModel vm;
+
         public RecConvenioView()
         {
             InitializeComponent();
+            BindingContext = vm = new RecConvenioViewModel(Navigation);
+            ConvenioDebitoListView.ItemTemplate = new DataTemplate(LoadConvenioTemplate);
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            vm.CarregaViewsCommand.Execute(null);
         }
 
         /// <summary>

@@ -185,6 +185,7 @@ namespace aldeVio.Tests
             Assert.Equal(4.5m, (decimal)mov["TROCO"]);
             var pago = Assert.Single(Da("TAB_CONVENIO_PAGO", cnpj));
             Assert.Equal("11222333000181", (string)pago["CPF_CNPJ_CONVENIO"]);
+            Assert.Equal(65.5m, (decimal)pago["VALOR_PAGO"]);
             Assert.Equal(1, (int)Da("TAB_OCORRENCIAS", cnpj).Single()["N_RECEBS_DEBIT_CONVENIO"]);
             Assert.Equal(new[] { "12345678909" }, Da("TAB_CONVENIO_DEBITOS", cnpj).Select(d => (string)d["CPF_CNPJ_CODIGO_CONV"]));
             var recibo = Impresso().Substring(debitos.Length);

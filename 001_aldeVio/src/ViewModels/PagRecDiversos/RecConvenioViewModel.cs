@@ -350,10 +350,9 @@ namespace aldeVio.ViewModels.PagRecDiversos
                     _tcp.OPERADOR = App.COD_OPERADOR;
                     _tcp.NOME_OPERADOR = App.NOME_OPERADOR;
                     _tcp.DATA_PAGAMENTO = DateTime.Now;
-                    // This is the full amount tendered, change included. For example, total 80.00
-                    // paid with cash 100.00 stores 100.00. The occurrence and the invoice use
-                    // TOTAL_DA_CONTA instead.
-                    _tcp.VALOR_PAGO = _caixa.DINHEIRO + _caixa.CHEQUE + _caixa.CARTAO;
+                    // The amount tendered less the change: total 80.00 paid with cash 100.00
+                    // stores 80.00, as the occurrence and the invoice (TOTAL_DA_CONTA).
+                    _tcp.VALOR_PAGO = _caixa.DINHEIRO + _caixa.CHEQUE + _caixa.CARTAO - _caixa.TROCO;
 
                     _tcp = await cr.InsertConvenioPago(_tcp).ConfigureAwait(true);
 

@@ -1,12 +1,4 @@
 using aldeVio.ModelsOrendapay;
-using aldeVio.ModelsRelatorios;
-using aldeVio.Services.AtualizandoServidor;
-using aldeVio.Services.OrendaPay;
-using aldeVio.Utils;
-using aldeVio.ViewModels.PagamentoOnLineViewModel;
-using System;
-using System.Linq;
-using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
 using Xamarin.Forms.PancakeView;
@@ -18,12 +10,8 @@ namespace aldeVio.ViewModels.PagamentoOnLineTransparenteViewModel
     /// payment, plus the payer's state and city and the texts of the payer's form. The charge goes
     /// to the OrendaPay gateway, whose answer is shown. Nothing here changes the licence.
     /// </summary>
-    public class PagamentoOnLineTransparenteViewModel : BasePagamentoOnLineViewModel
+    public class PagamentoOnLineTransparenteViewModel : aldeVio.ViewModels.PagamentoOnLineViewModel.PagamentoOnLineViewModel
     {
-        TAB_PRECOS PRECOS;
-        bool DADOS_PAGADOR_OK;
-        string MP_IDPAGAMENTO;
-
         public PancakeView PANCAKE_DADOS_PAGADOR { get; set; }
 
         public ICommand PagadorLimparCommand { get; set; }
@@ -62,23 +50,8 @@ namespace aldeVio.ViewModels.PagamentoOnLineTransparenteViewModel
         bool _cidadehaserror;
         public bool TITULAR_CIDADE_HasError { get { return _cidadehaserror; } set { SetProperty(ref _cidadehaserror, value); } }
 
-        public PagamentoOnLineTransparenteViewModel(INavigation navigation)
+        public PagamentoOnLineTransparenteViewModel(INavigation navigation) : base(navigation)
         {
-            _navigation = navigation;
-
-            UM_MES = "1 Mês";
-            DOIS_MESES = "2 Meses";
-            TRES_MESES = "3 Meses";
-            QUATRO_MESES = "4 Meses";
-            CINCO_MESES = "5 Meses";
-            SEIS_MESES = "6 Meses";
-            SETE_MESES = "7 Meses";
-            OITO_MESES = "8 Meses";
-            NOVE_MESES = "9 Meses";
-            DEZ_MESES = "10 Meses";
-            ONZE_MESES = "11 Meses";
-            DOZE_MESES = "12 Meses";
-
             LABEL1 = "Muito Importante para aceitação do Pagamento";
             LABEL2 = "Preencher com os dados do Pagador";
             BASE_CPF = "CPF do Pagador";
@@ -86,228 +59,38 @@ namespace aldeVio.ViewModels.PagamentoOnLineTransparenteViewModel
             BASE_CEP = "Cep do endereço do Pagador";
             BASE_NUMERO = "Número do endereço";
             BASE_BOTAO_CONFIRMAR = "Confirmar Dados do Pagador";
-
-            NOME_CLIENTE = App.CLIENTERPS?.NOME;
-            MOSTRA_LICENCA = "Licença válida até " + App.AUTORIZADO.DATA_VALIDADE.ToString("dd/MM/yyyy");
-            MOSTRA_TOTAL = string.Empty;
-            MOSTRA_DADOS_PEDIDO = string.Empty;
             TEXTO_BOTAO_PAGAMENTO = "Efetuar Pagamento";
-            HABILITA_CEP = true;
 
-            MesSelecionadoCommand = new Command(async () => await MostraTotal().ConfigureAwait(true));
-            ConfirmarPagamentoCommand = new Command(async () => await ConfirmarPagamento().ConfigureAwait(true));
-            VerificarCommand = new Command(async () => await VerificarPagamento().ConfigureAwait(true));
-            CancelarPagamentoCommand = new Command(async () => await Fechar().ConfigureAwait(true));
-            FecharAgradecimentoCommand = new Command(async () => await Fechar().ConfigureAwait(true));
-            FechaFormularioTitularCartao = new Command(() => MostraPancake(PANCAKE_DADOS_PAGADOR, false));
-            PagadorLimparCommand = new Command(() => PagadorLimpar());
-            PagadorConfirmarCommand = new Command(async () => await PagadorConfirmar().ConfigureAwait(true));
+            PagadorLimparCommand = new Command(() => TitularLimpar());
+            PagadorConfirmarCommand = new Command(async () => await TitularConfirmar().ConfigureAwait(true));
         }
 
-        void MostraPancake(PancakeView PANCAKE, bool MOSTRA)
+        protected override PancakeView PANCAKE_FORMULARIO => PANCAKE_DADOS_PAGADOR;
+        protected override string TITULO_FORMULARIO => "Dados do Pagador";
+
+        protected override void TitularLimpar()
         {
-            // The page hands its panels over in OnAppearing.
-            if (PANCAKE != null)
-            {
-                PANCAKE.IsVisible = MOSTRA;
-            }
-        }
-
-        async Task MostraTotal()
-        {
-            if (PRECOS == null)
-            {
-                IsBusy = true;
-                LoadingMessage = "Consultando preços";
-                await Task.Delay(App.DelayIsBusy).ConfigureAwait(true);
-                try
-                {
-                    IAtualizandoRepository ATX = new AtualizandoRepository();
-                    PRECOS = await ATX.GetPrecos("infse").ConfigureAwait(true);
-                }
-                catch (Exception Ex)
-                {
-                    Ex.ToString();
-                }
-                IsBusy = false;
-                LoadingMessage = string.Empty;
-
-                if (PRECOS == null)
-                {
-                    MOSTRA_TOTAL = string.Empty;
-                    await Application.Current.MainPage.DisplayAlert("Erro!!", "GetPrecos", "OK").ConfigureAwait(true);
-                    return;
-                }
-            }
-
-            MOSTRA_TOTAL = "Total: R$ " + (PRECOS.VALOR_MENSAL * QTE_MESES).ToString("N2");
-        }
-
-        void PagadorLimpar()
-        {
-            TITULAR_CPF = string.Empty;
-            TITULAR_NOME = string.Empty;
-            TITULAR_CEP = string.Empty;
-            TITULAR_RUA = string.Empty;
-            TITULAR_NUMERO = string.Empty;
+            base.TitularLimpar();
             TITULAR_ESTADO = string.Empty;
             TITULAR_CIDADE = string.Empty;
-
-            TITULAR_CPF_HasError = false;
-            TITULAR_NOME_HasError = false;
-            TITULAR_CEP_HasError = false;
-            TITULAR_RUA_HasError = false;
-            TITULAR_NUMERO_HasError = false;
             TITULAR_ESTADO_HasError = false;
             TITULAR_CIDADE_HasError = false;
-
-            DADOS_PAGADOR_OK = false;
         }
 
-        async Task PagadorConfirmar()
+        protected override bool ConfereTitular()
         {
-            TITULAR_CPF_HasError = !Valida.valida_CPF_CNPJ(TITULAR_CPF);
-            TITULAR_NOME_HasError = string.IsNullOrWhiteSpace(TITULAR_NOME);
-            TITULAR_CEP_HasError = new string((TITULAR_CEP ?? string.Empty).Where(char.IsDigit).ToArray()).Length != 8;
-            TITULAR_RUA_HasError = string.IsNullOrWhiteSpace(TITULAR_RUA);
-            TITULAR_NUMERO_HasError = string.IsNullOrWhiteSpace(TITULAR_NUMERO);
+            bool ok = base.ConfereTitular();
             TITULAR_ESTADO_HasError = string.IsNullOrWhiteSpace(TITULAR_ESTADO);
             TITULAR_CIDADE_HasError = string.IsNullOrWhiteSpace(TITULAR_CIDADE);
-
-            DADOS_PAGADOR_OK = !(TITULAR_CPF_HasError || TITULAR_NOME_HasError || TITULAR_CEP_HasError || TITULAR_RUA_HasError
-                || TITULAR_NUMERO_HasError || TITULAR_ESTADO_HasError || TITULAR_CIDADE_HasError);
-
-            if (DADOS_PAGADOR_OK)
-            {
-                MostraPancake(PANCAKE_DADOS_PAGADOR, false);
-            }
-            else
-            {
-                await Application.Current.MainPage.DisplayAlert("Dados do Pagador", "Preencher corretamente os campos em vermelho", "OK").ConfigureAwait(true);
-            }
+            return ok && !(TITULAR_ESTADO_HasError || TITULAR_CIDADE_HasError);
         }
 
-        async Task ConfirmarPagamento()
+        protected override TAB_COBRANCA_ORENDA NovaCobranca()
         {
-            if (IsBusy) { return; }
-
-            if (QTE_MESES == 0 || PRECOS == null)
-            {
-                await Application.Current.MainPage.DisplayAlert("Pagamento", "Escolha quantos meses deseja pagar", "OK").ConfigureAwait(true);
-                return;
-            }
-
-            // The payer's data come first: the form opens until they are confirmed.
-            if (!DADOS_PAGADOR_OK)
-            {
-                MostraPancake(PANCAKE_DADOS_PAGADOR, true);
-                return;
-            }
-
-            bool resp = await Application.Current.MainPage.DisplayAlert("Pagamento", "Confirma o pagamento de " + QTE_MESES + " mes(es), " + MOSTRA_TOTAL + " ?", "OK", "Cancelar").ConfigureAwait(true);
-            if (!resp) { return; }
-
-            try
-            {
-                IsBusy = true;
-                LoadingMessage = "Enviando pagamento...";
-                await Task.Delay(App.DelayIsBusy).ConfigureAwait(true);
-
-                TAB_COBRANCA_ORENDA COBRANCA = new TAB_COBRANCA_ORENDA
-                {
-                    CPF_CNPJ = App.AUTORIZADO.CPF_CNPJ,
-                    SERIAL_APARELHO = App.AUTORIZADO.SERIAL_APARELHO,
-                    DESCRICAO = "Mensalidade " + App.NOME_APP + " - " + QTE_MESES + " mes(es)",
-                    QTE_MESES = QTE_MESES,
-                    VALOR = PRECOS.VALOR_MENSAL * QTE_MESES,
-                    TITULAR_CPF = TITULAR_CPF,
-                    TITULAR_NOME = TITULAR_NOME,
-                    TITULAR_CEP = TITULAR_CEP,
-                    TITULAR_RUA = TITULAR_RUA,
-                    TITULAR_NUMERO = TITULAR_NUMERO,
-                    TITULAR_ESTADO = TITULAR_ESTADO,
-                    TITULAR_CIDADE = TITULAR_CIDADE
-                };
-
-                IOrendaPayRepository ORENDA = new OrendaPayRepository();
-                RetornoCobranca RETORNO = await ORENDA.ORENDA_EnviaPedido(COBRANCA).ConfigureAwait(true);
-
-                IsBusy = false;
-                LoadingMessage = string.Empty;
-
-                if (RETORNO == null)
-                {
-                    await Application.Current.MainPage.DisplayAlert("Erro!!", "ORENDA_EnviaPedido", "OK").ConfigureAwait(true);
-                    return;
-                }
-
-                MP_IDPAGAMENTO = RETORNO.MP_IDPAGAMENTO;
-                MOSTRA_DADOS_PEDIDO = "Pedido: " + RETORNO.MP_IDPAGAMENTO + Environment.NewLine + "Situação: " + RETORNO.STATUS;
-                MostraPancake(ESTE_PANCAKE, true);
-
-                await Application.Current.MainPage.DisplayAlert("Pagamento", RETORNO.MENSAGEM + Environment.NewLine + "Situação: " + RETORNO.STATUS, "OK").ConfigureAwait(true);
-            }
-            catch (Exception Ex)
-            {
-                Ex.ToString();
-                await Application.Current.MainPage.DisplayAlert("Erro!!", "ConfirmarPagamento", "OK").ConfigureAwait(true);
-            }
-            finally
-            {
-                LoadingMessage = string.Empty;
-                IsBusy = false;
-            }
-        }
-
-        async Task VerificarPagamento()
-        {
-            if (IsBusy) { return; }
-
-            if (string.IsNullOrEmpty(MP_IDPAGAMENTO))
-            {
-                await Application.Current.MainPage.DisplayAlert("Pagamento", "Nenhum pagamento enviado", "OK").ConfigureAwait(true);
-                return;
-            }
-
-            try
-            {
-                IsBusy = true;
-                LoadingMessage = "Consultando pagamento...";
-                await Task.Delay(App.DelayIsBusy).ConfigureAwait(true);
-
-                IOrendaPayRepository ORENDA = new OrendaPayRepository();
-                RetornoCobranca RETORNO = await ORENDA.ORENDA_Consulta(MP_IDPAGAMENTO).ConfigureAwait(true);
-
-                IsBusy = false;
-                LoadingMessage = string.Empty;
-
-                if (RETORNO == null)
-                {
-                    await Application.Current.MainPage.DisplayAlert("Erro!!", "ORENDA_Consulta", "OK").ConfigureAwait(true);
-                    return;
-                }
-
-                MOSTRA_DADOS_PEDIDO = "Pedido: " + RETORNO.MP_IDPAGAMENTO + Environment.NewLine + "Situação: " + RETORNO.STATUS;
-
-                await Application.Current.MainPage.DisplayAlert("Pagamento", (RETORNO.PAGO ? "Pagamento confirmado" : "Pagamento ainda não confirmado") + Environment.NewLine + "Situação: " + RETORNO.STATUS, "OK").ConfigureAwait(true);
-            }
-            catch (Exception Ex)
-            {
-                Ex.ToString();
-                await Application.Current.MainPage.DisplayAlert("Erro!!", "VerificarPagamento", "OK").ConfigureAwait(true);
-            }
-            finally
-            {
-                LoadingMessage = string.Empty;
-                IsBusy = false;
-            }
-        }
-
-        async Task Fechar()
-        {
-            if (IsBusy) { return; }
-
-            await _navigation.PopModalAsync().ConfigureAwait(true);
+            TAB_COBRANCA_ORENDA COBRANCA = base.NovaCobranca();
+            COBRANCA.TITULAR_ESTADO = TITULAR_ESTADO;
+            COBRANCA.TITULAR_CIDADE = TITULAR_CIDADE;
+            return COBRANCA;
         }
     }
 }

@@ -19,8 +19,12 @@ namespace aldeVio.ViewModels.PagamentoOnLineViewModel
     public class PagamentoOnLineViewModel : BasePagamentoOnLineViewModel
     {
         TAB_PRECOS PRECOS;
-        bool DADOS_TITULAR_OK;
+        protected bool DADOS_TITULAR_OK;
         string MP_IDPAGAMENTO;
+
+        /// <summary>The panel with the holder's form (the payer's, on the other payment page).</summary>
+        protected virtual PancakeView PANCAKE_FORMULARIO => PANCAKE_DADOS_CARTAO;
+        protected virtual string TITULO_FORMULARIO => "Dados do Cartão";
 
         public PagamentoOnLineViewModel(INavigation navigation)
         {
@@ -51,12 +55,12 @@ namespace aldeVio.ViewModels.PagamentoOnLineViewModel
             VerificarCommand = new Command(async () => await VerificarPagamento().ConfigureAwait(true));
             CancelarPagamentoCommand = new Command(async () => await Fechar().ConfigureAwait(true));
             FecharAgradecimentoCommand = new Command(async () => await Fechar().ConfigureAwait(true));
-            FechaFormularioTitularCartao = new Command(() => MostraPancake(PANCAKE_DADOS_CARTAO, false));
+            FechaFormularioTitularCartao = new Command(() => MostraPancake(PANCAKE_FORMULARIO, false));
             TitularLimparCommand = new Command(() => TitularLimpar());
             TitularConfirmarCommand = new Command(async () => await TitularConfirmar().ConfigureAwait(true));
         }
 
-        void MostraPancake(PancakeView PANCAKE, bool MOSTRA)
+        protected void MostraPancake(PancakeView PANCAKE, bool MOSTRA)
         {
             // The pages hand their panels over in OnAppearing.
             if (PANCAKE != null)
@@ -95,7 +99,7 @@ namespace aldeVio.ViewModels.PagamentoOnLineViewModel
             MOSTRA_TOTAL = "Total: R$ " + (PRECOS.VALOR_MENSAL * QTE_MESES).ToString("N2");
         }
 
-        void TitularLimpar()
+        protected virtual void TitularLimpar()
         {
             TITULAR_CPF = string.Empty;
             TITULAR_NOME = string.Empty;
@@ -112,7 +116,8 @@ namespace aldeVio.ViewModels.PagamentoOnLineViewModel
             DADOS_TITULAR_OK = false;
         }
 
-        async Task TitularConfirmar()
+        /// <summary>Marks the fields in error; true when every field is right.</summary>
+        protected virtual bool ConfereTitular()
         {
             TITULAR_CPF_HasError = !Valida.valida_CPF_CNPJ(TITULAR_CPF);
             TITULAR_NOME_HasError = string.IsNullOrWhiteSpace(TITULAR_NOME);
@@ -120,17 +125,36 @@ namespace aldeVio.ViewModels.PagamentoOnLineViewModel
             TITULAR_RUA_HasError = string.IsNullOrWhiteSpace(TITULAR_RUA);
             TITULAR_NUMERO_HasError = string.IsNullOrWhiteSpace(TITULAR_NUMERO);
 
-            DADOS_TITULAR_OK = !(TITULAR_CPF_HasError || TITULAR_NOME_HasError || TITULAR_CEP_HasError || TITULAR_RUA_HasError || TITULAR_NUMERO_HasError);
+            return !(TITULAR_CPF_HasError || TITULAR_NOME_HasError || TITULAR_CEP_HasError || TITULAR_RUA_HasError || TITULAR_NUMERO_HasError);
+        }
+
+        protected async Task TitularConfirmar()
+        {
+            DADOS_TITULAR_OK = ConfereTitular();
 
             if (DADOS_TITULAR_OK)
             {
-                MostraPancake(PANCAKE_DADOS_CARTAO, false);
+                MostraPancake(PANCAKE_FORMULARIO, false);
             }
             else
             {
-                await Application.Current.MainPage.DisplayAlert("Dados do Cartão", "Preencher corretamente os campos em vermelho", "OK").ConfigureAwait(true);
+                await Application.Current.MainPage.DisplayAlert(TITULO_FORMULARIO, "Preencher corretamente os campos em vermelho", "OK").ConfigureAwait(true);
             }
         }
+
+        protected virtual TAB_COBRANCA_ORENDA NovaCobranca() => new TAB_COBRANCA_ORENDA
+        {
+            CPF_CNPJ = App.AUTORIZADO.CPF_CNPJ,
+            SERIAL_APARELHO = App.AUTORIZADO.SERIAL_APARELHO,
+            DESCRICAO = "Mensalidade " + App.NOME_APP + " - " + QTE_MESES + " mes(es)",
+            QTE_MESES = QTE_MESES,
+            VALOR = PRECOS.VALOR_MENSAL * QTE_MESES,
+            TITULAR_CPF = TITULAR_CPF,
+            TITULAR_NOME = TITULAR_NOME,
+            TITULAR_CEP = TITULAR_CEP,
+            TITULAR_RUA = TITULAR_RUA,
+            TITULAR_NUMERO = TITULAR_NUMERO
+        };
 
         async Task ConfirmarPagamento()
         {
@@ -145,7 +169,7 @@ namespace aldeVio.ViewModels.PagamentoOnLineViewModel
             // The holder's data come first: the form opens until they are confirmed.
             if (!DADOS_TITULAR_OK)
             {
-                MostraPancake(PANCAKE_DADOS_CARTAO, true);
+                MostraPancake(PANCAKE_FORMULARIO, true);
                 return;
             }
 
@@ -158,19 +182,7 @@ namespace aldeVio.ViewModels.PagamentoOnLineViewModel
                 LoadingMessage = "Enviando pagamento...";
                 await Task.Delay(App.DelayIsBusy).ConfigureAwait(true);
 
-                TAB_COBRANCA_ORENDA COBRANCA = new TAB_COBRANCA_ORENDA
-                {
-                    CPF_CNPJ = App.AUTORIZADO.CPF_CNPJ,
-                    SERIAL_APARELHO = App.AUTORIZADO.SERIAL_APARELHO,
-                    DESCRICAO = "Mensalidade " + App.NOME_APP + " - " + QTE_MESES + " mes(es)",
-                    QTE_MESES = QTE_MESES,
-                    VALOR = PRECOS.VALOR_MENSAL * QTE_MESES,
-                    TITULAR_CPF = TITULAR_CPF,
-                    TITULAR_NOME = TITULAR_NOME,
-                    TITULAR_CEP = TITULAR_CEP,
-                    TITULAR_RUA = TITULAR_RUA,
-                    TITULAR_NUMERO = TITULAR_NUMERO
-                };
+                TAB_COBRANCA_ORENDA COBRANCA = NovaCobranca();
 
                 IOrendaPayRepository ORENDA = new OrendaPayRepository();
                 RetornoCobranca RETORNO = await ORENDA.ORENDA_EnviaPedido(COBRANCA).ConfigureAwait(true);

@@ -3,28 +3,9 @@
 // (modulo 11 with the weights 5..2,9..2 and 6..2,9..2).
 namespace Xamarin.Forms.BehaviorValidationPack
 {
-    public class CNPJValidationBehavior : Behavior<Entry>
+    public class CNPJValidationBehavior : ValidityMarker
     {
-        readonly ValidityMarker marker = new ValidityMarker();
-
-        protected override void OnAttachedTo(Entry entry)
-        {
-            base.OnAttachedTo(entry);
-            entry.TextChanged += OnEntryTextChanged;
-        }
-
-        protected override void OnDetachingFrom(Entry entry)
-        {
-            entry.TextChanged -= OnEntryTextChanged;
-            base.OnDetachingFrom(entry);
-        }
-
-        void OnEntryTextChanged(object sender, TextChangedEventArgs args)
-        {
-            marker.Show((Entry)sender, args.NewTextValue, IsValid);
-        }
-
-        static bool IsValid(string text)
+        protected override bool IsValid(string text)
         {
             string digits = text.Replace(".", "").Replace("/", "").Replace("-", "");
             if (digits.Length != 14)

@@ -4,30 +4,11 @@ using System.Text.RegularExpressions;
 
 namespace Xamarin.Forms.BehaviorValidationPack
 {
-    public class EmailValidationBehavior : Behavior<Entry>
+    public class EmailValidationBehavior : ValidityMarker
     {
-        readonly ValidityMarker marker = new ValidityMarker();
-
-        protected override void OnAttachedTo(Entry entry)
-        {
-            base.OnAttachedTo(entry);
-            entry.TextChanged += OnEntryTextChanged;
-        }
-
-        protected override void OnDetachingFrom(Entry entry)
-        {
-            entry.TextChanged -= OnEntryTextChanged;
-            base.OnDetachingFrom(entry);
-        }
-
-        void OnEntryTextChanged(object sender, TextChangedEventArgs args)
-        {
-            marker.Show((Entry)sender, args.NewTextValue, IsValid);
-        }
-
         static readonly Regex EmailShape = new Regex(@"^[^@\s]+@[^@\s]+\.[^@\s.]+$");
 
-        static bool IsValid(string text)
+        protected override bool IsValid(string text)
         {
             return EmailShape.IsMatch(text);
         }

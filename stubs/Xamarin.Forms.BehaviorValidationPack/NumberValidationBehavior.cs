@@ -3,28 +3,9 @@
 // address's dots), so it sits beside a MaskedBehavior on the same Entry.
 namespace Xamarin.Forms.BehaviorValidationPack
 {
-    public class NumberValidationBehavior : Behavior<Entry>
+    public class NumberValidationBehavior : ValidityMarker
     {
-        readonly ValidityMarker marker = new ValidityMarker();
-
-        protected override void OnAttachedTo(Entry entry)
-        {
-            base.OnAttachedTo(entry);
-            entry.TextChanged += OnEntryTextChanged;
-        }
-
-        protected override void OnDetachingFrom(Entry entry)
-        {
-            entry.TextChanged -= OnEntryTextChanged;
-            base.OnDetachingFrom(entry);
-        }
-
-        void OnEntryTextChanged(object sender, TextChangedEventArgs args)
-        {
-            marker.Show((Entry)sender, args.NewTextValue, IsValid);
-        }
-
-        static bool IsValid(string text)
+        protected override bool IsValid(string text)
         {
             foreach (char c in text)
                 if (!char.IsDigit(c) && !char.IsPunctuation(c))

@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text;
-using System.Text.RegularExpressions;
 using aldeVio.Models;
 using aldeVio.Services;
 using aldeVio.Services.Caixa;
 using aldeVio.Services.Convenios;
-using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xunit;
 
@@ -27,22 +23,7 @@ namespace aldeVio.Tests
             return cnpj;
         }
 
-        protected void Empurrar(Func<Page> pagina, string nome)
-        {
-            int desde = T.Linhas.Count;
-            NaTela(() => T.App.MainPage.Navigation.PushAsync(pagina()));
-            T.Esperar("[página] " + nome, 30, desde);
-            T.EsperarOcioso();
-        }
-
-        /// <summary>What the printer stand-in received, as text (code page 850, control bytes dropped).</summary>
-        protected string Impresso()
-        {
-            var arquivo = Path.Combine(Pasta, "impressoes", "MPT-II.bin");
-            if (!File.Exists(arquivo)) return "";
-            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-            return Regex.Replace(Encoding.GetEncoding(850).GetString(File.ReadAllBytes(arquivo)), @"[\x00-\x09\x0B-\x1F]", "");
-        }
+        protected void Empurrar(Func<Page> pagina, string nome) => base.Abrir(pagina, nome);
 
         /// <summary>The texts of the labels under an element (a page, or a list row).</summary>
         protected List<string> Textos(Element raiz)
@@ -59,9 +40,6 @@ namespace aldeVio.Tests
             });
             return textos;
         }
-
-        protected static JObject[] Da(string tabela, string cnpj) =>
-            Tabela(tabela).Cast<JObject>().Where(l => (string)l["IDENTIFICADOR"] == cnpj).ToArray();
 
         [Fact]
         public void Fundo_de_caixa_grava_movimento_32_com_sequencial_e_ocorrencia_e_imprime()

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Text;
 using System.Threading.Tasks;
 using aldeVio.Host;
 using Microsoft.AspNetCore.Builder;
@@ -9,6 +11,7 @@ using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
+using Xamarin.Forms;
 using Xunit;
 
 // the app keeps its state in statics (App.AUTORIZADO, Application.Current...): one phone at a time
@@ -35,7 +38,7 @@ namespace aldeVio.Tests
             smtp.Start();
             int portaSmtp = ((System.Net.IPEndPoint)smtp.LocalEndpoint).Port;
             smtp.Stop();
-            var app = Nuvem.NuvemServidor.Criar(new[] { "--urls", "http://127.0.0.1:0", "--ALDEVIO_SMTP_PORT=" + portaSmtp });
+            var app = global::Nuvem.NuvemServidor.Criar(new[] { "--urls", "http://127.0.0.1:0", "--ALDEVIO_SMTP_PORT=" + portaSmtp });
             app.StartAsync().GetAwaiter().GetResult();
             var url = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
             Environment.SetEnvironmentVariable("ALDEVIO_NUVEM", url);
@@ -112,6 +115,70 @@ namespace aldeVio.Tests
 
         /// <summary>Runs code on the phone's UI thread (for a test that opens a page as the menu would).</summary>
         protected void NaTela(Action a) => T.Laco.Send(_ => a(), null);
+
+        /// <summary>Runs app code on the UI thread and waits for it.</summary>
+        protected void Rodar(Func<Task> f)
+        {
+            Task t = null;
+            NaTela(() => t = f());
+            Assert.True(t.Wait(TimeSpan.FromSeconds(30)));
+            T.EsperarOcioso();
+        }
+
+        /// <summary>Opens a page as the menu would (pushed, or shown modally) and waits until it shows.</summary>
+        protected void Abrir(Func<Page> pagina, string nome, bool modal = false)
+        {
+            int desde = T.Linhas.Count;
+            NaTela(() => { if (modal) T.App.MainPage.Navigation.PushModalAsync(pagina()); else T.App.MainPage.Navigation.PushAsync(pagina()); });
+            T.Esperar("[página] " + nome, 30, desde);
+            T.EsperarOcioso();
+        }
+
+        /// <summary>Types lines and waits for a printed line with the text, among the lines printed since.</summary>
+        protected string Ver(string texto, params string[] linhas)
+        {
+            int desde = T.Linhas.Count;
+            Digitar(linhas);
+            return T.Esperar(texto, 30, desde);
+        }
+
+        /// <summary>A call to the cloud as another of the owner's phones or the maker's other systems (the back office) make it.</summary>
+        protected static JToken Nuvem(string caminho, JObject corpo)
+        {
+            var resposta = Http.PostAsync(NuvemUrl + "/" + caminho, new StringContent(corpo.ToString(), Encoding.UTF8, "application/json")).Result;
+            return JToken.Parse(resposta.Content.ReadAsStringAsync().Result);
+        }
+
+        /// <summary>The rows of a cloud table that belong to one owner (and, when given, one of its stores).</summary>
+        protected static JObject[] Da(string tabela, string cnpj, int? loja = null) =>
+            Tabela(tabela).Cast<JObject>().Where(l => (string)l["IDENTIFICADOR"] == cnpj && (loja == null || (int)l["NUMERO_LOJA"] == loja)).ToArray();
+
+        /// <summary>A device's licence record in the cloud.</summary>
+        protected static JObject Licenca(string serial) =>
+            (JObject)Tabela("TAB_AUTORIZADO").Single(a => (string)a["SERIAL_APARELHO"] == serial);
+
+        /// <summary>What the Bluetooth printer "MPT-II" has received (from a byte offset, when given), as text.</summary>
+        protected string Impresso(long desde = 0)
+        {
+            var f = ImpressoraBluetooth.Arquivo("MPT-II");
+            return File.Exists(f) ? Decodificar(File.ReadAllBytes(f).Skip((int)desde).ToArray()) : "";
+        }
+
+        /// <summary>The text a printer would print: code page 850, with the ESC and GS command bytes left out.</summary>
+        protected static string Decodificar(byte[] b)
+        {
+            var texto = new List<byte>();
+            for (int i = 0; i < b.Length;)
+            {
+                if (b[i] == 0x1B)
+                    i += b[i + 1] == '@' || b[i + 1] == '4' || b[i + 1] == '5' ? 2 : b[i + 1] == 'p' ? 5 : 3;
+                else if (b[i] == 0x1D)
+                    i += b[i + 1] == '(' ? 5 + b[i + 3] + 256 * b[i + 4] : b[i + 1] == 'k' ? 4 + b[i + 3] : 3;
+                else
+                    texto.Add(b[i++]);
+            }
+            return Encoding.GetEncoding(850).GetString(texto.ToArray());
+        }
 
         public void Dispose()
         {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xunit;
@@ -15,30 +14,6 @@ namespace aldeVio.Tests
     /// </summary>
     public class EmpresaLicencaTests : Cenario
     {
-        /// <summary>Types lines and waits for a printed line with the text, among the lines printed since.</summary>
-        protected string Ver(string texto, params string[] linhas)
-        {
-            int desde = T.Linhas.Count;
-            Digitar(linhas);
-            return T.Esperar(texto, 30, desde);
-        }
-
-        /// <summary>Opens a page as the menu would (pushed, or shown modally) and waits until it shows.</summary>
-        protected void Abrir(Func<Page> pagina, string nome, bool modal = false)
-        {
-            int desde = T.Linhas.Count;
-            NaTela(() => { if (modal) T.App.MainPage.Navigation.PushModalAsync(pagina()); else T.App.MainPage.Navigation.PushAsync(pagina()); });
-            T.Esperar("[página] " + nome, 30, desde);
-            T.EsperarOcioso();
-        }
-
-        /// <summary>A call to the cloud as the maker's other systems make it (the client's phone, the back office).</summary>
-        protected static JToken Nuvem(string caminho, JObject corpo)
-        {
-            var resposta = Http.PostAsync(NuvemUrl + "/" + caminho, new StringContent(corpo.ToString(), System.Text.Encoding.UTF8, "application/json")).Result;
-            return JToken.Parse(resposta.Content.ReadAsStringAsync().Result);
-        }
-
         /// <summary>Types into the DevExpress editor with that label on the page on screen.</summary>
         protected void Preencher(string rotulo, string texto)
         {
@@ -61,8 +36,6 @@ namespace aldeVio.Tests
 
         static IEnumerable<Element> Descendentes(Element e) =>
             new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Descendentes));
-
-        static JObject Licenca(string serial) => (JObject)Tabela("TAB_AUTORIZADO").Single(a => (string)a["SERIAL_APARELHO"] == serial);
 
         [Fact]
         public void Cadastro_da_empresa_preenche_endereco_pelo_CEP_salva_na_nuvem_e_a_licenca_segue_recusada()

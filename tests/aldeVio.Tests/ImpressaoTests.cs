@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -109,21 +108,5 @@ namespace aldeVio.Tests
             var sequencial = await new SequencialRepository().GetAllSequencial().ConfigureAwait(true);
             return await new ImprimeRecibo().Cupom_Abertura(sequencial.SEQUENCIAL_ABERTURA).ConfigureAwait(true);
         }).Result;
-
-        /// <summary>The text a printer would print: code page 850, with the ESC and GS command bytes left out.</summary>
-        static string Decodificar(byte[] b)
-        {
-            var texto = new List<byte>();
-            for (int i = 0; i < b.Length;)
-            {
-                if (b[i] == 0x1B)
-                    i += b[i + 1] == '@' || b[i + 1] == '4' || b[i + 1] == '5' ? 2 : b[i + 1] == 'p' ? 5 : 3;
-                else if (b[i] == 0x1D)
-                    i += b[i + 1] == '(' ? 5 + b[i + 3] + 256 * b[i + 4] : b[i + 1] == 'k' ? 4 + b[i + 3] : 3;
-                else
-                    texto.Add(b[i++]);
-            }
-            return Encoding.GetEncoding(850).GetString(texto.ToArray());
-        }
     }
 }

@@ -1,9 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Text;
-using System.Threading.Tasks;
 using aldeVio.Models;
 using aldeVio.Services.Autorizado;
 using aldeVio.Services.ClienteRPS;
@@ -19,36 +17,6 @@ namespace aldeVio.Tests
     /// <summary>Issue 5: start-up, first-run registration, login page, operator login, main menu.</summary>
     public class InicioTests : Cenario
     {
-        /// <summary>Runs app code on the UI thread and waits for it.</summary>
-        protected void Rodar(Func<Task> f)
-        {
-            Task t = null;
-            NaTela(() => t = f());
-            Assert.True(t.Wait(TimeSpan.FromSeconds(30)));
-            T.EsperarOcioso();
-        }
-
-        /// <summary>Types lines and waits for a printed line with the text, among the lines printed since.</summary>
-        protected string Ver(string texto, params string[] linhas)
-        {
-            int desde = T.Linhas.Count;
-            Digitar(linhas);
-            return T.Esperar(texto, 30, desde);
-        }
-
-        /// <summary>A call to the cloud as another of the owner's phones or the maker's back office makes it.</summary>
-        protected static JToken Nuvem(string caminho, JObject corpo)
-        {
-            var resposta = Http.PostAsync(NuvemUrl + "/" + caminho, new StringContent(corpo.ToString(), Encoding.UTF8, "application/json")).Result;
-            return JToken.Parse(resposta.Content.ReadAsStringAsync().Result);
-        }
-
-        protected static JToken[] Da(string tabela, string cnpj, int loja) =>
-            Tabela(tabela).Where(r => (string)r["IDENTIFICADOR"] == cnpj && (int)r["NUMERO_LOJA"] == loja).ToArray();
-
-        protected static JObject Licenca(string serial) =>
-            (JObject)Tabela("TAB_AUTORIZADO").Single(a => (string)a["SERIAL_APARELHO"] == serial);
-
         protected static string Serial => Environment.GetEnvironmentVariable("ALDEVIO_DEVICE_ID");
 
         [Fact]

@@ -1,8 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Text;
-using System.Threading.Tasks;
 using aldeVio.Models;
 using aldeVio.Services.Parametros;
 using aldeVio.Services.Senhas;
@@ -12,7 +9,6 @@ using aldeVio.ViewModels.Entrada;
 using aldeVio.ViewModels.Saida;
 using aldeVio.Views.ConsultaPatio;
 using aldeVio.Views.Entrada;
-using Xamarin.Forms;
 using Xunit;
 
 namespace aldeVio.Tests
@@ -56,24 +52,6 @@ namespace aldeVio.Tests
         protected static TAB_SERVICOS Servico(int codigo, string descricao, decimal valor) =>
             new TAB_SERVICOS { CODIGO_SERVICO = codigo, DESCRICAO = descricao, VALOR_SERVICO = valor, PRECO_FIXO = valor > 0 ? 1 : 0 };
 
-        /// <summary>Runs app code on the UI thread and waits for it.</summary>
-        protected void Rodar(Func<Task> f)
-        {
-            Task t = null;
-            NaTela(() => t = f());
-            Assert.True(t.Wait(TimeSpan.FromSeconds(30)));
-            T.EsperarOcioso();
-        }
-
-        /// <summary>Opens a page as the main menu would and waits for it.</summary>
-        protected void Abrir(Func<Page> pagina, string nome)
-        {
-            int desde = T.Linhas.Count;
-            NaTela(() => T.App.MainPage.Navigation.PushAsync(pagina()));
-            T.Esperar("[página] " + nome, 20, desde);
-            T.EsperarOcioso();
-        }
-
         /// <summary>Runs a command of the page on screen with a row of its list (what a swipe or context action does).</summary>
         protected void NaLinha<V>(Func<V, System.Windows.Input.ICommand> comando, Func<V, object> linha) where V : class =>
             NaTela(() => { var vm = (V)T.PaginaAtual.BindingContext; comando(vm).Execute(linha(vm)); });
@@ -82,13 +60,6 @@ namespace aldeVio.Tests
 
         /// <summary>Lines printed since a point (with "espera" so the test waits for the app).</summary>
         protected string[] Desde(int desde) => T.Linhas.Skip(desde).ToArray();
-
-        /// <summary>What the Bluetooth printer has received, as text.</summary>
-        protected string Impresso()
-        {
-            var f = Host.ImpressoraBluetooth.Arquivo("MPT-II");
-            return File.Exists(f) ? Encoding.Latin1.GetString(File.ReadAllBytes(f)) : "";
-        }
 
         /// <summary>An account opened on the entry page with one LAVAGEM, left open ("Receber Depois").</summary>
         protected void Conta(string cpf, string nome)

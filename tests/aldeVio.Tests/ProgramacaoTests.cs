@@ -11,17 +11,8 @@ namespace aldeVio.Tests
     /// </summary>
     public class ProgramacaoTests : Cenario
     {
-        /// <summary>Opens a page as the menu would (pushed on the main navigation) and waits until it shows.</summary>
-        protected void Abrir(Func<Page> pagina, string nome)
-        {
-            int desde = T.Linhas.Count;
-            NaTela(() => T.App.MainPage.Navigation.PushAsync(pagina()));
-            T.Esperar("[página] " + nome, 30, desde);
-            T.EsperarOcioso();
-        }
-
         /// <summary>Types lines and waits for a printed line with the text, among the lines printed since; gives its index.</summary>
-        protected int Ver(string texto, params string[] linhas)
+        protected new int Ver(string texto, params string[] linhas)
         {
             int desde = T.Linhas.Count;
             Digitar(linhas);

@@ -1,11 +1,7 @@
 using System;
 using System.Collections;
-using System.IO;
 using System.Linq;
-using System.Text;
-using System.Text.RegularExpressions;
 using aldeVio.Models;
-using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xunit;
@@ -24,10 +20,7 @@ namespace aldeVio.Tests
             var cnpj = Registrar();
             Xamarin.Essentials.Preferences.Set("NOME_IMPRESSORA_BLUETOOTH", "MPT-II");
             Entrar();
-            int desde = T.Linhas.Count;
-            NaTela(() => T.App.MainPage.Navigation.PushAsync(new Page_Relatorio()));
-            T.Esperar("[página] Page_Relatorio", 30, desde);
-            T.EsperarOcioso();
+            Abrir(() => new Page_Relatorio(), "Page_Relatorio");
             return cnpj;
         }
 
@@ -46,18 +39,6 @@ namespace aldeVio.Tests
             NaTela(() => linhas = ((T.PaginaAtual.FindByName("NoteListView") as ListView)?.ItemsSource as IEnumerable)?.Cast<TAB_RELATORIO>().ToArray());
             return linhas ?? new TAB_RELATORIO[0];
         }
-
-        /// <summary>What the printer stand-in received, as text (code page 850, control bytes dropped).</summary>
-        protected string Impresso()
-        {
-            var arquivo = Path.Combine(Pasta, "impressoes", "MPT-II.bin");
-            if (!File.Exists(arquivo)) return "";
-            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-            return Regex.Replace(Encoding.GetEncoding(850).GetString(File.ReadAllBytes(arquivo)), @"[\x00-\x09\x0B-\x1F]", "");
-        }
-
-        protected static JObject[] Da(string tabela, string cnpj) =>
-            Tabela(tabela).Cast<JObject>().Where(l => (string)l["IDENTIFICADOR"] == cnpj).ToArray();
 
         /// <summary>The day's movements, recorded through the repositories the business pages use.</summary>
         protected void Movimentar(DateTime quando)
@@ -81,10 +62,7 @@ namespace aldeVio.Tests
         {
             T.EsperarOcioso();
             if (T.PaginaAtual is Page_Relatorio) return;
-            int desde = T.Linhas.Count;
-            NaTela(() => T.App.MainPage.Navigation.PushAsync(new Page_Relatorio()));
-            T.Esperar("[página] Page_Relatorio", 30, desde);
-            T.EsperarOcioso();
+            Abrir(() => new Page_Relatorio(), "Page_Relatorio");
         }
 
         [Fact]

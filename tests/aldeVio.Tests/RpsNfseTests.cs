@@ -1,10 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
-using System.Threading.Tasks;
 using aldeVio.Models;
 using aldeVio.Services.ClienteRPS;
 using aldeVio.Services.Parametros;
@@ -32,7 +28,7 @@ namespace aldeVio.Tests
             Responder("[alerta] NFSe/RPS: Imprime a Segunda Via Obrigatória ?", "s");
             T.Esperar("[página] MainPage", 20, _visto);
 
-            var impresso = Impresso();
+            var impresso = Impresso(_impressoAntes);
             Assert.Equal(2, Vezes(impresso, "NFSe/R.P.S."));
             foreach (var linha in new[] { "Serie: E", "Sequencial RPS: 1", "CPF: 529.982.247-25", "PLACA: ABC1234", "Valor: 19,00" })
                 Assert.Equal(2, Vezes(impresso, linha));
@@ -64,7 +60,7 @@ namespace aldeVio.Tests
             T.Esperar("[página] MainPage", 20, _visto);
             Assert.DoesNotContain(T.Linhas.Skip(_inicio), l => l.Contains("Digite a PLACA"));
 
-            var impresso = Impresso();
+            var impresso = Impresso(_impressoAntes);
             Assert.Equal(1, Vezes(impresso, "NFSe/R.P.S."));
             Assert.Equal(1, Vezes(impresso, "CNPJ: nao informado"));
             Assert.Equal(1, Vezes(impresso, "Sequencial RPS: 99999"));
@@ -103,7 +99,7 @@ namespace aldeVio.Tests
                 ((int)rps["NUMERO"], (string)rps["LINK_PDF"], (string)rps["LINK_XML"], (string)rps["AUTORIZACAO"]));
             Assert.Equal(cnpj, (string)nota["prestador"]);
 
-            var impresso = Impresso();
+            var impresso = Impresso(_impressoAntes);
             foreach (var linha in new[] { "Resumo da NFSe", "Id: " + id, "Tomador: 529.982.247-25", "Valor do Servico: 19,00", "Numero: " + (int)nota["numeroNfse"], "Mensagem:Nota autorizada" })
                 Assert.Equal(1, Vezes(impresso, linha));
 
@@ -121,7 +117,7 @@ namespace aldeVio.Tests
             Responder("[alerta] Emite NFSe/RPS", "s");
             Responder("[pergunta] Digite o CPF / CNPJ para NFSe", "52998224725");
             T.Esperar("[página] MainPage", 20, _visto);
-            Assert.Equal(1, Vezes(Impresso(), "CPF/CNPJ do prestador ausente ou inválido"));
+            Assert.Equal(1, Vezes(Impresso(_impressoAntes), "CPF/CNPJ do prestador ausente ou inválido"));
             Assert.Empty(Da("TAB_RPS", cnpj));
 
             // with the company record the note is issued; the printer is gone, so the summary fails twice
@@ -200,41 +196,11 @@ namespace aldeVio.Tests
         /// <summary>Waits for a one-button alert (the phone dismisses it as it shows it).</summary>
         protected void Visto(string alerta) => _visto = T.EsperarIndice(alerta, 20, _visto) + 1;
 
-        /// <summary>Runs app code on the UI thread and waits for it.</summary>
-        protected void Rodar(Func<Task> f)
-        {
-            Task t = null;
-            NaTela(() => t = f());
-            Assert.True(t.Wait(TimeSpan.FromSeconds(30)));
-            T.EsperarOcioso();
-        }
-
-        protected static List<JObject> Da(string tabela, string cnpj) =>
-            Tabela(tabela).Cast<JObject>().Where(l => (string)l["IDENTIFICADOR"] == cnpj).ToList();
-
         /// <summary>The cloud's answer to the RPS report of the day (code 5, open movement), as the report page asks it.</summary>
         protected static JArray ListaRps(string cnpj)
         {
             var pedido = new JObject { ["IDENTIFICADOR"] = cnpj, ["NUMERO_LOJA"] = 1, ["COD_PROG"] = 5, ["DIA_PER"] = 0, ["EXECUTAR_FECHAMENTO"] = 0 };
-            var r = Http.PostAsync(NuvemUrl + "/ListaRPS", new StringContent(pedido.ToString(), Encoding.UTF8, "application/json")).Result;
-            return JArray.Parse(r.Content.ReadAsStringAsync().Result);
-        }
-
-        /// <summary>What the Bluetooth printer printed since the payment was finalised, as text (code page 850, commands left out).</summary>
-        protected string Impresso()
-        {
-            var b = File.ReadAllBytes(Host.ImpressoraBluetooth.Arquivo("MPT-II")).Skip((int)_impressoAntes).ToArray();
-            var texto = new List<byte>();
-            for (int i = 0; i < b.Length;)
-            {
-                if (b[i] == 0x1B)
-                    i += b[i + 1] == '@' || b[i + 1] == '4' || b[i + 1] == '5' ? 2 : b[i + 1] == 'p' ? 5 : 3;
-                else if (b[i] == 0x1D)
-                    i += b[i + 1] == '(' ? 5 + b[i + 3] + 256 * b[i + 4] : b[i + 1] == 'k' ? 4 + b[i + 3] : 3;
-                else
-                    texto.Add(b[i++]);
-            }
-            return Encoding.GetEncoding(850).GetString(texto.ToArray());
+            return (JArray)Nuvem("ListaRPS", pedido);
         }
 
         static int Vezes(string texto, string linha) =>

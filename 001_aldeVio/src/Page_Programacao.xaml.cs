@@ -390,7 +390,7 @@ namespace aldeVio
         /// The event can arrive off the UI thread, so the banner visibility is changed on the main
         /// thread.
         /// </summary>
-        private void ConnecitvityChanged(object sender, Plugin.Connectivity.Abstractions.ConnectivityChangedEventArgs e)
+        private void ConnecitvityChanged(object sender, ConnectivityChangedEventArgs e)
         {
             Device.BeginInvokeOnMainThread(() => { OfflineStack.IsVisible = !e.IsConnected; });
         }

@@ -196,7 +196,7 @@ namespace aldeVio
         }
 
         // Extended
-        void ConnecitvityChanged(object sender, Plugin.Connectivity.Abstractions.ConnectivityChangedEventArgs e)
+        void ConnecitvityChanged(object sender, ConnectivityChangedEventArgs e)
         {
             // The connectivity event may arrive off the UI thread, so the view change is
             // marshalled to the main thread.

@@ -1,5 +1,6 @@
 namespace aldeVio.Views
 {
+    using aldeVio.Resources;
     using aldeVio.ViewModels;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;

@@ -5,6 +5,8 @@ using System.Runtime.CompilerServices;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Plugin.Connectivity;
+using Plugin.Media;
+using Plugin.Media.Abstractions;
 using aldeVio.Models;
 using aldeVio.ModelsRelatorios;
 using aldeVio.Services.Relatorios;

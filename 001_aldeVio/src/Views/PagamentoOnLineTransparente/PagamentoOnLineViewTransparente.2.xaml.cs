@@ -1,3 +1,4 @@
+using aldeVio.ViewModels.PagamentoOnLine;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

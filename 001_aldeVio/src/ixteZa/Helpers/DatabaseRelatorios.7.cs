@@ -1,4 +1,5 @@
 using aldeVio.Models;
+using Microsoft.WindowsAzure.MobileServices;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

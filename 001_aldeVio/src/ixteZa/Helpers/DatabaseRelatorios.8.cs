@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using aldeVio.Models;
 using Xamarin.Forms;
+using Plugin.Media.Abstractions;
 using Plugin.DeviceInfo;
 using Acr.UserDialogs;
 using Newtonsoft.Json;

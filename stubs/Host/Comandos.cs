@@ -23,6 +23,8 @@ namespace aldeVio.Host
         ///   clica Nome             clicks a named button (or a button or toolbar item by its text)
         ///   executa Comando [arg]  runs a bound command
         ///   toca Lista N           taps row N (from 0) of a named list
+        ///   menu Lista N Texto     runs the context action (long press) with that text on row N of a named list
+        ///   linha Lista N          presses the button inside row N of a named list
         ///   volta                  the phone's back button
         ///   offline | online       the phone's connection
         ///   espera texto           waits (up to a minute) until a line with that text has been printed
@@ -65,8 +67,23 @@ namespace aldeVio.Host
                 case "toca":
                     {
                         var partes = resto.Split(' ');
-                        var lista = Nomeado(pagina, partes[0]) as ListView ?? throw new ArgumentException("lista não encontrada: " + partes[0]);
-                        lista.NotifyRowTapped(int.Parse(partes[1]), null);
+                        Lista(pagina, partes[0]).NotifyRowTapped(int.Parse(partes[1]), null);
+                        return;
+                    }
+                case "menu":
+                    {
+                        var partes = resto.Split(new[] { ' ' }, 3);
+                        var acao = Lista(pagina, partes[0]).TemplatedItems[int.Parse(partes[1])].ContextActions.FirstOrDefault(m => m.Text == partes[2])
+                            ?? throw new ArgumentException("ação não encontrada: " + partes[2]);
+                        ((IMenuItemController)acao).Activate();
+                        return;
+                    }
+                case "linha":
+                    {
+                        var partes = resto.Split(' ');
+                        var botao = Arvore(Lista(pagina, partes[0]).TemplatedItems[int.Parse(partes[1])]).OfType<Button>().FirstOrDefault()
+                            ?? throw new ArgumentException("botão não encontrado na linha " + partes[1]);
+                        botao.SendClicked();
                         return;
                     }
                 case "volta":
@@ -104,6 +121,9 @@ namespace aldeVio.Host
             }
             return null;
         }
+
+        static ListView Lista(Page pagina, string nome) =>
+            Nomeado(pagina, nome) as ListView ?? throw new ArgumentException("lista não encontrada: " + nome);
 
         static IEnumerable<Element> Arvore(Element raiz)
         {

@@ -79,6 +79,8 @@ namespace Nuvem
             {
                 var grupo = g.ToList();
                 var r = Resumo(grupo, ValoresCaixa, "QTE_TIPO_OPERACAO");
+                // DINHEIRO is what the clients handed over; the change given back left the drawer.
+                r["DINHEIRO"] = grupo.Sum(l => Json.D(l, "DINHEIRO") - Json.D(l, "TROCO"));
                 // The card's name stays when the group's card payments all used one card.
                 var cartoes = grupo.Where(l => Json.D(l, "CARTAO") != 0).Select(l => Json.S(l, "NOME_CARTAO")).Where(n => n != "").Distinct().ToList();
                 r["NOME_CARTAO"] = cartoes.Count == 1 ? cartoes[0] : "";

@@ -25,16 +25,7 @@ namespace aldeVio.Tests
             Assert.True(Http.PostAsync(NuvemUrl + "/" + endpoint, new StringContent(JsonConvert.SerializeObject(registro), Encoding.UTF8, "application/json")).Result.IsSuccessStatusCode);
 
         /// <summary>Long-presses row <paramref name="linha"/> of a named list and picks one of its context actions.</summary>
-        protected void Menu(string lista, int linha, string acao)
-        {
-            NaTela(() =>
-            {
-                var lv = (ListView)Host.Telefone.Nomeado(T.PaginaAtual, lista);
-                var item = lv.TemplatedItems[linha].ContextActions.First(m => m.Text == acao);
-                ((IMenuItemController)item).Activate();
-            });
-            T.EsperarOcioso();
-        }
+        protected void Menu(string lista, int linha, string acao) => Digitar($"menu {lista} {linha} {acao}");
 
         /// <summary>
         /// Runs the Host as a process of its own (the app may end it), with a new device and this test's data

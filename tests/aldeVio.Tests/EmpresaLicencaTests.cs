@@ -69,6 +69,15 @@ namespace aldeVio.Tests
             Assert.False((bool)Licenca(Environment.GetEnvironmentVariable("ALDEVIO_DEVICE_ID"))["ATIVO"]);
             Digitar("volta");
             Ver("#lista_programas: ListView [2]", "executa ProgramacaoCommand", "mostra");
+
+            // the licence details look up the unlock that saving wrote (the maker's default reseller, whose record
+            // the back office keeps) without an alert
+            Nuvem("IncluirRevenda", new JObject { ["CPF_CNPJ"] = "00000000000000", ["NOME"] = "REVENDA PADRAO" });
+            desde = T.Linhas.Count;
+            Abrir(() => new Views.Autorizado.DetalheAutorizadoView(), "DetalheAutorizadoView");
+            Mostra("DESBLOQUEADO_PELO_CNPJ = 00.000.000/0000-00");
+            Mostra("DESBLOQUEADO_PELO_NOME = REVENDA PADRAO");
+            Assert.DoesNotContain(T.Linhas.Skip(desde), l => l.StartsWith("[alerta]"));
         }
 
         [Fact]
@@ -102,7 +111,9 @@ namespace aldeVio.Tests
             Assert.Contains("CNPJ:" + cnpj, (string)mail["body"]);
 
             Ver("[alerta] Cadastro deste Celular: Apaga Cadastro deste Celular ?", "clica ApagarButton");
+            int desde = T.Linhas.Count;
             Ver("[página] MainPage", "OK");
+            Assert.DoesNotContain(T.Linhas.Skip(desde), l => l.StartsWith("[alerta] Erro"));
             Assert.DoesNotContain(Tabela("TAB_AUTORIZADO"), a => (string)a["SERIAL_APARELHO"] == serial);
         }
 

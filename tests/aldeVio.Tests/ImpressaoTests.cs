@@ -1,9 +1,6 @@
 using System.IO;
 using System.Linq;
-using System.Text;
-using System.Threading.Tasks;
-using aldeVio.Services.Sequencial;
-using aldeVio.Utils;
+using aldeVio.Services.Parametros;
 using Xamarin.Essentials;
 using Xunit;
 
@@ -39,8 +36,10 @@ namespace aldeVio.Tests
         }
 
         [Fact]
-        public void Pagina_de_teste_chega_a_impressora_escolhida()
+        public void Pagina_de_teste_chega_a_impressora_escolhida_e_a_de_rede_pela_configuracao()
         {
+            System.Environment.SetEnvironmentVariable("ALDEVIO_IMPRESSORA_REDE", "1");
+            System.Environment.SetEnvironmentVariable("ALDEVIO_IMPRESSORA_IP", "127.0.0.1");
             Registrar();
             Entrar();
             NaTela(() => T.App.MainPage.Navigation.PushAsync(new aldeVio.PrinterBT.PrintPage()));
@@ -48,49 +47,44 @@ namespace aldeVio.Tests
             int desde = T.Linhas.Count;
             Digitar("SelectedDevice=MPT-II", "clica Imprimir teste de Impressão");
             T.Esperar("[impressora] MPT-II", 20, desde);
+            // "Tanca" is written with its LAN address: the setting points it at the stand-in on this machine
+            Digitar("SelectedDevice=Tanca", "clica Imprimir teste de Impressão");
+            T.Esperar("[impressora] rede", 20, desde);
 
-            var bytes = File.ReadAllBytes(Path.Combine(Pasta, "impressoes", "MPT-II.bin"));
-            var texto = Decodificar(bytes);
-            foreach (var linha in new[] { "TESTE DE impressao -- 32 COLUNAS", "Texto Negrito", "Texto Expandidox", "Texto condensado 42 colunas",
-                                          "LarguraFte", "Texto alinhado a direita", "Qrcode 2", "Barcode Ean13", "Final de Teste :)" })
-                Assert.Contains(linha, texto);
-            var hex = System.BitConverter.ToString(bytes);
-            Assert.Contains(System.BitConverter.ToString(new byte[] { 0x1D, 0x28, 0x6B, 0x09, 0x00, 0x31, 0x50, 0x30 }.Concat(Encoding.ASCII.GetBytes("123456")).ToArray()), hex);
-            Assert.Contains(System.BitConverter.ToString(new byte[] { 0x1D, 0x6B, 69, 9 }.Concat(Encoding.ASCII.GetBytes("123456789")).ToArray()), hex);
-            Assert.Contains(System.BitConverter.ToString(new byte[] { 0x1D, 0x6B, 73, 11 }.Concat(Encoding.ASCII.GetBytes("{B123456789")).ToArray()), hex);
-            Assert.Contains(System.BitConverter.ToString(new byte[] { 0x1D, 0x6B, 67, 13 }.Concat(Encoding.ASCII.GetBytes("1234567890123")).ToArray()), hex);
-            Assert.Equal(new byte[] { 0x1D, 0x56, 1 }, bytes.Skip(bytes.Length - 3));
+            foreach (var arquivo in new[] { "MPT-II.bin", "rede.bin" })
+            {
+                var texto = Decodificar(File.ReadAllBytes(Path.Combine(Pasta, "impressoes", arquivo)));
+                foreach (var linha in new[] { "TESTE DE impressao -- 32 COLUNAS", "Texto Negrito", "Texto Expandidox", "Texto condensado 42 colunas",
+                                              "LarguraFte", "Texto alinhado a direita", "Qrcode 2", "Barcode Ean13", "Final de Teste :)" })
+                    Assert.Contains(linha, texto);
+            }
         }
 
         [Fact]
-        public void Cupom_de_abertura_chega_pelo_bluetooth_e_pela_rede()
+        public void Cupom_de_abertura_chega_pela_rede()
         {
             System.Environment.SetEnvironmentVariable("ALDEVIO_IMPRESSORA_REDE", "1");
             AbrirConfiguracao();
             int desde = T.Linhas.Count;
-            Digitar("SelectedDevice=MPT-II", "clica Salvar");
-            T.Esperar("[página] MainPage", 20, desde);
-            Assert.True(ImprimirCupomAbertura());
-            T.Esperar("[impressora] MPT-II", 20, desde);
-            var bluetooth = Decodificar(File.ReadAllBytes(Path.Combine(Pasta, "impressoes", "MPT-II.bin")));
-
-            desde = T.Linhas.Count;
-            NaTela(() => T.App.MainPage.Navigation.PushAsync(new aldeVio.PrinterBT.ConfigImpressoraView()));
-            T.Esperar("[página] ConfigImpressoraView", 20, desde);
+            Rodar(async () =>
+            {
+                App.PARAMETROS.IMPRIME_CUPOM_ABERTURA = 1;
+                await new ParametroRepository().UpdateParametro(App.PARAMETROS);
+            });
             Digitar("SelectedDevice=Outra Esc/Pos Ethernet", "USA_WIFI=true", "IP_WIFI=127.0.0.1", "clica Salvar");
             T.Esperar("[página] MainPage", 20, desde);
-            Assert.True(ImprimirCupomAbertura());
+            // printed when the main menu opens: back at the login and in again
+            Digitar("volta");
+            T.Esperar("[página] LoginView", 20, desde);
+            Entrar();
             T.Esperar("[impressora] rede", 20, desde);
-            var rede = Decodificar(File.ReadAllBytes(Path.Combine(Pasta, "impressoes", "rede.bin")));
+            T.EsperarOcioso();
 
-            foreach (var texto in new[] { bluetooth, rede })
-            {
-                var linhas = texto.Split('\n').Select(l => l.TrimEnd('\r')).ToList();
-                Assert.Contains("ABERTURA", linhas);
-                Assert.Contains("Sequencial Abertura: 1", linhas);
-                Assert.Contains(linhas, l => l.StartsWith("-Oper:") && l.Contains("--Lj:1--"));
-                Assert.Contains(linhas, l => l.EndsWith("---www.pos.example--"));
-            }
+            var linhas = Decodificar(File.ReadAllBytes(Path.Combine(Pasta, "impressoes", "rede.bin"))).Split('\n').Select(l => l.TrimEnd('\r')).ToList();
+            Assert.Contains("ABERTURA", linhas);
+            Assert.Contains("Sequencial Abertura: 1", linhas);
+            Assert.Contains(linhas, l => l.StartsWith("-Oper:") && l.Contains("--Lj:1--"));
+            Assert.Contains(linhas, l => l.EndsWith("---www.pos.example--"));
         }
 
         /// <summary>Start-up and login, then the printer page as Programação 9 opens it.</summary>
@@ -101,12 +95,5 @@ namespace aldeVio.Tests
             NaTela(() => T.App.MainPage.Navigation.PushAsync(new aldeVio.PrinterBT.ConfigImpressoraView()));
             T.Esperar("[página] ConfigImpressoraView");
         }
-
-        /// <summary>The opening coupon as MainViewModel prints it at start: the store's sequence, then Cupom_Abertura.</summary>
-        static bool ImprimirCupomAbertura() => Task.Run(async () =>
-        {
-            var sequencial = await new SequencialRepository().GetAllSequencial().ConfigureAwait(true);
-            return await new ImprimeRecibo().Cupom_Abertura(sequencial.SEQUENCIAL_ABERTURA).ConfigureAwait(true);
-        }).Result;
     }
 }

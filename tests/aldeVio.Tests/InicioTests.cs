@@ -148,14 +148,21 @@ namespace aldeVio.Tests
             var impresso = Encoding.Latin1.GetString(File.ReadAllBytes(Host.ImpressoraBluetooth.Arquivo("MPT-II")));
             Assert.Contains("ABERTURA", impresso);
             Assert.Contains("Oper:7--MARIA-SI", impresso);
-            Assert.Equal(2, (int)Da("TAB_SEQUENCIAL", cnpj, 1)[0]["SEQUENCIAL_ABERTURA"]);
+            Assert.Contains("--Rel: 1", impresso);
+            Assert.Equal((2, 2), ((int)Da("TAB_SEQUENCIAL", cnpj, 1)[0]["SEQUENCIAL_ABERTURA"], (int)Da("TAB_SEQUENCIAL", cnpj, 1)[0]["SEQUENCIAL_RELATORIOS"]));
 
-            // back at the login and in again: the message was shown once
+            // back at the login and in again: the message was shown once; the next coupon takes the next numbers
             desde = T.Linhas.Count;
             Digitar("volta");
             T.Esperar("[página] LoginView", 20, desde);
             Entrar("4321");
             Assert.DoesNotContain(T.Linhas.Skip(desde), l => l.Contains("SUA LICENÇA VENCE LOGO"));
+            T.Esperar("[impressora] MPT-II", 20, desde);
+            T.EsperarOcioso();
+            impresso = Encoding.Latin1.GetString(File.ReadAllBytes(Host.ImpressoraBluetooth.Arquivo("MPT-II")));
+            Assert.Contains("--Rel: 2", impresso);
+            Assert.Contains("Sequencial Abertura: 2", impresso);
+            Assert.Equal((3, 3), ((int)Da("TAB_SEQUENCIAL", cnpj, 1)[0]["SEQUENCIAL_ABERTURA"], (int)Da("TAB_SEQUENCIAL", cnpj, 1)[0]["SEQUENCIAL_RELATORIOS"]));
         }
 
         [Fact]

@@ -135,14 +135,12 @@ namespace aldeVio.Tests
             Assert.Equal(2, Registros("TAB_ENTRADA_SERVICOS").Count);
 
             d = T.Linhas.Count;
-            NaLinha<DetalheSaidaViewModel>(v => v.ApagarServicoCommand, v => v.EntradaServicosList[1]);
-            Digitar("OK", "123");
+            Digitar("linha EntradaServicosListView 1", "OK", "123");
             T.Esperar("[alerta] Erro !: Senha INVÁLIDA", 10, d);
             Assert.Equal(2, Registros("TAB_ENTRADA_SERVICOS").Count);
 
             d = T.Linhas.Count;
-            NaLinha<DetalheSaidaViewModel>(v => v.ApagarServicoCommand, v => v.EntradaServicosList[1]);
-            Digitar("OK", "999");
+            Digitar("linha EntradaServicosListView 1", "OK", "999");
             Assert.DoesNotContain(Desde(d), l => l.StartsWith("[alerta] Erro"));
             Assert.Equal(20m, Tela<DetalheSaidaViewModel>().TOTAL_SERVICO);
             Assert.Single(Registros("TAB_ENTRADA_SERVICOS"));
@@ -151,8 +149,7 @@ namespace aldeVio.Tests
             Assert.Equal(20m, (decimal)ocorrencia["VALOR_ESTORNO"]);
 
             d = T.Linhas.Count;
-            NaLinha<DetalheSaidaViewModel>(v => v.ApagarServicoCommand, v => v.EntradaServicosList[0]);
-            Digitar("OK", "999");
+            Digitar("linha EntradaServicosListView 0", "OK", "999");
             T.Esperar("[toast] Conta ZERADA", 10, d);
             T.Esperar("[página] MainPage", 20, d);
             Assert.Empty(Registros("TAB_ENTRADA"));
@@ -211,12 +208,24 @@ namespace aldeVio.Tests
             Preparar(p => p.PERMITE_DAR_CORTESIA = 1, s => { s.SENHA_TECLA_CORTESIA = 2; s.SENHA_MESTRE = "999"; },
                 new TAB_CARTOES { COD_CARTAO = 7, NOME_CARTAO = "VISA" }, new TAB_CONVENIO { CPF_CNPJ = "11222333000181", NOME = "ACME" });
 
-            // value mode: a value must be typed, then straight to payment; a card needs its card chosen
+            // value mode: a value must be typed, then straight to payment; left for later, the checkout from the
+            // yard charges that value; a card needs its card chosen
             Abrir(() => new DetalheEntradaView(), "DetalheEntradaView");
             int d = T.Linhas.Count;
             Digitar("NOME=Ana", "clica Gravar");
             T.Esperar("[toast] Valor dos Serviços deve ser Informado", 10, d);
             Digitar("VALOR_INFORMADO=30", "clica Gravar");
+            T.Esperar("[página] RecebimentoView", 20, d);
+            T.EsperarOcioso();
+            Digitar("executa BACKTOHOME");
+            T.Esperar("[página] MainPage", 20, d);
+            Abrir(() => new ConsultaPatioView(), "ConsultaPatioView");
+            d = T.Linhas.Count;
+            Digitar("toca PatioListView 0");
+            T.Esperar("[página] DetalheSaidaView", 20, d);
+            T.EsperarOcioso();
+            Assert.Equal(30m, Tela<DetalheSaidaViewModel>().TOTAL_SERVICO);
+            Digitar("clica Receber");
             T.Esperar("[página] RecebimentoView", 20, d);
             T.EsperarOcioso();
             Digitar("clica CRT", "clica Finalizar");
@@ -285,7 +294,7 @@ namespace aldeVio.Tests
             Abrir(() => new ConsultaPatioView(), "ConsultaPatioView");
             long antes = Impresso().Length;
             int d = T.Linhas.Count;
-            NaLinha<ConsultaPatioViewModel>(v => v.PerdeuCupomCommand, v => v.PatioList[0]);
+            Digitar("menu PatioListView 0 Perdeu Cupom");
             T.Esperar("[alerta] Perda de Cupom: Imprime novamente cupom de: ANA", 10, d);
             Digitar("Sim");
             T.Esperar("[impressora] MPT-II", 20, d);
@@ -302,15 +311,13 @@ namespace aldeVio.Tests
             Conta("11144477735", "Bruno");
             Abrir(() => new ConsultaPatioView(), "ConsultaPatioView");
             int d = T.Linhas.Count;
-            NaLinha<ConsultaPatioViewModel>(v => v.DeleteCarroCommand, v => v.PatioList[0]);
-            Digitar("Sim", "000");
+            Digitar("menu PatioListView 0 Excluir", "Sim", "000");
             T.Esperar("[alerta] Erro !: Senha INVÁLIDA", 10, d);
             Assert.Equal(2, Registros("TAB_ENTRADA").Count);
 
             long antes = Impresso().Length;
             d = T.Linhas.Count;
-            NaLinha<ConsultaPatioViewModel>(v => v.DeleteCarroCommand, v => v.PatioList[0]);
-            Digitar("Sim", "123");
+            Digitar("menu PatioListView 0 Excluir", "Sim", "123");
             T.Esperar("[alerta] Recibo: Deseja imprimir o Recibo", 10, d);
             Digitar("Sim");
             T.EsperarOcioso();

@@ -124,7 +124,7 @@ namespace aldeVio.Tests
             Abrir(() => new Views.Convenios.ListaConvenioView(), "ListaConvenioView");
 
             Ver("[página] AddConvenioView", "executa AddCommand");
-            Ver("[alerta] Aviso !!: CPF / CNPJ é inválido.", "CPF_CNPJ=11111111111");
+            Ver("[alerta] Aviso !!: CPF / CNPJ é inválido.", "CPF_CNPJ=11111111112");
             int desde = T.Linhas.Count;
             Digitar("CPF_CNPJ=11444777000161", "TELEFONE=119876", "clica SubmitButton");
             T.Esperar("[alerta] Incluir Convênio: Nome não pode ser vazio.", 30, desde);
@@ -133,6 +133,12 @@ namespace aldeVio.Tests
             Ver("[página] ListaConvenioView", "OK");
             var c = Tabela("TAB_CONVENIO").Single(r => (string)r["IDENTIFICADOR"] == cnpj);
             Assert.Equal(("EMPRESA ACAO", "11444777000161", "(11)98765-4321"), ((string)c["NOME"], (string)c["CPF_CNPJ"], (string)c["TELEFONE"]));
+            // the same name again, typed with its accents: already registered
+            Ver("[página] AddConvenioView", "executa AddCommand");
+            desde = T.Linhas.Count;
+            Digitar("CPF_CNPJ=11222333000181", "NOME=Empresa Ação", "TELEFONE=11987654321", "clica SubmitButton");
+            T.Esperar("[alerta] Atenção !: Este Convênio já está cadastrado", 30, desde);
+            T.Esperar("[página] ListaConvenioView", 30, desde);
 
             Ver("[página] DetalheConvenioView", "toca ConvenioListView 0");
             Ver("[página] ListaConvenioView", "NOME=Empresa Nova", "clica Atualizar");
@@ -200,7 +206,7 @@ namespace aldeVio.Tests
         }
 
         [Fact]
-        public void Senhas_recusa_mestre_vazia_e_a_trava_da_programacao_pede_a_nova_mestre()
+        public void Senhas_recusa_mestre_vazia_a_trava_da_programacao_pede_a_nova_mestre_e_apagadas_voltam_os_padroes()
         {
             var cnpj = Registrar();
             Entrar();
@@ -216,6 +222,16 @@ namespace aldeVio.Tests
             Ver("[alerta] Erro !: Senha INVÁLIDA !!!", "11");
             Ver("[pergunta] Digite a Senha Mestre", "clica Programacao");
             Ver("[página] Page_Programacao", "4321");
+
+            // deleted: the app goes back to the defaults the page shows, with no lock on the settings menu
+            Ver("[página] MainPage", "volta");
+            Abrir(() => new Views.Senhas.DetalheSenhaView(0), "DetalheSenhaView");
+            Ver("Apaga Senhas ?", "clica ApagarButton");
+            Ver("[página] MainPage", "OK");
+            Assert.Equal("123456", (string)Tabela("TAB_SENHAS").Single(r => (string)r["IDENTIFICADOR"] == cnpj)["SENHA_MESTRE"]);
+            int desde = T.Linhas.Count;
+            Ver("[página] Page_Programacao", "clica Programacao");
+            Assert.DoesNotContain(T.Linhas.Skip(desde), l => l.StartsWith("[pergunta]"));
         }
             [Fact]
         public void Operadores_recusa_senha_vazia_inclui_altera_entra_pela_senha_e_apaga()

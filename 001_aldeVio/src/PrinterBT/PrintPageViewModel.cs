@@ -1,6 +1,5 @@
 using System;
 using System.Net.Sockets;
-using Rg.Plugins.Popup.Extensions;
 using System.Collections.Generic;
 using System.Windows.Input;
 using Vip.PrinterESCPOS.Interfaces.Command;
@@ -260,19 +259,19 @@ namespace aldeVio.PrinterBT
 
                         if (SelectedDevice == "Epson")
                         {
-                            sender.Connect("192.168.0.191", 9100);
+                            sender.Connect(Nuvem.Impressora("192.168.0.191"), 9100);
                         }
                         else if (SelectedDevice == "Epson WiFi")
                         {
-                            sender.Connect("192.168.0.231", 9100);
+                            sender.Connect(Nuvem.Impressora("192.168.0.231"), 9100);
                         }
                         else if (SelectedDevice == "Tanca")
                         {
-                            sender.Connect("192.168.0.87", 9100);
+                            sender.Connect(Nuvem.Impressora("192.168.0.87"), 9100);
                         }
                         else if (SelectedDevice == "Bema")
                         {
-                            sender.Connect("192.168.0.216", 9100);
+                            sender.Connect(Nuvem.Impressora("192.168.0.216"), 9100);
                         }
                         else
                         {
@@ -413,19 +412,19 @@ namespace aldeVio.PrinterBT
 
                                 if (SelectedDevice == "Epson")
                                 {
-                                    sender.Connect("192.168.0.191", 9100);
+                                    sender.Connect(Nuvem.Impressora("192.168.0.191"), 9100);
                                 }
                                 else if (SelectedDevice == "Epson WiFi")
                                 {
-                                    sender.Connect("192.168.0.231", 9100);
+                                    sender.Connect(Nuvem.Impressora("192.168.0.231"), 9100);
                                 }
                                 else if (SelectedDevice == "Bema")
                                 {
-                                    sender.Connect("192.168.0.216", 9100);
+                                    sender.Connect(Nuvem.Impressora("192.168.0.216"), 9100);
                                 }
                                 else if (SelectedDevice == "Tanca")
                                 {
-                                    sender.Connect("192.168.0.87", 9100);
+                                    sender.Connect(Nuvem.Impressora("192.168.0.87"), 9100);
                                 }
                                 else
                                 {

@@ -12,7 +12,7 @@ namespace aldeVio.Utils
         public static bool ValidaCPF(string CPF)
         {
             string numeros = SoNumeros(CPF);
-            if (numeros.Length != 11 || numeros.Distinct().Count() == 1)
+            if (numeros.Length != 11)
                 return false;
 
             int[] multiplicador1 = { 10, 9, 8, 7, 6, 5, 4, 3, 2 };
@@ -25,7 +25,7 @@ namespace aldeVio.Utils
         public static bool ValidaCNPJ(string CNPJ)
         {
             string numeros = SoNumeros(CNPJ);
-            if (numeros.Length != 14 || numeros.Distinct().Count() == 1)
+            if (numeros.Length != 14)
                 return false;
 
             int[] multiplicador1 = { 5, 4, 3, 2, 9, 8, 7, 6, 5, 4, 3, 2 };

@@ -4,7 +4,6 @@ using aldeVio.Services.Autorizado;
 using aldeVio.Services.Revendas;
 using aldeVio.Utils;
 using aldeVio.Validator.Autorizado;
-using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -162,7 +161,7 @@ namespace aldeVio.ViewModels.Autorizado
                 TAB_AUTORIZADO AUTORIZADOR = await _autorizadoRepository.GetAutorizado(App.AUTORIZADO.SERIAL_APARELHO, false).ConfigureAwait(true);
                 if (AUTORIZADOR == null)
                 {
-                    await _navigation.PopPopupAsync().ConfigureAwait(true);
+                    await _navigation.PopAsync().ConfigureAwait(true);
                 }
                 else
                 {
@@ -280,7 +279,7 @@ namespace aldeVio.ViewModels.Autorizado
                 if (await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Cadastro deste Celular", "Apaga Cadastro deste Celular ?", "OK", "Cancelar").ConfigureAwait(true))
                 {
                     await _autorizadoRepository.DeleteAutorizado(_autorizado).ConfigureAwait(true);
-                    await _navigation.PopPopupAsync().ConfigureAwait(true);
+                    await _navigation.PopAsync().ConfigureAwait(true);
                 }
             }
             catch

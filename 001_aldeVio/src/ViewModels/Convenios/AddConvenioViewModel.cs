@@ -60,6 +60,11 @@ namespace aldeVio.ViewModels.Convenios
 
                     await Task.Delay(App.DelayIsBusy);
 
+                    // Accents are stripped after validation and before the name is looked up, as it is stored.
+                    _convenio.NOME = formatar_string.RemoverAcentuacao(_convenio.NOME);
+                    _convenio.RUA = formatar_string.RemoverAcentuacao(_convenio.RUA);
+                    _convenio.COMPLEMENTO = formatar_string.RemoverAcentuacao(_convenio.COMPLEMENTO);
+
                     // An agreement with the same name counts as already registered.
                     TAB_CONVENIO convenioexiste = await _convenioRepository.GetConvenio(_convenio.NOME).ConfigureAwait(true);
 
@@ -85,11 +90,6 @@ namespace aldeVio.ViewModels.Convenios
                         IsBusy = true;
 
                         await Task.Delay(App.DelayIsBusy);
-
-                        // Accents are stripped only at save time, after validation.
-                        _convenio.NOME = formatar_string.RemoverAcentuacao(_convenio.NOME);
-                        _convenio.RUA = formatar_string.RemoverAcentuacao(_convenio.RUA);
-                        _convenio.COMPLEMENTO = formatar_string.RemoverAcentuacao(_convenio.COMPLEMENTO);
 
                         TAB_CONVENIO x = await _convenioRepository.InsertConvenio(_convenio).ConfigureAwait(true);
 

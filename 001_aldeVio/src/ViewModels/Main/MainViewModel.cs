@@ -267,6 +267,8 @@ namespace aldeVio.ViewModels.Main
                                 toast.SetBackgroundColor(Color.Red);
                                 UserDialogs.Instance.Toast(toast);
                             }
+                            // the coupon advanced the report counter: the row is read again before this one is saved
+                            _sequencial = await _sequencialRepository.GetAllSequencial().ConfigureAwait(true);
                             _sequencial.SEQUENCIAL_ABERTURA++;
                             await _sequencialRepository.UpdateSequencial(_sequencial).ConfigureAwait(true);
                         }

@@ -158,8 +158,9 @@ namespace aldeVio.ViewModels.Saida
                 await ExecuteCarregaViewsCommandAsync().ConfigureAwait(true);
                 await ExecuteLoadServicosLancadosCommandAsync(_entrada.Id).ConfigureAwait(true);
                 // The total is taken only after the launched services are reloaded, because
-                // Totaliza sums whatever EntradaServicosList holds at that moment.
-                TOTAL_SERVICO = Totaliza();
+                // Totaliza sums whatever EntradaServicosList holds at that moment. A visit opened by
+                // value has no service lines: its total is the value stored at entry.
+                TOTAL_SERVICO = EntradaServicosList.Count > 0 ? Totaliza() : _entrada.TOTAL_SERVICO;
                 PODE_RECEBER = true;
             }
 

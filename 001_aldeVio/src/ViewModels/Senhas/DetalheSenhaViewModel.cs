@@ -138,11 +138,12 @@ namespace aldeVio.ViewModels.Senhas
         }
         private async Task DeleteAllSenha()
         {
-            // Deletes the record currently held in _senha after confirmation. App.SENHAS is not
-            // touched here.
+            // Deletes the record currently held in _senha after confirmation; App.SENHAS then holds
+            // the defaults, as at start-up with no stored record.
             if (await Application.Current.MainPage.DisplayAlert("Senhas", "Apaga Senhas ?", "OK", "Cancelar").ConfigureAwait(true))
             {
                 await _senhaRepository.DeleteSenha(_senha).ConfigureAwait(true);
+                App.SENHAS = await _senhaRepository.CriaPadraoSenha().ConfigureAwait(true);
                 await _navigation.PopAsync().ConfigureAwait(true);
             }
         }

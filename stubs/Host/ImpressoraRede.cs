@@ -1,6 +1,7 @@
 // Stand-in for a network (Wi-Fi) receipt printer: listens on 127.0.0.1 at the printer port 9100 and appends
 // every connection's bytes to the file rede.bin in the folder ALDEVIO_IMPRESSAO (see ImpressoraBluetooth).
-// The app sends to the IP typed on its printer screen (IP_WIFI); pointed at 127.0.0.1, this keeps the bytes.
+// The app sends to the IP typed on its printer screen (IP_WIFI), and the test page to the addresses its code writes
+// (or to ALDEVIO_IMPRESSORA_IP when set); pointed at 127.0.0.1, this keeps the bytes.
 // The Host starts it only when the setting ALDEVIO_IMPRESSORA_REDE is set (the port is one for the whole machine).
 using System;
 using System.IO;

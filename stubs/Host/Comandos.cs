@@ -23,8 +23,8 @@ namespace aldeVio.Host
         ///   clica Nome             clicks a named button (or a button or toolbar item by its text)
         ///   executa Comando [arg]  runs a bound command
         ///   toca Lista N           taps row N (from 0) of a named list
-        ///   menu Lista N Texto     runs the context action (long press) with that text on row N of a named list
-        ///   linha Lista N          presses the button inside row N of a named list
+        ///   menu Lista N Texto     runs the context action (long press) or swipe item with that text on row N of a named list
+        ///   linha Lista N [K]      presses the K-th button (from 0; the first without K) inside row N of a named list
         ///   volta                  the phone's back button
         ///   offline | online       the phone's connection
         ///   espera texto           waits (up to a minute) until a line with that text has been printed
@@ -73,15 +73,20 @@ namespace aldeVio.Host
                 case "menu":
                     {
                         var partes = resto.Split(new[] { ' ' }, 3);
-                        var acao = Lista(pagina, partes[0]).TemplatedItems[int.Parse(partes[1])].ContextActions.FirstOrDefault(m => m.Text == partes[2])
+                        var celula = Lista(pagina, partes[0]).TemplatedItems[int.Parse(partes[1])];
+                        var acao = celula.ContextActions.FirstOrDefault(m => m.Text == partes[2])
+                            ?? Arvore(celula).OfType<SwipeView>().SelectMany(s => new[] { s.LeftItems, s.RightItems, s.TopItems, s.BottomItems })
+                                .Where(i => i != null).SelectMany(i => i).OfType<SwipeItem>().FirstOrDefault(m => m.Text == partes[2])
                             ?? throw new ArgumentException("ação não encontrada: " + partes[2]);
-                        ((IMenuItemController)acao).Activate();
+                        if (acao is SwipeItem deslize) deslize.OnInvoked();
+                        else ((IMenuItemController)acao).Activate();
                         return;
                     }
                 case "linha":
                     {
                         var partes = resto.Split(' ');
-                        var botao = Arvore(Lista(pagina, partes[0]).TemplatedItems[int.Parse(partes[1])]).OfType<Button>().FirstOrDefault()
+                        var botao = Arvore(Lista(pagina, partes[0]).TemplatedItems[int.Parse(partes[1])]).OfType<Button>()
+                            .Skip(partes.Length > 2 ? int.Parse(partes[2]) : 0).FirstOrDefault()
                             ?? throw new ArgumentException("botão não encontrado na linha " + partes[1]);
                         botao.SendClicked();
                         return;

@@ -52,10 +52,6 @@ namespace aldeVio.Tests
         protected static TAB_SERVICOS Servico(int codigo, string descricao, decimal valor) =>
             new TAB_SERVICOS { CODIGO_SERVICO = codigo, DESCRICAO = descricao, VALOR_SERVICO = valor, PRECO_FIXO = valor > 0 ? 1 : 0 };
 
-        /// <summary>Runs a command of the page on screen with a row of its list (what a swipe or context action does).</summary>
-        protected void NaLinha<V>(Func<V, System.Windows.Input.ICommand> comando, Func<V, object> linha) where V : class =>
-            NaTela(() => { var vm = (V)T.PaginaAtual.BindingContext; comando(vm).Execute(linha(vm)); });
-
         protected V Tela<V>() where V : class { V r = null; NaTela(() => r = T.PaginaAtual.BindingContext as V); return r; }
 
         /// <summary>Lines printed since a point (with "espera" so the test waits for the app).</summary>
@@ -86,10 +82,13 @@ namespace aldeVio.Tests
             Digitar("NOME=Maria Teste", "CEP=01310-100");
             Assert.Equal("AVENIDA PAULISTA", Tela<DetalheEntradaViewModel>().RUA);
             // POLIMENTO has no fixed price: asked each time; two prices make two lines of the same code
-            Digitar("Picker_Servico=LAVAGEM", "Picker_Servico=POLIMENTO", "35,50", "Picker_Servico=POLIMENTO", "40");
-            NaLinha<DetalheEntradaViewModel>(v => v.ApagarServicoCommand, v => v.EntradaServicosList[2]);
-            Digitar("OK");
+            Digitar("Picker_Servico=LAVAGEM", "Picker_Servico=LAVAGEM", "Picker_Servico=POLIMENTO", "35,50", "Picker_Servico=POLIMENTO", "40");
+            Assert.Equal(115.50m, Tela<DetalheEntradaViewModel>().TOTAL_SERVICOS);
+            Digitar("menu EntradaServicosListView 2 Excluir", "OK");
+            Assert.Equal(75.50m, Tela<DetalheEntradaViewModel>().TOTAL_SERVICOS);
+            Digitar("linha EntradaServicosListView 0 1");
             Assert.Equal(55.50m, Tela<DetalheEntradaViewModel>().TOTAL_SERVICOS);
+            Assert.Equal(1, Tela<DetalheEntradaViewModel>().EntradaServicosList[0].QTE_SERVICO);
             d = T.Linhas.Count;
             Digitar("clica Gravar");
             T.Esperar("[página] DetalheSaidaView", 20, d);

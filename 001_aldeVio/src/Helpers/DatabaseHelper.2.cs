@@ -32,7 +32,7 @@ namespace aldeVio.Helpers
                 }),
                 Encoding.UTF8, "application/json");
 
-            HttpResponseMessage response = client.PostAsync(uri, content).Result;
+            HttpResponseMessage response = await client.PostAsync(uri, content);
 
             if (response.IsSuccessStatusCode)
             {
@@ -62,7 +62,7 @@ namespace aldeVio.Helpers
                 }),
                 Encoding.UTF8, "application/json");
 
-            HttpResponseMessage response = client.PostAsync(uri, content).Result;
+            HttpResponseMessage response = await client.PostAsync(uri, content);
 
             if (response.IsSuccessStatusCode)
             {
@@ -101,7 +101,7 @@ namespace aldeVio.Helpers
                 }),
                 Encoding.UTF8, "application/json");
 
-            HttpResponseMessage response = client.PostAsync(uri, content).Result;
+            HttpResponseMessage response = await client.PostAsync(uri, content);
 
             if (response.IsSuccessStatusCode)
             {
@@ -127,7 +127,7 @@ namespace aldeVio.Helpers
                 }),
                 Encoding.UTF8, "application/json");
 
-            HttpResponseMessage response = client.PostAsync(uri, content).Result;
+            HttpResponseMessage response = await client.PostAsync(uri, content);
 
             if (response.IsSuccessStatusCode)
             {
@@ -154,7 +154,7 @@ namespace aldeVio.Helpers
                 }),
                 Encoding.UTF8, "application/json");
 
-            HttpResponseMessage response = client.PostAsync(uri, content).Result;
+            HttpResponseMessage response = await client.PostAsync(uri, content);
 
             if (response.IsSuccessStatusCode)
             {
@@ -185,7 +185,7 @@ namespace aldeVio.Helpers
                 }),
                 Encoding.UTF8, "application/json");
 
-            HttpResponseMessage response = client.PostAsync(uri, content).Result;
+            HttpResponseMessage response = await client.PostAsync(uri, content);
 
             if (response.IsSuccessStatusCode)
             {
@@ -216,7 +216,7 @@ namespace aldeVio.Helpers
                 }),
                 Encoding.UTF8, "application/json");
 
-            HttpResponseMessage response = client.PostAsync(uri, content).Result;
+            HttpResponseMessage response = await client.PostAsync(uri, content);
 
             if (response.IsSuccessStatusCode)
             {
@@ -247,7 +247,7 @@ namespace aldeVio.Helpers
                 }),
                 Encoding.UTF8, "application/json");
 
-            HttpResponseMessage response = client.PostAsync(uri, content).Result;
+            HttpResponseMessage response = await client.PostAsync(uri, content);
 
             if (response.IsSuccessStatusCode)
             {
@@ -277,7 +277,7 @@ namespace aldeVio.Helpers
                 }),
                 Encoding.UTF8, "application/json");
 
-            HttpResponseMessage response = client.PostAsync(uri, content).Result;
+            HttpResponseMessage response = await client.PostAsync(uri, content);
 
             if (response.IsSuccessStatusCode)
             {
@@ -303,7 +303,7 @@ namespace aldeVio.Helpers
                 }),
                 Encoding.UTF8, "application/json");
 
-            HttpResponseMessage response = client.PostAsync(uri, content).Result;
+            HttpResponseMessage response = await client.PostAsync(uri, content);
 
             if (response.IsSuccessStatusCode)
             {
@@ -330,7 +330,7 @@ namespace aldeVio.Helpers
                 }),
                 Encoding.UTF8, "application/json");
 
-            HttpResponseMessage response = client.PostAsync(uri, content).Result;
+            HttpResponseMessage response = await client.PostAsync(uri, content);
 
             if (response.IsSuccessStatusCode)
             {
@@ -360,7 +360,7 @@ namespace aldeVio.Helpers
                 }),
                 Encoding.UTF8, "application/json");
 
-            HttpResponseMessage response = client.PostAsync(uri, content).Result;
+            HttpResponseMessage response = await client.PostAsync(uri, content);
 
             if (response.IsSuccessStatusCode)
             {
@@ -390,7 +390,7 @@ namespace aldeVio.Helpers
                 }),
                 Encoding.UTF8, "application/json");
 
-            HttpResponseMessage response = client.PostAsync(uri, content).Result;
+            HttpResponseMessage response = await client.PostAsync(uri, content);
 
             if (response.IsSuccessStatusCode)
             {
@@ -430,7 +430,7 @@ namespace aldeVio.Helpers
                 }),
                 Encoding.UTF8, "application/json");
 
-            HttpResponseMessage response = client.PostAsync(uri, content).Result;
+            HttpResponseMessage response = await client.PostAsync(uri, content);
 
             if (response.IsSuccessStatusCode)
             {
@@ -456,7 +456,7 @@ namespace aldeVio.Helpers
                 }),
                 Encoding.UTF8, "application/json");
 
-            HttpResponseMessage response = client.PostAsync(uri, content).Result;
+            HttpResponseMessage response = await client.PostAsync(uri, content);
 
             if (response.IsSuccessStatusCode)
             {
@@ -483,7 +483,7 @@ namespace aldeVio.Helpers
                 }),
                 Encoding.UTF8, "application/json");
 
-            HttpResponseMessage response = client.PostAsync(uri, content).Result;
+            HttpResponseMessage response = await client.PostAsync(uri, content);
 
             if (response.IsSuccessStatusCode)
             {
@@ -513,7 +513,7 @@ namespace aldeVio.Helpers
                 }),
                 Encoding.UTF8, "application/json");
 
-            HttpResponseMessage response = client.PostAsync(uri, content).Result;
+            HttpResponseMessage response = await client.PostAsync(uri, content);
 
             if (response.IsSuccessStatusCode)
             {
@@ -544,7 +544,7 @@ namespace aldeVio.Helpers
                 }),
                 Encoding.UTF8, "application/json");
 
-            HttpResponseMessage response = client.PostAsync(uri, content).Result;
+            HttpResponseMessage response = await client.PostAsync(uri, content);
 
             if (response.IsSuccessStatusCode)
             {
@@ -570,7 +570,7 @@ namespace aldeVio.Helpers
                 }),
                 Encoding.UTF8, "application/json");
 
-            HttpResponseMessage response = client.PostAsync(uri, content).Result;
+            HttpResponseMessage response = await client.PostAsync(uri, content);
 
             if (response.IsSuccessStatusCode)
             {
@@ -597,7 +597,7 @@ namespace aldeVio.Helpers
                 }),
                 Encoding.UTF8, "application/json");
 
-            HttpResponseMessage response = client.PostAsync(uri, content).Result;
+            HttpResponseMessage response = await client.PostAsync(uri, content);
 
             if (response.IsSuccessStatusCode)
             {

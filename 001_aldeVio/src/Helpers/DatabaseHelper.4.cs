@@ -39,7 +39,7 @@ namespace aldeVio.Helpers
             TAB_CLIENTES_AVULSOS RET = new TAB_CLIENTES_AVULSOS();
             var values = JsonConvert.SerializeObject(cliente, Formatting.Indented, new JsonSerializerSettings(){ DateTimeZoneHandling = DateTimeZoneHandling.Local }); 
             var content = new StringContent(values, Encoding.UTF8, "application/json");
-            var response = client.PostAsync(uri, content).Result;
+            var response = await client.PostAsync(uri, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var result = response.Content.ReadAsStringAsync();
@@ -61,7 +61,7 @@ namespace aldeVio.Helpers
             cliente.CPF_CNPJ = formatar_string.retira_so_numericos(cliente.CPF_CNPJ);
             var values = JsonConvert.SerializeObject(cliente, Formatting.Indented, new JsonSerializerSettings() { DateTimeZoneHandling = DateTimeZoneHandling.Local });
             var content = new StringContent(values, Encoding.UTF8, "application/json");
-            var response = client.PostAsync(uri, content).Result;
+            var response = await client.PostAsync(uri, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var result = response.Content.ReadAsStringAsync();
@@ -100,7 +100,7 @@ namespace aldeVio.Helpers
 
             var values = JsonConvert.SerializeObject(cliente, Formatting.Indented, new JsonSerializerSettings() { DateTimeZoneHandling = DateTimeZoneHandling.Local });
             var content = new StringContent(values, Encoding.UTF8, "application/json");
-            var response = client.PostAsync(uri, content).Result;
+            var response = await client.PostAsync(uri, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var result = response.Content.ReadAsStringAsync();
@@ -136,7 +136,7 @@ namespace aldeVio.Helpers
             CLIENTE.NUMERO_LOJA = App.LOJA_SELECIONADA;
             var values = JsonConvert.SerializeObject(CLIENTE, Formatting.Indented,new JsonSerializerSettings(){ DateTimeZoneHandling = DateTimeZoneHandling.Local }); 
             var content = new StringContent(values, Encoding.UTF8, "application/json");
-            var response = client.PostAsync(uri, content).Result;
+            var response = await client.PostAsync(uri, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var result = response.Content.ReadAsStringAsync();
@@ -178,7 +178,7 @@ namespace aldeVio.Helpers
             CLIENTE.NUMERO_LOJA = App.LOJA_SELECIONADA;
             var values = JsonConvert.SerializeObject(CLIENTE, Formatting.Indented, new JsonSerializerSettings() { DateTimeZoneHandling = DateTimeZoneHandling.Local });
             var content = new StringContent(values, Encoding.UTF8, "application/json");
-            var response = client.PostAsync(uri, content).Result;
+            var response = await client.PostAsync(uri, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var result = response.Content.ReadAsStringAsync();
@@ -262,7 +262,7 @@ namespace aldeVio.Helpers
             TAB_CLIENTE_RPS RET = new TAB_CLIENTE_RPS();
             var values = JsonConvert.SerializeObject(clienterps, Formatting.Indented, new JsonSerializerSettings() { DateTimeZoneHandling = DateTimeZoneHandling.Local });
             var content = new StringContent(values, Encoding.UTF8, "application/json");
-            var response = client.PostAsync(uri, content).Result;
+            var response = await client.PostAsync(uri, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var result = response.Content.ReadAsStringAsync();
@@ -283,7 +283,7 @@ namespace aldeVio.Helpers
             string uri = Nuvem.Url(@"http://nfse-api.example/DeleteClienteRPS");
             var values = JsonConvert.SerializeObject(clienterps, Formatting.Indented, new JsonSerializerSettings() { DateTimeZoneHandling = DateTimeZoneHandling.Local });
             var content = new StringContent(values, Encoding.UTF8, "application/json");
-            var response = client.PostAsync(uri, content).Result;
+            var response = await client.PostAsync(uri, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var result = response.Content.ReadAsStringAsync();
@@ -345,7 +345,7 @@ namespace aldeVio.Helpers
                 clienterps.cep = "";
             var values = JsonConvert.SerializeObject(clienterps, Formatting.Indented, new JsonSerializerSettings() { DateTimeZoneHandling = DateTimeZoneHandling.Local });
             var content = new StringContent(values, Encoding.UTF8, "application/json");
-            var response = client.PostAsync(uri, content).Result;
+            var response = await client.PostAsync(uri, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var result = response.Content.ReadAsStringAsync();
@@ -397,7 +397,7 @@ namespace aldeVio.Helpers
             EXTRA.NUMERO_LOJA = App.LOJA_SELECIONADA;
             var values = JsonConvert.SerializeObject(EXTRA, Formatting.Indented, new JsonSerializerSettings() { DateTimeZoneHandling = DateTimeZoneHandling.Local });
             var content = new StringContent(values, Encoding.UTF8, "application/json");
-            var response = client.PostAsync(uri, content).Result;
+            var response = await client.PostAsync(uri, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var result = response.Content.ReadAsStringAsync();
@@ -438,7 +438,7 @@ namespace aldeVio.Helpers
             TAB_EXTRAS RET = new TAB_EXTRAS();
             var values = JsonConvert.SerializeObject(extra, Formatting.Indented, new JsonSerializerSettings() { DateTimeZoneHandling = DateTimeZoneHandling.Local });
             var content = new StringContent(values, Encoding.UTF8, "application/json");
-            var response = client.PostAsync(uri, content).Result;
+            var response = await client.PostAsync(uri, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var result = response.Content.ReadAsStringAsync();
@@ -460,7 +460,7 @@ namespace aldeVio.Helpers
             string uri = Nuvem.Url(@"http://nfse-api.example/DeleteExtra");
             var values = JsonConvert.SerializeObject(extra, Formatting.Indented, new JsonSerializerSettings() { DateTimeZoneHandling = DateTimeZoneHandling.Local });
             var content = new StringContent(values, Encoding.UTF8, "application/json");
-            var response = client.PostAsync(uri, content).Result;
+            var response = await client.PostAsync(uri, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var result = response.Content.ReadAsStringAsync();
@@ -480,7 +480,7 @@ namespace aldeVio.Helpers
             string uri = Nuvem.Url(@"http://nfse-api.example/UpdateExtra");
             var values = JsonConvert.SerializeObject(extra, Formatting.Indented, new JsonSerializerSettings() { DateTimeZoneHandling = DateTimeZoneHandling.Local });
             var content = new StringContent(values, Encoding.UTF8, "application/json");
-            var response = client.PostAsync(uri, content).Result;
+            var response = await client.PostAsync(uri, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var result = response.Content.ReadAsStringAsync();

@@ -32,11 +32,11 @@ namespace aldeVio.Helpers
                 {
                     DateTimeZoneHandling = DateTimeZoneHandling.Local
                 }), Encoding.UTF8, "application/json");
-                var result = client.PostAsync(url, content).Result;
+                var result = await client.PostAsync(url, content).ConfigureAwait(true);
                 if (result.IsSuccessStatusCode)
                 {
-                    var readTask = result.Content.ReadAsStringAsync();
-                    RET = JsonConvert.DeserializeObject<TAB_CONVENIO_DEBITOS>((string)readTask.Result);
+                    var readTask = await result.Content.ReadAsStringAsync().ConfigureAwait(true);
+                    RET = JsonConvert.DeserializeObject<TAB_CONVENIO_DEBITOS>((string)readTask);
                 }
                 else
                 {
@@ -55,7 +55,7 @@ namespace aldeVio.Helpers
                 {
                     DateTimeZoneHandling = DateTimeZoneHandling.Local
                 }), Encoding.UTF8, "application/json");
-            var result = client.PostAsync(url, content).Result;
+            var result = await client.PostAsync(url, content).ConfigureAwait(true);
             if (result.IsSuccessStatusCode)
             {
                 var readTask = result.Content.ReadAsStringAsync();
@@ -78,7 +78,7 @@ namespace aldeVio.Helpers
                 {
                     DateTimeZoneHandling = DateTimeZoneHandling.Local
                 }), Encoding.UTF8, "application/json");
-            var result = client.PostAsync(url, content).Result;
+            var result = await client.PostAsync(url, content).ConfigureAwait(true);
             if (result.IsSuccessStatusCode)
             {
                 var readTask = result.Content.ReadAsStringAsync();
@@ -122,7 +122,7 @@ namespace aldeVio.Helpers
                 {
                     DateTimeZoneHandling = DateTimeZoneHandling.Local
                 }), Encoding.UTF8, "application/json");
-            var result = client.PostAsync(url, content).Result;
+            var result = await client.PostAsync(url, content).ConfigureAwait(true);
                 if (result.IsSuccessStatusCode)
                 {
                     var readTask = result.Content.ReadAsStringAsync();
@@ -145,7 +145,7 @@ namespace aldeVio.Helpers
                 {
                     DateTimeZoneHandling = DateTimeZoneHandling.Local
                 }), Encoding.UTF8, "application/json");
-                var result = client.PostAsync(url, content).Result;
+                var result = await client.PostAsync(url, content).ConfigureAwait(true);
                 if (result.IsSuccessStatusCode)
                 {
                     var readTask = result.Content.ReadAsStringAsync();
@@ -168,7 +168,7 @@ namespace aldeVio.Helpers
                 {
                     DateTimeZoneHandling = DateTimeZoneHandling.Local
                 }), Encoding.UTF8, "application/json");
-            var result = client.PostAsync(url, content).Result;
+            var result = await client.PostAsync(url, content).ConfigureAwait(true);
             if (result.IsSuccessStatusCode)
             {
                 var readTask = result.Content.ReadAsStringAsync();
@@ -204,7 +204,7 @@ namespace aldeVio.Helpers
                     {
                         DateTimeZoneHandling = DateTimeZoneHandling.Local
                     }), Encoding.UTF8, "application/json");
-                var result = client.PostAsync(url, content).Result;
+                var result = await client.PostAsync(url, content).ConfigureAwait(true);
                 if (result.IsSuccessStatusCode)
                 {
                     var readTask = result.Content.ReadAsStringAsync();
@@ -237,7 +237,7 @@ namespace aldeVio.Helpers
                 {
                     DateTimeZoneHandling = DateTimeZoneHandling.Local
                 }), Encoding.UTF8, "application/json");
-            var result = client.PostAsync(url, content).Result;
+            var result = await client.PostAsync(url, content).ConfigureAwait(true);
                 if (result.IsSuccessStatusCode)
                 {
                     var readTask = result.Content.ReadAsStringAsync();
@@ -255,7 +255,7 @@ namespace aldeVio.Helpers
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
             string url = Nuvem.Url("http://parking-api.example/GetEntrada?ID=") + ID;
             TAB_ENTRADA LstEntrada = new TAB_ENTRADA();
-            var result = client.PostAsync(url, null).Result;
+            var result = await client.PostAsync(url, null).ConfigureAwait(true);
                 if (result.IsSuccessStatusCode)
                 {
                     var readTask = result.Content.ReadAsStringAsync();
@@ -281,7 +281,7 @@ namespace aldeVio.Helpers
                 {
                     DateTimeZoneHandling = DateTimeZoneHandling.Local
                 }), Encoding.UTF8, "application/json");
-            var result = client.PostAsync(url, content).Result;
+            var result = await client.PostAsync(url, content).ConfigureAwait(true);
                 if (result.IsSuccessStatusCode)
                 {
                     var readTask = result.Content.ReadAsStringAsync();
@@ -308,7 +308,7 @@ namespace aldeVio.Helpers
                 {
                     DateTimeZoneHandling = DateTimeZoneHandling.Local
                 }), Encoding.UTF8, "application/json");
-                var result = client.PostAsync(url, content).Result;
+                var result = await client.PostAsync(url, content).ConfigureAwait(true);
                 if (result.IsSuccessStatusCode)
                 {
                     var readTask = result.Content.ReadAsStringAsync();
@@ -357,7 +357,7 @@ namespace aldeVio.Helpers
                 {
                     DateTimeZoneHandling = DateTimeZoneHandling.Local
                 }), Encoding.UTF8, "application/json");
-            var result = client.PostAsync(url, content).Result;
+            var result = await client.PostAsync(url, content).ConfigureAwait(true);
                 if (result.IsSuccessStatusCode)
                 {
                     var readTask = result.Content.ReadAsStringAsync();
@@ -380,7 +380,7 @@ namespace aldeVio.Helpers
                 {
                     DateTimeZoneHandling = DateTimeZoneHandling.Local
                 }), Encoding.UTF8, "application/json");
-            var result = client.PostAsync(url, content).Result;
+            var result = await client.PostAsync(url, content).ConfigureAwait(true);
                 if (result.IsSuccessStatusCode)
                 {
                     var readTask = result.Content.ReadAsStringAsync();
@@ -403,7 +403,7 @@ namespace aldeVio.Helpers
                 {
                     DateTimeZoneHandling = DateTimeZoneHandling.Local
                 }), Encoding.UTF8, "application/json");
-            var result = client.PostAsync(url, content).Result;
+            var result = await client.PostAsync(url, content).ConfigureAwait(true);
             if (result.IsSuccessStatusCode)
             {
                 var readTask = result.Content.ReadAsStringAsync();
@@ -420,7 +420,7 @@ namespace aldeVio.Helpers
             await Verifica_Atualizando_Servidor().ConfigureAwait(true);
             bool Estacionou = false;
             string url = Nuvem.Url("http://parking-api.example/VerificaEstacionado?PLACA=")+PLACA;
-                var result = client.PostAsync(url, null).Result;
+                var result = await client.PostAsync(url, null).ConfigureAwait(true);
                 if (result.IsSuccessStatusCode)
                 {
                     var readTask = result.Content.ReadAsStringAsync();
@@ -442,7 +442,7 @@ namespace aldeVio.Helpers
                 {
                     DateTimeZoneHandling = DateTimeZoneHandling.Local
                 }), Encoding.UTF8, "application/json");
-            var result = client.PostAsync(url, content).Result;
+            var result = await client.PostAsync(url, content).ConfigureAwait(true);
             if (result.IsSuccessStatusCode)
             {
                 var readTask = result.Content.ReadAsStringAsync();
@@ -466,7 +466,7 @@ namespace aldeVio.Helpers
                 DateTimeZoneHandling = DateTimeZoneHandling.Local
             }), Encoding.UTF8, "application/json");
             var client = new HttpClient();
-            var result = client.PostAsync(url, content).Result;
+            var result = await client.PostAsync(url, content).ConfigureAwait(true);
             try
             { 
                 if (result.IsSuccessStatusCode)

@@ -109,8 +109,7 @@ namespace aldeVio.PrinterBT
             NOME_IMPRESSORA_BLUETOOTH = Preferences.Get("NOME_IMPRESSORA_BLUETOOTH", "");
 
             // If a stored value has a type that does not match its Get call, the fallback
-            // overwrites the bad keys; USA_WIFI, BOBINA58 and BRILHO are read again rather than
-            // reset.
+            // resets these keys and their fields to the defaults.
             try
             {
                 LINHAS_RODAPE = Preferences.Get("LINHAS_RODAPE", "5");
@@ -124,10 +123,15 @@ namespace aldeVio.PrinterBT
             {
                 Preferences.Set("NOME_IMPRESSORA_BLUETOOTH", "");
                 Preferences.Set("LINHAS_RODAPE", "5");
-                USA_WIFI = Preferences.Get("USA_WIFI", false);
+                LINHAS_RODAPE = "5";
+                Preferences.Set("USA_WIFI", false);
+                USA_WIFI = false;
                 Preferences.Set("IP_WIFI", "192.168.0.191");
-                BOBINA58 = Preferences.Get("BOBINA58", true);
-                BRILHO = Preferences.Get("BRILHO", "115");
+                IP_WIFI = "192.168.0.191";
+                Preferences.Set("BOBINA58", true);
+                BOBINA58 = true;
+                Preferences.Set("BRILHO", "115");
+                BRILHO = "115";
             }
 
 

@@ -250,41 +250,48 @@ namespace aldeVio.PrinterBT
 
                     // These names must match the strings added in BindDeviceList; any other name
                     // is passed to the Bluetooth service as a device name.
-                    if (SelectedDevice == "Epson WiFi" || SelectedDevice == "Epson" || SelectedDevice == "Tanca" || SelectedDevice == "Bema")
+                    try
                     {
-                        // Raw TCP to port 9100: the bytes are written as-is, with no framing or
-                        // reply expected.
-                        Socket sender = new Socket(SocketType.Stream, 
-                            ProtocolType.IP);
+                        if (SelectedDevice == "Epson WiFi" || SelectedDevice == "Epson" || SelectedDevice == "Tanca" || SelectedDevice == "Bema")
+                        {
+                            // Raw TCP to port 9100: the bytes are written as-is, with no framing or
+                            // reply expected.
+                            Socket sender = new Socket(SocketType.Stream, 
+                                ProtocolType.IP);
 
-                        if (SelectedDevice == "Epson")
-                        {
-                            sender.Connect(Nuvem.Impressora("192.168.0.191"), 9100);
-                        }
-                        else if (SelectedDevice == "Epson WiFi")
-                        {
-                            sender.Connect(Nuvem.Impressora("192.168.0.231"), 9100);
-                        }
-                        else if (SelectedDevice == "Tanca")
-                        {
-                            sender.Connect(Nuvem.Impressora("192.168.0.87"), 9100);
-                        }
-                        else if (SelectedDevice == "Bema")
-                        {
-                            sender.Connect(Nuvem.Impressora("192.168.0.216"), 9100);
+                            if (SelectedDevice == "Epson")
+                            {
+                                sender.Connect(Nuvem.Impressora("192.168.0.191"), 9100);
+                            }
+                            else if (SelectedDevice == "Epson WiFi")
+                            {
+                                sender.Connect(Nuvem.Impressora("192.168.0.231"), 9100);
+                            }
+                            else if (SelectedDevice == "Tanca")
+                            {
+                                sender.Connect(Nuvem.Impressora("192.168.0.87"), 9100);
+                            }
+                            else if (SelectedDevice == "Bema")
+                            {
+                                sender.Connect(Nuvem.Impressora("192.168.0.216"), 9100);
+                            }
+                            else
+                            {
+                                return;
+                            }
+
+                            sender.Send(_buffer);
+                            sender.Close();
+
                         }
                         else
                         {
-                            return;
+                            await _blueToothService.Print(SelectedDevice, _buffer).ConfigureAwait(true);
                         }
-
-                        sender.Send(_buffer);
-                        sender.Close();
-
                     }
-                    else
+                    catch (Exception ex)
                     {
-                        await _blueToothService.Print(SelectedDevice, _buffer).ConfigureAwait(true);
+                        await Application.Current.MainPage.DisplayAlert("Erro !", ex.ToString(), "OK").ConfigureAwait(true);
                     }
 
                     // Cleared so the next run starts from an empty buffer.
@@ -318,7 +325,7 @@ namespace aldeVio.PrinterBT
                     loadingMessage = "Tratando Imagem";
                     await Task.Delay(App.DelayIsBusy);// through a delay so ActivityIndicator gets time to start
 
-                    // Any exception inside this block is caught without a message, and the busy
+                    // Any exception inside this block is caught and shown in an alert, and the busy
                     // state is then cleared below.
                     try
                     {
@@ -377,7 +384,7 @@ namespace aldeVio.PrinterBT
                         TIPO.IMAGEM = imageArray;
 
                         // App.CLIENTERPS and App.AUTORIZADO must already be set; a null here
-                        // throws into the silent catch.
+                        // throws into the catch below.
                         TIPO.IDENTIFICADOR = App.CLIENTERPS.IDENTIFICADOR;
 
                         TIPO.SERIAL_APARELHO = App.AUTORIZADO.SERIAL_APARELHO;
@@ -396,7 +403,7 @@ namespace aldeVio.PrinterBT
                         // the JSON.
                         var json = JsonConvert.SerializeObject(TIPO);
                         var data = new StringContent(json, Encoding.UTF8, "application/json");
-                        HttpResponseMessage response = client.PostAsync(valor_baseurl, data).Result;
+                        HttpResponseMessage response = await client.PostAsync(valor_baseurl, data).ConfigureAwait(true);
                         if (response.IsSuccessStatusCode)
                         {
                             var responseBody = response.Content.ReadAsStringAsync();
@@ -463,8 +470,9 @@ namespace aldeVio.PrinterBT
                         }
                         response.Dispose();
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        await Application.Current.MainPage.DisplayAlert("Erro !", ex.ToString(), "OK").ConfigureAwait(true);
 
                     }
                    

@@ -116,6 +116,8 @@ namespace aldeVio.Tests
         {
             Abrir();
             Movimentar(DateTime.Now);
+            new Services.Convenios.ConvenioRepository().InsertConvenioDebito(new TAB_CONVENIO_DEBITOS
+            { CPF_CNPJ_CODIGO_CONV = "12345678909", NOME = "BETA", PLACA = "XYZ9K88", VALOR_DEBITO = 10, DATA_HORA = DateTime.Now }).GetAwaiter().GetResult();
             var titulos = new System.Collections.Generic.Dictionary<int, string>
             {
                 [1] = "MOVIMENTO DO CAIXA", [2] = "SERVICOS VENDIDOS", [3] = "MOVIMENTO DO OPERADOR", [5] = "RELACAO DOS RPS EMITIDOS",
@@ -136,6 +138,8 @@ namespace aldeVio.Tests
                 var impresso = Impresso().Substring(antes);
                 Assert.Contains(titulos[codigo > 20 && codigo < 30 ? codigo - 20 : codigo], impresso);
                 if (codigo > 20 && codigo < 30) Assert.Contains("POSICAO DO PERIODO", impresso);
+                // each agreement's debts end with their own subtotal, the first one's too
+                if (codigo == 52) Assert.Matches(@"\n +(25|10),00\r?\n", impresso);
             }
             // the lists printed are the ones filled: the operator's money, the occurrences counted (a report printed before each)
             Assert.Contains("So Servicos: 2            70,00", Impresso());

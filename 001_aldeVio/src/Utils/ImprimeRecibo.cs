@@ -644,11 +644,10 @@ namespace aldeVio.Utils
             NormalWidth();
             Append("Entrada: " + _entrada.DATA_ENTRADA.ToShortDateString() + " " + _entrada.DATA_ENTRADA.ToShortTimeString());
             Append("Total:" + string.Format("{0:N2}", _entrada.TOTAL_SERVICO).PadLeft(App.NCOLUNAS58-6));
-            // TOTAL_TEMPO_UTILIZADO is in minutes. The "hh" format shows only the hours part of a
-            // TimeSpan, so 90 minutes prints "01:30", and 1500 minutes (1 day 1 hour) prints
-            // "01:00".
+            // TOTAL_TEMPO_UTILIZADO is in minutes, and whole days are counted in the hours, so
+            // 90 minutes prints "01:30", and 1500 minutes (1 day 1 hour) prints "25:00".
             TimeSpan hourse = TimeSpan.FromMinutes((double)_entrada.TOTAL_TEMPO_UTILIZADO);
-            string horas = hourse.ToString(@"hh\:mm");
+            string horas = $"{(int)hourse.TotalHours:00}:{hourse.Minutes:00}";
             Append("Tempo: " + horas +" Per: "+ _entrada.TOTAL_PERIODO_UTILIZADO.ToString());
             Monta_Rodape(E_ENTRADA, E_RPS);
             await PrintBuffer(_buffer);
@@ -1330,9 +1329,11 @@ namespace aldeVio.Utils
                         JA_RECEBIMENTO_FUNDO_CAIXA = 0;
                         JA_RECEBIMENTO_SERVICO = 0;
                         JA_CARRO_EXCLUIDO = 0;
-                        JA_CARRO_EXCLUIDO = 0;
+                        JA_RECEBIMENTO_CORTESIA = 0;
 
                         QTE_RECEBIMENTO_CONVENIO = 0;
+                        QTE_RECEBIMENTO_DEBITO_CONVENIO = 0;
+                        QTE_RECEBIMENTO_CORTESIA = 0;
                         QTE_RECEBIMENTO_SANGRIA = 0;
                         QTE_RECEBIMENTO_FUNDO_CAIXA = 0;
                         QTE_RECEBIMENTO_SERVICO = 0;
@@ -1894,6 +1895,8 @@ namespace aldeVio.Utils
                         QTE_RECEBIMENTO_CONVENIO = 0;                        
                         QTE_RECEBIMENTO_SERVICO = 0;
                       
+                        JA_RECEBIMENTO_CORTESIA = 0;
+                        QTE_RECEBIMENTO_CORTESIA = 0;
                         DATA_DIA = _DATA_MOV;
                     }
                     else
@@ -3045,9 +3048,9 @@ namespace aldeVio.Utils
                         }
                     }
                     // A subtotal is printed only when the name changes and the running subtotal is
-                    // positive. On the first change after the start, NOME_ANT is empty, so that
-                    // name is only recorded.
-                    if (NOME_ANT != item.NOME && TOTAL_PARCIAL > 0)
+                    // positive. On the first row NOME_ANT is empty, so that name is only
+                    // recorded.
+                    if (NOME_ANT != item.NOME && (TOTAL_PARCIAL > 0 || string.IsNullOrEmpty(NOME_ANT)))
                     {
                         if (string.IsNullOrEmpty(NOME_ANT))
                         {

@@ -244,7 +244,7 @@ namespace aldeVio.ViewModels.Autorizado
                         }
                         this._autorizado.CPF_CNPJ = App.AUTORIZADO.CPF_CNPJ;
 
-                        int NLOJA = _autorizado.NUMERO_LOJA;
+                        int NLOJA = App.AUTORIZADO.NUMERO_LOJA;
                         App.AUTORIZADO = _autorizado;
                         await _autorizadoRepository.UpdateAutorizado(_autorizado).ConfigureAwait(true);
                         if (_autorizado.NUMERO_LOJA != NLOJA)

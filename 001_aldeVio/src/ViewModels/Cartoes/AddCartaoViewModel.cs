@@ -98,6 +98,9 @@ namespace aldeVio.ViewModels.Cartoes
             }
             catch
             {
+                LoadingMessage = string.Empty;
+                IsBusy = false;
+                await App.Current.MainPage.DisplayAlert("Adiciona Cartao", "Não foi possível salvar o cartão.", "OK").ConfigureAwait(true);
                 return;
             }
             finally

@@ -63,6 +63,7 @@ namespace aldeVio.ViewModels.ClienteRPS
                 if (string.IsNullOrEmpty(retorno.IDENTIFICADOR))
                 {
                     listaInformacaoTask = await _clienterpsRepository.CriaPadraoClienteRPS().ConfigureAwait(true);
+                    retorno = listaInformacaoTask;
                     _clienterps = listaInformacaoTask;
                 }
                 else
@@ -225,7 +226,7 @@ namespace aldeVio.ViewModels.ClienteRPS
                 DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
             }), System.Text.Encoding.UTF8, "application/json");
             var httpClient = new System.Net.Http.HttpClient();
-            System.Net.Http.HttpResponseMessage response = httpClient.PostAsync(SERVERDATA, content).Result;
+            System.Net.Http.HttpResponseMessage response = await httpClient.PostAsync(SERVERDATA, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 string apiResponse = response.Content.ReadAsStringAsync().Result;

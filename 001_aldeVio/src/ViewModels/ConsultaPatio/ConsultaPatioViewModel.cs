@@ -193,11 +193,16 @@ namespace aldeVio.ViewModels.ConsultaPatio
 
         /// <summary>
         /// Filters by plate, ignoring case and surrounding spaces, e.g. "abc" matches "ABC1D23". An
-        /// empty phrase restores the full list. PATIO_TEMP must already be loaded, and text and
-        /// each PLACA must be non-null.
+        /// empty phrase restores the full list. Nothing is filtered until PATIO_TEMP is loaded, and
+        /// text and each PLACA must be non-null.
         /// </summary>
         public void SearchUserText(string text)
         {
+            if (PATIO_TEMP == null)
+            {
+                return;
+            }
+
             var searchPhrase = text.ToLower().Trim();
 
             if (searchPhrase.Length > 0)
@@ -367,8 +372,8 @@ namespace aldeVio.ViewModels.ConsultaPatio
         }
 
         /// <summary>
-        /// Fetches the services posted to one ticket. On failure it shows an alert and leaves
-        /// EntradaServicosList as it was, so the receipt would print the previous list.
+        /// Fetches the services posted to one ticket. On failure it shows an alert and rethrows,
+        /// so the caller does not print a receipt with the previous list.
         /// </summary>
         async Task ExecuteLoadServicosLancadosCommandAsync(string ID)
         {
@@ -381,6 +386,7 @@ namespace aldeVio.ViewModels.ConsultaPatio
             catch
             {
                 await Application.Current.MainPage.DisplayAlert("Erro!!", "CaregarServicos", "OK").ConfigureAwait(true);
+                throw;
             }
         }
 

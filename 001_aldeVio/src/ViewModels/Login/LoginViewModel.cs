@@ -266,7 +266,7 @@ namespace aldeVio.ViewModels.Login
 
 				StringContent content = new StringContent(JsonConvert.SerializeObject(REL), Encoding.UTF8, "application/json");
 				HttpClient client = new HttpClient();
-				HttpResponseMessage response = client.PostAsync(requestUrl, content).Result;
+				HttpResponseMessage response = await client.PostAsync(requestUrl, content).ConfigureAwait(true);
 				if (response.IsSuccessStatusCode)
 				{
 					JsonConvert.DeserializeObject<List<TAB_CAIXA>>(response.Content.ReadAsStringAsync().Result);
@@ -398,10 +398,10 @@ namespace aldeVio.ViewModels.Login
 								HttpClient client = new HttpClient();
 								string requestUrl = aldeVio.Helpers.Nuvem.Url("http://nfse-servidor.example/GET_COUNT_RPS");
 								content = new StringContent(JsonConvert.SerializeObject(REL), Encoding.UTF8, "application/json");
-								HttpResponseMessage response = client.PostAsync(requestUrl, content).Result;
+								HttpResponseMessage response = await client.PostAsync(requestUrl, content).ConfigureAwait(true);
 								if (response.IsSuccessStatusCode)
 								{
-									string responseJsonContent = response.Content.ReadAsStringAsync().Result;
+									string responseJsonContent = await response.Content.ReadAsStringAsync().ConfigureAwait(true);
 									TAB_CAIXA = JsonConvert.DeserializeObject<List<TAB_RPS>>(responseJsonContent);
 
 									// Verifica se na lista dos tabelas caixas passou algum registro.

@@ -132,7 +132,7 @@ namespace aldeVio.ViewModels.Main
                             var http = new HttpClient();
                             var listaCaixa = new List<TAB_CAIXA>();
                             var json = new StringContent(JsonConvert.SerializeObject(asd, Formatting.Indented, new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.Unspecified }), System.Text.Encoding.UTF8, "application/json");
-                            var response = http.PostAsync(URL_Nuvem, json).Result;
+                            var response = await http.PostAsync(URL_Nuvem, json).ConfigureAwait(true);
                             if (response.IsSuccessStatusCode)
                             {
                                 var contentJson = response.Content.ReadAsStringAsync().Result;
@@ -1183,68 +1183,74 @@ namespace aldeVio.ViewModels.Main
             if (App.EXTRAS.DIA_MOVIMENTO != DateTime.Now.Day)
             {
                 IsBusy = true; LoadingMessage = "Aguarde...";
-                await Task.Delay(App.DelayIsBusy).ConfigureAwait(true);
-                DatabaseHelper database_Helper = new DatabaseHelper();
-                await database_Helper.Verifica_Atualizando_Servidor().ConfigureAwait(true);
-
-                var URL_Nuvem = aldeVio.Helpers.Nuvem.Url("http://servidor-nuvem.example/") + "ListaCaixa";
-
-                var asd = new PEDE_REL_CAIXA();
-                asd.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
-                asd.NUMERO_LOJA = App.LOJA_SELECIONADA;
-                asd.COD_PROG = 1;
-
-                asd.DIA_PER = 0;
-                asd.EXECUTAR_FECHAMENTO = 0;
-                asd.DATA_INICIO = DateTime.Now.Date;
-                asd.DATA_FINAL = DateTime.Now.Date;
-
-                var http = new HttpClient();
-                var listaCaixa = new List<TAB_CAIXA>();
-                var json = new StringContent(JsonConvert.SerializeObject(asd, Formatting.Indented, new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.Unspecified }), System.Text.Encoding.UTF8, "application/json");
-                var response = http.PostAsync(URL_Nuvem, json).Result;
-                if (response.IsSuccessStatusCode)
+                try
                 {
-                    var contentJson = response.Content.ReadAsStringAsync().Result;
-                    listaCaixa = JsonConvert.DeserializeObject<List<TAB_CAIXA>>(contentJson);
+                    await Task.Delay(App.DelayIsBusy).ConfigureAwait(true);
+                    DatabaseHelper database_Helper = new DatabaseHelper();
+                    await database_Helper.Verifica_Atualizando_Servidor().ConfigureAwait(true);
 
-                    if (listaCaixa.Count > 0)
+                    var URL_Nuvem = aldeVio.Helpers.Nuvem.Url("http://servidor-nuvem.example/") + "ListaCaixa";
+
+                    var asd = new PEDE_REL_CAIXA();
+                    asd.IDENTIFICADOR = App.AUTORIZADO.CPF_CNPJ;
+                    asd.NUMERO_LOJA = App.LOJA_SELECIONADA;
+                    asd.COD_PROG = 1;
+
+                    asd.DIA_PER = 0;
+                    asd.EXECUTAR_FECHAMENTO = 0;
+                    asd.DATA_INICIO = DateTime.Now.Date;
+                    asd.DATA_FINAL = DateTime.Now.Date;
+
+                    var http = new HttpClient();
+                    var listaCaixa = new List<TAB_CAIXA>();
+                    var json = new StringContent(JsonConvert.SerializeObject(asd, Formatting.Indented, new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.Unspecified }), System.Text.Encoding.UTF8, "application/json");
+                    var response = await http.PostAsync(URL_Nuvem, json).ConfigureAwait(true);
+                    if (response.IsSuccessStatusCode)
                     {
-                        Boolean pede_fechamento_caixa_anterior = false;
-                        foreach (TAB_CAIXA reg in listaCaixa)
+                        var contentJson = response.Content.ReadAsStringAsync().Result;
+                        listaCaixa = JsonConvert.DeserializeObject<List<TAB_CAIXA>>(contentJson);
+
+                        if (listaCaixa.Count > 0)
                         {
-                            if (reg.DATA_MOVIMENTO.Day != App.EXTRAS.DIA_MOVIMENTO)
+                            Boolean pede_fechamento_caixa_anterior = false;
+                            foreach (TAB_CAIXA reg in listaCaixa)
                             {
-                                pede_fechamento_caixa_anterior = true;
-                                break;
+                                if (reg.DATA_MOVIMENTO.Day != App.EXTRAS.DIA_MOVIMENTO)
+                                {
+                                    pede_fechamento_caixa_anterior = true;
+                                    break;
+                                }
+                            }
+                            if (pede_fechamento_caixa_anterior)
+                            {
+                                var toast = new ToastConfig("Existe Movimento em aberto. Favor fazer FECHAMENTO. Vá em 'Relatórios e Zeramentos'");
+                                toast.Position = ToastPosition.Bottom;
+                                toast.SetDuration(2500);
+                                toast.SetBackgroundColor(Color.Orange);
+                                UserDialogs.Instance.Toast(toast);
                             }
                         }
-                        if (pede_fechamento_caixa_anterior)
+                        else
                         {
-                            var toast = new ToastConfig("Existe Movimento em aberto. Favor fazer FECHAMENTO. Vá em 'Relatórios e Zeramentos'");
-                            toast.Position = ToastPosition.Bottom;
-                            toast.SetDuration(2500);
-                            toast.SetBackgroundColor(Color.Orange);
-                            UserDialogs.Instance.Toast(toast);
+                            IExtrasRepository _extrasRepositoy = new ExtrasRepository();
+                            var extras = await _extrasRepositoy.GetAllExtra().ConfigureAwait(true);
+                            extras.DIA_MOVIMENTO = DateTime.Now.Day;
+                            App.EXTRAS.DIA_MOVIMENTO = DateTime.Now.Day;
+                            await _extrasRepositoy.UpdateExtra(extras).ConfigureAwait(true);
+                            _extrasRepositoy = null;
                         }
                     }
                     else
                     {
-                        IExtrasRepository _extrasRepositoy = new ExtrasRepository();
-                        var extras = await _extrasRepositoy.GetAllExtra().ConfigureAwait(true);
-                        extras.DIA_MOVIMENTO = DateTime.Now.Day;
-                        App.EXTRAS.DIA_MOVIMENTO = DateTime.Now.Day;
-                        await _extrasRepositoy.UpdateExtra(extras).ConfigureAwait(true);
-                        _extrasRepositoy = null;
+                        var contentJson = await response.Content.ReadAsStringAsync().ConfigureAwait(true);
                     }
-                }
-                else
-                {
-                    var contentJson = await response.Content.ReadAsStringAsync().ConfigureAwait(true);
-                }
 
-                IsBusy = false;
-                LoadingMessage = "";
+                }
+                finally
+                {
+                    IsBusy = false;
+                    LoadingMessage = "";
+                }
             }
         }
 

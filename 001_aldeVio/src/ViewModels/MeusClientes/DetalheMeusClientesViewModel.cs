@@ -256,6 +256,7 @@ namespace aldeVio.ViewModels.MeusClientes
                 catch
                 {
                     await Application.Current.MainPage.DisplayAlert("Erro !", $"RemoverCliente", "OK").ConfigureAwait(true);
+                    return;
                 }
                 finally
                 {

@@ -185,6 +185,10 @@ namespace aldeVio.ViewModels.MeusClientes
         }
         public void SearchUserText(string text)
         {
+            if (AUTORIZADO_TEMP == null)
+            {
+                return;
+            }
             string searchPhrase = text.ToLower().Trim();
             if (searchPhrase.Length > 0)
             {

@@ -49,6 +49,8 @@ namespace aldeVio.ViewModels.PagRecDiversos
         //-----------------------------------------------
         public async Task ExecuteFinalizarCommand()
         {
+            if (IsBusy)
+                return;
             try
             {
                 // Only a positive amount is stored. Zero or a negative value shows the "incomplete

@@ -82,13 +82,13 @@ namespace aldeVio.ViewModels.PagRecDiversos
                 // conversion is applied.
                 var jsonr = new StringContent(JsonConvert.SerializeObject(p_result, Formatting.Indented, new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.Unspecified }), Encoding.UTF8, "application/json");
                 HttpClient client = new HttpClient();
-                // .Result waits synchronously for the response before execution continues.
-                HttpResponseMessage response = client.PostAsync(urlsaldo, jsonr).Result;
+                // The response is awaited before execution continues.
+                HttpResponseMessage response = await client.PostAsync(urlsaldo, jsonr).ConfigureAwait(true);
                 //-------------------------------------------------------
                 if (response.IsSuccessStatusCode)
                 {
-                    var contentSaldo = response.Content.ReadAsStringAsync();
-                    SaldoCaixa = JsonConvert.DeserializeObject<TAB_CAIXA>(contentSaldo.Result);
+                    var contentSaldo = await response.Content.ReadAsStringAsync().ConfigureAwait(true);
+                    SaldoCaixa = JsonConvert.DeserializeObject<TAB_CAIXA>(contentSaldo);
                     SALDO_DINHEIRO = SaldoCaixa.DINHEIRO;
                     SALDO_CHEQUE = SaldoCaixa.CHEQUE;
                     // With both balances at zero there is nothing to withdraw, so the screen warns

@@ -188,6 +188,12 @@ namespace aldeVio.Tests
             Assert.Empty(Da("TAB_CAIXA", cnpj));
             Assert.Equal(3, Da("TAB_CONVENIO_DEBITOS", cnpj).Length);
 
+            // the cash button tops cash up to what the Pix leaves owed; the bill stays whole
+            Digitar("CHEQUE=20,00", "clica Dinheiro");
+            Assert.Contains("65,50", Textos(T.PaginaAtual));
+            Assert.Equal(45.5m, ((ViewModels.PagRecDiversos.RecConvenioViewModel)T.PaginaAtual.BindingContext).DINHEIRO);
+            Digitar("CHEQUE=0", "DINHEIRO=30,00");
+
             int desde = T.Linhas.Count;
             Digitar("Picker_Cartao=VISA", "CARTAO=35,50", "clica Finalizar");
             T.Esperar("Deseja imprimir o Recibo", 20, desde);

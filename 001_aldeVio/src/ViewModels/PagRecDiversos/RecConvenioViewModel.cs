@@ -242,12 +242,12 @@ namespace aldeVio.ViewModels.PagRecDiversos
                         }
                         else
                         {
-                            // Otherwise the tendered sum is taken off the amount still owed. For
-                            // example, total 100.00 with cash 30.00 and cheque 20.00 leaves
-                            // TOTAL_DA_CONTA at 50.00.
+                            // Otherwise cash is topped up to cover what the other tenders leave
+                            // owed. For example, total 100.00 with cash 30.00 and cheque 20.00
+                            // sets cash to 80.00.
                             if ((DINHEIRO + CHEQUE + CARTAO) <= TOTAL_DA_CONTA)
                             {
-                                TOTAL_DA_CONTA = TOTAL_DA_CONTA - (DINHEIRO + CHEQUE + CARTAO);
+                                DINHEIRO = TOTAL_DA_CONTA - (CHEQUE + CARTAO);
                             }
                         }
                     }
@@ -270,7 +270,7 @@ namespace aldeVio.ViewModels.PagRecDiversos
                     {
                         if ((DINHEIRO + CHEQUE + CARTAO) <= TOTAL_DA_CONTA)
                         {
-                            TOTAL_DA_CONTA = TOTAL_DA_CONTA - (DINHEIRO + CHEQUE + CARTAO);
+                            CHEQUE = TOTAL_DA_CONTA - (DINHEIRO + CARTAO);
                         }
                     }
                 });
@@ -292,7 +292,7 @@ namespace aldeVio.ViewModels.PagRecDiversos
                     {
                         if ((DINHEIRO + CHEQUE + CARTAO) <= TOTAL_DA_CONTA)
                         {
-                            TOTAL_DA_CONTA = TOTAL_DA_CONTA - (DINHEIRO + CHEQUE + CARTAO);
+                            CARTAO = TOTAL_DA_CONTA - (DINHEIRO + CHEQUE);
                         }
                     }
                 });
@@ -596,8 +596,7 @@ namespace aldeVio.ViewModels.PagRecDiversos
             }
         }
         /// <summary>
-        /// This is the amount still owed. It is rebuilt from the debts when a partner is selected
-        /// and reduced by the REPETE commands.
+        /// This is the amount still owed. It is rebuilt from the debts when a partner is selected.
         /// </summary>
         public decimal TOTAL_DA_CONTA
         {
@@ -646,8 +645,8 @@ namespace aldeVio.ViewModels.PagRecDiversos
                 {
                     TEM_DEBITO = true;
                     // The total is rebuilt from zero on each load. For example, debts of 40.00 and
-                    // 25.50 give 65.50. When there are no debts, the total and TEM_DEBITO keep
-                    // their previous values.
+                    // 25.50 give 65.50. When there are no debts, the total and TEM_DEBITO are
+                    // cleared.
                     TOTAL_DA_CONTA = 0;
 
                     foreach (TAB_CONVENIO_DEBITOS tcd in DEBITOS_CONVENIO)
@@ -660,6 +659,9 @@ namespace aldeVio.ViewModels.PagRecDiversos
                 }
                 else
                 {
+                    TOTAL_DA_CONTA = 0;
+                    TEM_DEBITO = false;
+                    CONVENIO_SELECIONADO = false;
                     await Application.Current.MainPage.DisplayAlert("Sem Débitos", "Não existem débitos para este Convênio", "OK").ConfigureAwait(true);
                 }
             }
@@ -724,6 +726,10 @@ namespace aldeVio.ViewModels.PagRecDiversos
 
         public void SearchUserText(string text)
         {
+            if (CONVENIO_TEMP == null)
+            {
+                return;
+            }
             var searchPhrase = text.ToLower().Trim();
             if (searchPhrase.Length > 0)
             {

@@ -57,7 +57,7 @@ namespace aldeVio.Tests
             Utils.GravaOcorrencia.Grava_Ocorrencia(9, 15).GetAwaiter().GetResult();
         }
 
-        /// <summary>Opens Page_Relatorio again where an entry went back home (BackToHome, or a refused password that pops twice).</summary>
+        /// <summary>Opens Page_Relatorio again where an entry went back home (BackToHome, or a refused password).</summary>
         protected void VoltarAosRelatorios()
         {
             T.EsperarOcioso();

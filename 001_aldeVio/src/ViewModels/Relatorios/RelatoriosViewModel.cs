@@ -205,6 +205,7 @@ namespace aldeVio.ViewModels.Relatorios
                     if (COD_PROG == 90)
                     {
                         await NaoImprimeZera(false).ConfigureAwait(true);
+                        return;
                     }
 
                     IsBusy = false;
@@ -264,7 +265,7 @@ namespace aldeVio.ViewModels.Relatorios
                     var teste = JsonConvert.SerializeObject(REL);
                     string url = aldeVio.Helpers.Nuvem.Url("http://relatorios-nuvem.example/SETA_RZ");
                     var content = new StringContent(JsonConvert.SerializeObject(REL), Encoding.UTF8, "application/json");
-                    HttpResponseMessage response = client.PostAsync(url, content).Result;
+                    HttpResponseMessage response = await client.PostAsync(url, content).ConfigureAwait(true);
                     if (response.IsSuccessStatusCode)
                     {
                         List<TAB_CAIXA> rec = JsonConvert.DeserializeObject<List<TAB_CAIXA>>(response.Content.ReadAsStringAsync().Result);
@@ -272,6 +273,8 @@ namespace aldeVio.ViewModels.Relatorios
                     else
                     {
                         var Retorno1 = response.Content.ReadAsStringAsync().ConfigureAwait(true);
+                        await Application.Current.MainPage.DisplayAlert("Erro", "Ocorreu erro na Nuvem.", "Ok").ConfigureAwait(true);
+                        return;
                     }
                     int y = await Pega_Sequencial.Pega_SEQUENCIAL_RZ(true).ConfigureAwait(true);
                     SEQ_RZ = y;
@@ -361,7 +364,6 @@ namespace aldeVio.ViewModels.Relatorios
                     {
                         await Application.Current.MainPage.DisplayAlert("Erro !", "Senha INVÁLIDA !!!", "OK").ConfigureAwait(true);
                         valido = false;
-                        await _navigation.PopAsync().ConfigureAwait(true);
                         return false;
                     }
                 }
@@ -477,7 +479,7 @@ namespace aldeVio.ViewModels.Relatorios
                                     {
                                         DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
                                     }), Encoding.UTF8, "application/json");
-                                HttpResponseMessage response = client.PostAsync(url, content).Result;
+                                HttpResponseMessage response = await client.PostAsync(url, content).ConfigureAwait(true);
                                 if (response.IsSuccessStatusCode)
                                 {
                                     //******* Retorno
@@ -577,7 +579,7 @@ namespace aldeVio.ViewModels.Relatorios
                                     {
                                         DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
                                     }), Encoding.UTF8, "application/json");
-                                HttpResponseMessage response = client.PostAsync(url, content).Result;
+                                HttpResponseMessage response = await client.PostAsync(url, content).ConfigureAwait(true);
                                 if (response.IsSuccessStatusCode)
                                 {
                                     //******* Retorno
@@ -669,7 +671,7 @@ namespace aldeVio.ViewModels.Relatorios
                                     {
                                         DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
                                     }), Encoding.UTF8, "application/json");
-                                HttpResponseMessage response = client.PostAsync(url, content).Result;
+                                HttpResponseMessage response = await client.PostAsync(url, content).ConfigureAwait(true);
                                 if (response.IsSuccessStatusCode)
                                 {
                                     //******* Retorno
@@ -770,7 +772,7 @@ namespace aldeVio.ViewModels.Relatorios
                                     {
                                         DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
                                     }), Encoding.UTF8, "application/json");
-                                HttpResponseMessage response = client.PostAsync(url, content).Result;
+                                HttpResponseMessage response = await client.PostAsync(url, content).ConfigureAwait(true);
                                 if (response.IsSuccessStatusCode)
                                 {
                                     //******* Retorno
@@ -862,7 +864,7 @@ namespace aldeVio.ViewModels.Relatorios
                                     {
                                         DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
                                     }), Encoding.UTF8, "application/json");
-                                HttpResponseMessage response = client.PostAsync(url, content).Result;
+                                HttpResponseMessage response = await client.PostAsync(url, content).ConfigureAwait(true);
                                 if (response.IsSuccessStatusCode)
                                 {
                                     //******* Retorno
@@ -954,7 +956,7 @@ namespace aldeVio.ViewModels.Relatorios
                                     {
                                         DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
                                     }), Encoding.UTF8, "application/json");
-                                HttpResponseMessage response = client.PostAsync(url, content).Result;
+                                HttpResponseMessage response = await client.PostAsync(url, content).ConfigureAwait(true);
                                 if (response.IsSuccessStatusCode)
                                 {
                                     //******* Retorno
@@ -1048,7 +1050,7 @@ namespace aldeVio.ViewModels.Relatorios
                                     {
                                         DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
                                     }), Encoding.UTF8, "application/json");
-                                HttpResponseMessage response = client.PostAsync(url, content).Result;
+                                HttpResponseMessage response = await client.PostAsync(url, content).ConfigureAwait(true);
                                 if (response.IsSuccessStatusCode)
                                 {
                                     //******* Retorno
@@ -1124,7 +1126,7 @@ namespace aldeVio.ViewModels.Relatorios
                                     {
                                         DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
                                     }), Encoding.UTF8, "application/json");
-                                HttpResponseMessage response = client.PostAsync(url, content).Result;
+                                HttpResponseMessage response = await client.PostAsync(url, content).ConfigureAwait(true);
                                 if (response.IsSuccessStatusCode)
                                 {
                                     //******* Retorno
@@ -1193,7 +1195,7 @@ namespace aldeVio.ViewModels.Relatorios
                                     {
                                         DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
                                     }), Encoding.UTF8, "application/json");
-                                HttpResponseMessage response = client.PostAsync(url, content).Result;
+                                HttpResponseMessage response = await client.PostAsync(url, content).ConfigureAwait(true);
                                 if (response.IsSuccessStatusCode)
                                 {
                                     //******* Retorno
@@ -1264,7 +1266,7 @@ namespace aldeVio.ViewModels.Relatorios
                                     {
                                         DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
                                     }), Encoding.UTF8, "application/json");
-                                HttpResponseMessage response = client.PostAsync(url, content).Result;
+                                HttpResponseMessage response = await client.PostAsync(url, content).ConfigureAwait(true);
                                 if (response.IsSuccessStatusCode)
                                 {
                                     //******* Retorno
@@ -1323,7 +1325,7 @@ namespace aldeVio.ViewModels.Relatorios
                                     {
                                         DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
                                     }), Encoding.UTF8, "application/json");
-                                HttpResponseMessage response = client.PostAsync(url, content).Result;
+                                HttpResponseMessage response = await client.PostAsync(url, content).ConfigureAwait(true);
                                 if (response.IsSuccessStatusCode)
                                 {
                                     //******* Retorno
@@ -1411,7 +1413,7 @@ namespace aldeVio.ViewModels.Relatorios
                                     {
                                         DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
                                     }), Encoding.UTF8, "application/json");
-                                HttpResponseMessage response = client.PostAsync(url, content).Result;
+                                HttpResponseMessage response = await client.PostAsync(url, content).ConfigureAwait(true);
                                 string RETORNO = string.Empty;
                                 if (response.IsSuccessStatusCode)
                                 {
@@ -1532,7 +1534,7 @@ namespace aldeVio.ViewModels.Relatorios
                                     {
                                         DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
                                     }), Encoding.UTF8, "application/json");
-                                HttpResponseMessage response = client.PostAsync(url, content).Result;
+                                HttpResponseMessage response = await client.PostAsync(url, content).ConfigureAwait(true);
                                 if (response.IsSuccessStatusCode)
                                 {
                                     //******* Retorno
@@ -1610,7 +1612,7 @@ namespace aldeVio.ViewModels.Relatorios
                                             {
                                                 DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
                                             }), Encoding.UTF8, "application/json");
-                                        HttpResponseMessage response = client.PostAsync(url, content).Result;
+                                        HttpResponseMessage response = await client.PostAsync(url, content).ConfigureAwait(true);
                                         if (response.IsSuccessStatusCode)
                                         {
                                             //******* Retorno
@@ -1718,7 +1720,7 @@ namespace aldeVio.ViewModels.Relatorios
                                     {
                                         DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
                                     }), Encoding.UTF8, "application/json");
-                                HttpResponseMessage response = client.PostAsync(url, content).Result;
+                                HttpResponseMessage response = await client.PostAsync(url, content).ConfigureAwait(true);
                                 if (response.IsSuccessStatusCode)
                                 {
                                     //******* Retorno

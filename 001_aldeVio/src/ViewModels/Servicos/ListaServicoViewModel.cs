@@ -108,6 +108,8 @@ namespace aldeVio.ViewModels.Servicos
         {
             // Both sides are lower-cased and surrounding spaces are trimmed. For example, " Lav "
             // matches "LAVAGEM".
+            if (SERVICO_TEMP == null)
+                return;
             var searchPhrase = text.ToLower().Trim();
 
             if (searchPhrase.Length > 0)

@@ -108,9 +108,12 @@ namespace ixteZa.Helpers
                         JA_RECEBIMENTO_FUNDO_CAIXA = 0;
                         JA_RECEBIMENTO_MENSALIDADE_CONV = 0;
                         JA_RECEBIMENTO_SERVICO = 0;
+                        JA_RECEBIMENTO_CORTESIA = 0;
                         JA_CARRO_EXCLUIDO = 0;
 
                         QTE_RECEBIMENTO_CONVENIO = 0;
+                        QTE_RECEBIMENTO_DEBITO_CONVENIO = 0;
+                        QTE_RECEBIMENTO_CORTESIA = 0;
                         QTE_RECEBIMENTO_SANGRIA = 0;
                         QTE_RECEBIMENTO_FUNDO_CAIXA = 0;
                         QTE_RECEBIMENTO_MENSALIDADE_CONV = 0;

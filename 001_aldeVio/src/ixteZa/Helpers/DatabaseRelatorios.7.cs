@@ -564,11 +564,11 @@ namespace ixteZa.Helpers
 
                     // informações
                     var utilizado = TimeSpan.FromMinutes(c.TOTAL_TEMPO_UTILIZADO);
-                    // TOTAL_TEMPO_UTILIZADO is read as minutes. The "hh" specifier shows only the
-                    // hours component, 00 to 23, and drops whole days. For example, 95 minutes
-                    // gives "01:35", but 1500 minutes (one day and one hour) gives "01:00". A
+                    // TOTAL_TEMPO_UTILIZADO is read as minutes. The hours shown are the total
+                    // hours, whole days included. For example, 95 minutes gives "01:35", and 1500
+                    // minutes (one day and one hour) gives "25:00". A
                     // negative duration prints without a sign.
-                    string TT_PERMANENCIA = utilizado.ToString(@"hh\:mm");
+                    string TT_PERMANENCIA = string.Format("{0:00}:{1:00}", (int)utilizado.Duration().TotalHours, utilizado.Duration().Minutes);
                   
 
 

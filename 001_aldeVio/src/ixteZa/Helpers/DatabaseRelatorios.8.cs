@@ -83,10 +83,10 @@ namespace ixteZa.Helpers {
                     }
 
                     // The cast reads TOTAL_TEMPO_UTILIZADO as minutes; 135 minutes gives 02:15,
-                    // but the hh format drops whole days, so 1,500 minutes (25 hours) shows as
-                    // 01:00.
+                    // and whole days are counted in the hours, so 1,500 minutes (25 hours) shows
+                    // as 25:00.
                     TimeSpan ts = TimeSpan.FromMinutes((double)LINHA.TOTAL_TEMPO_UTILIZADO);
-                    string testDivide = ts.ToString(@"hh\:mm");
+                    string testDivide = $"{(int)ts.TotalHours:00}:{ts.Minutes:00}";
 
                     RELATORIO.Add(new TAB_RELATORIO {
                         COL0 = LINHA.PLACA,

@@ -35,7 +35,7 @@ namespace aldeVio.Helpers
 
             try
             {
-                HttpResponseMessage response = http.PostAsync(operation, content).Result;
+                HttpResponseMessage response = await http.PostAsync(operation, content).ConfigureAwait(true);
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -79,7 +79,7 @@ namespace aldeVio.Helpers
 
             try
             {
-                HttpResponseMessage response = http.PostAsync(operation, content).Result;
+                HttpResponseMessage response = await http.PostAsync(operation, content).ConfigureAwait(true);
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -114,7 +114,7 @@ namespace aldeVio.Helpers
             TAB_PRECOS RESP = new TAB_PRECOS();
             HttpClient httpClient = new HttpClient();
 
-            HttpResponseMessage httpResponseMessage = httpClient.PostAsync(operation, null).Result;
+            HttpResponseMessage httpResponseMessage = await httpClient.PostAsync(operation, null).ConfigureAwait(true);
             if (httpResponseMessage.IsSuccessStatusCode)
             {
                 RESP = JsonConvert.DeserializeObject<TAB_PRECOS>(httpResponseMessage.Content.ReadAsStringAsync().Result);
@@ -145,7 +145,7 @@ namespace aldeVio.Helpers
                 }), System.Text.Encoding.UTF8, "application/json");
             HttpClient httpClient = new HttpClient();
 
-            HttpResponseMessage httpResponseMessage = httpClient.PostAsync(operation, content).Result;
+            HttpResponseMessage httpResponseMessage = await httpClient.PostAsync(operation, content).ConfigureAwait(true);
             if (httpResponseMessage.IsSuccessStatusCode)
             {
                 RESP = JsonConvert.DeserializeObject<TAB_ATUALIZAR>(httpResponseMessage.Content.ReadAsStringAsync().Result);
@@ -228,7 +228,7 @@ namespace aldeVio.Helpers
                 }), System.Text.Encoding.UTF8, "application/json");
 
 
-            HttpResponseMessage response = client.PostAsync(operation, content).Result;
+            HttpResponseMessage response = await client.PostAsync(operation, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 Task<string> task = response.Content.ReadAsStringAsync();
@@ -268,7 +268,7 @@ namespace aldeVio.Helpers
                 }), System.Text.Encoding.UTF8, "application/json");
 
 
-            HttpResponseMessage response = client.PostAsync(operation, content).Result;
+            HttpResponseMessage response = await client.PostAsync(operation, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 Task<string> task = response.Content.ReadAsStringAsync();
@@ -306,7 +306,7 @@ namespace aldeVio.Helpers
                 }), System.Text.Encoding.UTF8, "application/json");
 
 
-            HttpResponseMessage response = client.PostAsync(operation, content).Result;
+            HttpResponseMessage response = await client.PostAsync(operation, content).ConfigureAwait(true);
 
             if (response.IsSuccessStatusCode)
             {
@@ -344,7 +344,7 @@ namespace aldeVio.Helpers
                 }), System.Text.Encoding.UTF8, "application/json");
 
 
-            HttpResponseMessage response = client.PostAsync(operation, content).Result;
+            HttpResponseMessage response = await client.PostAsync(operation, content).ConfigureAwait(true);
 
             if (response.IsSuccessStatusCode)
             {
@@ -372,7 +372,7 @@ namespace aldeVio.Helpers
             var cep = Utils.formatar_string.retira_so_numericos(CEP);
             var url = Nuvem.Url("https://service.example/") + $"GetCEP?CEP={cep}";
 
-            HttpResponseMessage httpResponseMessage = httpClient.PostAsync(url, null).Result;
+            HttpResponseMessage httpResponseMessage = await httpClient.PostAsync(url, null).ConfigureAwait(true);
             if (httpResponseMessage.IsSuccessStatusCode)
             {
                 Task<string> task = httpResponseMessage.Content.ReadAsStringAsync();
@@ -418,7 +418,7 @@ namespace aldeVio.Helpers
                 }), System.Text.Encoding.UTF8, "application/json");
             
 
-            HttpResponseMessage response = client.PostAsync(operation, content).Result;
+            HttpResponseMessage response = await client.PostAsync(operation, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 Task<string> task = response.Content.ReadAsStringAsync();
@@ -474,7 +474,7 @@ namespace aldeVio.Helpers
                 }), System.Text.Encoding.UTF8, "application/json");
 
 
-            HttpResponseMessage response = client.PostAsync(operation, content).Result;
+            HttpResponseMessage response = await client.PostAsync(operation, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 Task<string> task = response.Content.ReadAsStringAsync();
@@ -518,7 +518,7 @@ namespace aldeVio.Helpers
                 }), System.Text.Encoding.UTF8, "application/json");
 
 
-            HttpResponseMessage response = client.PostAsync(operation, content).Result;
+            HttpResponseMessage response = await client.PostAsync(operation, content).ConfigureAwait(true);
 
             if (response.IsSuccessStatusCode)
             {
@@ -580,7 +580,7 @@ namespace aldeVio.Helpers
                 }), System.Text.Encoding.UTF8, "application/json");
 
 
-            HttpResponseMessage response = client.PostAsync(operation, content).Result;
+            HttpResponseMessage response = await client.PostAsync(operation, content).ConfigureAwait(true);
 
             if (response.IsSuccessStatusCode)
             {
@@ -646,7 +646,7 @@ namespace aldeVio.Helpers
                 }), System.Text.Encoding.UTF8, "application/json");
 
 
-            HttpResponseMessage response = client.PostAsync(operation, content).Result;
+            HttpResponseMessage response = await client.PostAsync(operation, content).ConfigureAwait(true);
 
             if (response.IsSuccessStatusCode)
             {
@@ -705,7 +705,7 @@ namespace aldeVio.Helpers
                 }), System.Text.Encoding.UTF8, "application/json");
 
 
-            HttpResponseMessage response = client.PostAsync(operation, content).Result;
+            HttpResponseMessage response = await client.PostAsync(operation, content).ConfigureAwait(true);
 
             if (response.IsSuccessStatusCode)
             {
@@ -740,7 +740,7 @@ namespace aldeVio.Helpers
                 }), System.Text.Encoding.UTF8, "application/json");
 
 
-            HttpResponseMessage response = client.PostAsync(operation, content).Result;
+            HttpResponseMessage response = await client.PostAsync(operation, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 Task<string> task = response.Content.ReadAsStringAsync();
@@ -780,7 +780,7 @@ namespace aldeVio.Helpers
                 }), System.Text.Encoding.UTF8, "application/json");
 
 
-            HttpResponseMessage response = httpClient.PostAsync(operation, content).Result;
+            HttpResponseMessage response = await httpClient.PostAsync(operation, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 Task<string> task = response.Content.ReadAsStringAsync();

@@ -87,7 +87,7 @@ namespace aldeVio.Helpers
 
             var content = new StringContent(json, Encoding.UTF8, "application/json");
 
-            var response = client.PostAsync(URL, content).Result;
+            var response = await client.PostAsync(URL, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var Json = response.Content.ReadAsStringAsync();
@@ -114,7 +114,7 @@ namespace aldeVio.Helpers
 
             var content = new StringContent(json, Encoding.UTF8, "application/json");
 
-            var response = client.PostAsync(URL, content).Result;
+            var response = await client.PostAsync(URL, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var Json = response.Content.ReadAsStringAsync();
@@ -140,7 +140,7 @@ namespace aldeVio.Helpers
 
             var content = new StringContent(json, Encoding.UTF8, "application/json");
 
-            var response = client.PostAsync(URL, content).Result;
+            var response = await client.PostAsync(URL, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var Json = response.Content.ReadAsStringAsync();
@@ -182,7 +182,7 @@ namespace aldeVio.Helpers
 
             var content = new StringContent(json, Encoding.UTF8, "application/json");
 
-            var response = client.PostAsync(URL, content).Result;
+            var response = await client.PostAsync(URL, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var Json = response.Content.ReadAsStringAsync();
@@ -206,7 +206,7 @@ namespace aldeVio.Helpers
 
             var content = new StringContent(json, Encoding.UTF8, "application/json");
 
-            var response = client.PostAsync(URL, content).Result;
+            var response = await client.PostAsync(URL, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var Json = response.Content.ReadAsStringAsync();
@@ -230,7 +230,7 @@ namespace aldeVio.Helpers
 
             var content = new StringContent(json, Encoding.UTF8, "application/json");
 
-            var response = client.PostAsync(URL, content).Result;
+            var response = await client.PostAsync(URL, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var Json = response.Content.ReadAsStringAsync();
@@ -259,7 +259,7 @@ namespace aldeVio.Helpers
 
             var content = new StringContent(json, Encoding.UTF8, "application/json");
 
-            var response = client.PostAsync(URL, content).Result;
+            var response = await client.PostAsync(URL, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var Json = response.Content.ReadAsStringAsync();
@@ -284,7 +284,7 @@ namespace aldeVio.Helpers
 
             var content = new StringContent(json, Encoding.UTF8, "application/json");
 
-            var response = client.PostAsync(URL, content).Result;
+            var response = await client.PostAsync(URL, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var Json = response.Content.ReadAsStringAsync();
@@ -308,7 +308,7 @@ namespace aldeVio.Helpers
 
             var content = new StringContent(json, Encoding.UTF8, "application/json");
 
-            var response = client.PostAsync(URL, content).Result;
+            var response = await client.PostAsync(URL, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var Json = response.Content.ReadAsStringAsync();
@@ -332,7 +332,7 @@ namespace aldeVio.Helpers
 
             var content = new StringContent(json, Encoding.UTF8, "application/json");
 
-            var response = client.PostAsync(URL, content).Result;
+            var response = await client.PostAsync(URL, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var Json = response.Content.ReadAsStringAsync();
@@ -395,7 +395,7 @@ namespace aldeVio.Helpers
 
             var content = new StringContent(json, Encoding.UTF8, "application/json");
 
-            var response = client.PostAsync(URL, content).Result;
+            var response = await client.PostAsync(URL, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var Json = response.Content.ReadAsStringAsync();
@@ -420,7 +420,7 @@ namespace aldeVio.Helpers
 
             var content = new StringContent(json, Encoding.UTF8, "application/json");
 
-            var response = client.PostAsync(URL, content).Result;
+            var response = await client.PostAsync(URL, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var Json = response.Content.ReadAsStringAsync();
@@ -444,7 +444,7 @@ namespace aldeVio.Helpers
 
             var content = new StringContent(json, Encoding.UTF8, "application/json");
 
-            var response = client.PostAsync(URL, content).Result;
+            var response = await client.PostAsync(URL, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var Json = response.Content.ReadAsStringAsync();
@@ -468,7 +468,7 @@ namespace aldeVio.Helpers
 
             var content = new StringContent(json, Encoding.UTF8, "application/json");
 
-            var response = client.PostAsync(URL, content).Result;
+            var response = await client.PostAsync(URL, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var Json = response.Content.ReadAsStringAsync();
@@ -523,7 +523,7 @@ namespace aldeVio.Helpers
 
             var content = new StringContent(json, Encoding.UTF8, "application/json");
 
-            var response = client.PostAsync(URL, content).Result;
+            var response = await client.PostAsync(URL, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var Json = response.Content.ReadAsStringAsync();
@@ -549,7 +549,7 @@ namespace aldeVio.Helpers
 
             var content = new StringContent(json, Encoding.UTF8, "application/json");
 
-            var response = client.PostAsync(URL, content).Result;
+            var response = await client.PostAsync(URL, content).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var Json = response.Content.ReadAsStringAsync();

@@ -38,7 +38,7 @@ namespace aldeVio.Helpers
                               });
 
             var content = new StringContent(JSON, Encoding.UTF8, "application/json");
-            HttpResponseMessage response = client.PostAsync(URI, content).Result;
+            HttpResponseMessage response = await client.PostAsync(URI, content).ConfigureAwait(true);
 
             // On a non-success status the error body is read and dropped, and the caller gets back
             // the request object it started with. That object holds only the company and store
@@ -79,7 +79,7 @@ namespace aldeVio.Helpers
                               });
 
             var content = new StringContent(JSON, Encoding.UTF8, "application/json");
-            HttpResponseMessage response = client.PostAsync(URI, content).Result;
+            HttpResponseMessage response = await client.PostAsync(URI, content).ConfigureAwait(true);
 
             // On failure RET stays a fresh, empty TAB_SEQUENCIAL rather than the argument, so
             // callers cannot tell a failed insert from a blank reply.
@@ -119,7 +119,7 @@ namespace aldeVio.Helpers
                               });
 
             var content = new StringContent(JSON, Encoding.UTF8, "application/json");
-            HttpResponseMessage response = client.PostAsync(URI, content).Result;
+            HttpResponseMessage response = await client.PostAsync(URI, content).ConfigureAwait(true);
 
             if (response.IsSuccessStatusCode)
             {
@@ -183,7 +183,7 @@ namespace aldeVio.Helpers
                               });
 
             var content = new StringContent(JSON, Encoding.UTF8, "application/json");
-            HttpResponseMessage response = client.PostAsync(URI, content).Result;
+            HttpResponseMessage response = await client.PostAsync(URI, content).ConfigureAwait(true);
 
             if (response.IsSuccessStatusCode)
             {
@@ -216,7 +216,7 @@ namespace aldeVio.Helpers
                               });
 
             var content = new StringContent(JSON, Encoding.UTF8, "application/json");
-            HttpResponseMessage response = client.PostAsync(URI, content).Result;
+            HttpResponseMessage response = await client.PostAsync(URI, content).ConfigureAwait(true);
 
             if (response.IsSuccessStatusCode)
             {
@@ -250,7 +250,7 @@ namespace aldeVio.Helpers
                               });
 
             var content = new StringContent(JSON, Encoding.UTF8, "application/json");
-            HttpResponseMessage response = client.PostAsync(URI, content).Result;
+            HttpResponseMessage response = await client.PostAsync(URI, content).ConfigureAwait(true);
 
             if (response.IsSuccessStatusCode)
             {
@@ -283,7 +283,7 @@ namespace aldeVio.Helpers
                               });
 
             var content = new StringContent(JSON, Encoding.UTF8, "application/json");
-            HttpResponseMessage response = client.PostAsync(URI, content).Result;
+            HttpResponseMessage response = await client.PostAsync(URI, content).ConfigureAwait(true);
 
             if (response.IsSuccessStatusCode)
             {
@@ -312,7 +312,7 @@ namespace aldeVio.Helpers
 
             List<TAB_ENTRADA_SERVICOS> LstServ = new List<TAB_ENTRADA_SERVICOS>();
 
-            HttpResponseMessage response = client.PostAsync(URI, null).Result;
+            HttpResponseMessage response = await client.PostAsync(URI, null).ConfigureAwait(true);
 
             if (response.IsSuccessStatusCode)
             {
@@ -360,7 +360,7 @@ namespace aldeVio.Helpers
                               });
 
             var content = new StringContent(JSON, Encoding.UTF8, "application/json");
-            HttpResponseMessage response = client.PostAsync(URI, content).Result;
+            HttpResponseMessage response = await client.PostAsync(URI, content).ConfigureAwait(true);
 
             if (response.IsSuccessStatusCode)
             {
@@ -393,7 +393,7 @@ namespace aldeVio.Helpers
                               });
 
             var content = new StringContent(JSON, Encoding.UTF8, "application/json");
-            HttpResponseMessage response = client.PostAsync(URI, content).Result;
+            HttpResponseMessage response = await client.PostAsync(URI, content).ConfigureAwait(true);
 
             if (response.IsSuccessStatusCode)
             {
@@ -468,7 +468,7 @@ namespace aldeVio.Helpers
                               });
 
             var content = new StringContent(JSON, Encoding.UTF8, "application/json");
-            HttpResponseMessage response = client.PostAsync(URI, content).Result;
+            HttpResponseMessage response = await client.PostAsync(URI, content).ConfigureAwait(true);
 
             if (response.IsSuccessStatusCode)
             {
@@ -509,7 +509,7 @@ namespace aldeVio.Helpers
                               });
 
             var content = new StringContent(JSON, Encoding.UTF8, "application/json");
-            HttpResponseMessage response = client.PostAsync(URI, content).Result;
+            HttpResponseMessage response = await client.PostAsync(URI, content).ConfigureAwait(true);
 
             if (response.IsSuccessStatusCode)
             {
@@ -542,7 +542,7 @@ namespace aldeVio.Helpers
                               });
 
             var content = new StringContent(JSON, Encoding.UTF8, "application/json");
-            HttpResponseMessage response = client.PostAsync(URI, content).Result;
+            HttpResponseMessage response = await client.PostAsync(URI, content).ConfigureAwait(true);
 
             if (response.IsSuccessStatusCode)
             {
@@ -578,7 +578,7 @@ namespace aldeVio.Helpers
                               });
 
             var content = new StringContent(JSON, Encoding.UTF8, "application/json");
-            HttpResponseMessage response = client.PostAsync(URI, content).Result;
+            HttpResponseMessage response = await client.PostAsync(URI, content).ConfigureAwait(true);
 
             if (response.IsSuccessStatusCode)
             {
@@ -630,7 +630,7 @@ namespace aldeVio.Helpers
                               });
 
             var content = new StringContent(JSON, Encoding.UTF8, "application/json");
-            HttpResponseMessage response = client.PostAsync(URI, content).Result;
+            HttpResponseMessage response = await client.PostAsync(URI, content).ConfigureAwait(true);
 
             // On success the server's copy replaces the argument. On failure the stamped and
             // normalised argument is returned instead, with no sign that the insert failed.
@@ -665,7 +665,7 @@ namespace aldeVio.Helpers
                               });
 
             var content = new StringContent(JSON, Encoding.UTF8, "application/json");
-            HttpResponseMessage response = client.PostAsync(URI, content).Result;
+            HttpResponseMessage response = await client.PostAsync(URI, content).ConfigureAwait(true);
 
             if (response.IsSuccessStatusCode)
             {
@@ -699,7 +699,7 @@ namespace aldeVio.Helpers
                               });
 
             var content = new StringContent(JSON, Encoding.UTF8, "application/json");
-            HttpResponseMessage response = client.PostAsync(URI, content).Result;
+            HttpResponseMessage response = await client.PostAsync(URI, content).ConfigureAwait(true);
 
             if (response.IsSuccessStatusCode)
             {
@@ -735,7 +735,7 @@ namespace aldeVio.Helpers
                               });
 
             var content = new StringContent(JSON, Encoding.UTF8, "application/json");
-            HttpResponseMessage response = client.PostAsync(URI, content).Result;
+            HttpResponseMessage response = await client.PostAsync(URI, content).ConfigureAwait(true);
 
             if (response.IsSuccessStatusCode)
             {

@@ -21,7 +21,7 @@ namespace aldeVio.Helpers
                 DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
             });
             var Send_Data = new StringContent(jsonSend, Encoding.UTF8, "application/json");
-            var response = client.PostAsync(url, Send_Data).Result;
+            var response = await client.PostAsync(url, Send_Data).ConfigureAwait(true);
             try
             {
                 if (response.IsSuccessStatusCode)
@@ -53,7 +53,7 @@ namespace aldeVio.Helpers
                 DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
             });
             var Send_Data = new StringContent(jsonSend, Encoding.UTF8, "application/json");
-            var response = client.PostAsync(url, Send_Data).Result;
+            var response = await client.PostAsync(url, Send_Data).ConfigureAwait(true);
             try
             {
                 if (response.IsSuccessStatusCode)
@@ -85,7 +85,7 @@ namespace aldeVio.Helpers
                 DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
             });
             var Send_Data = new StringContent(jsonSend, Encoding.UTF8, "application/json");
-            var response = client.PostAsync(url, Send_Data).Result;
+            var response = await client.PostAsync(url, Send_Data).ConfigureAwait(true);
             try
             {
                 if (response.IsSuccessStatusCode)
@@ -117,7 +117,7 @@ namespace aldeVio.Helpers
                 DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
             });
             var Send_Data = new StringContent(jsonSend, Encoding.UTF8, "application/json");
-            var response = client.PostAsync(url, Send_Data).Result;
+            var response = await client.PostAsync(url, Send_Data).ConfigureAwait(true);
             try
             {
                 if (response.IsSuccessStatusCode)
@@ -149,7 +149,7 @@ namespace aldeVio.Helpers
                 DateTimeZoneHandling = DateTimeZoneHandling.Unspecified
             });
             var Send_Data = new StringContent(jsonSend, Encoding.UTF8, "application/json");
-            var response = client.PostAsync(url, Send_Data).Result;
+            var response = await client.PostAsync(url, Send_Data).ConfigureAwait(true);
             try
             {
                 if (response.IsSuccessStatusCode)
@@ -182,7 +182,7 @@ namespace aldeVio.Helpers
             });
             var Send_Data = new StringContent(json, Encoding.UTF8, "application/json");
             var client = new HttpClient();
-            var response = client.PostAsync(url, Send_Data).Result;
+            var response = await client.PostAsync(url, Send_Data).ConfigureAwait(true);
             try
             {
                 if (response.IsSuccessStatusCode)
@@ -214,7 +214,7 @@ namespace aldeVio.Helpers
             });
             var Send_Data = new StringContent(json, Encoding.UTF8, "application/json");
             var client = new HttpClient();
-            var response = client.PostAsync(url, Send_Data).Result;
+            var response = await client.PostAsync(url, Send_Data).ConfigureAwait(true);
             try
             {
                 if (response.IsSuccessStatusCode)
@@ -246,7 +246,7 @@ namespace aldeVio.Helpers
             });
             var Send_Data = new StringContent(jsonSend, Encoding.UTF8, "application/json");
             var client = new HttpClient();
-            var response = client.PostAsync(url, Send_Data).Result;
+            var response = await client.PostAsync(url, Send_Data).ConfigureAwait(true);
             try
             {
                 if (response.IsSuccessStatusCode)
@@ -274,7 +274,7 @@ namespace aldeVio.Helpers
             });
             var Send_Data = new StringContent(json, Encoding.UTF8, "application/json");
             var client = new HttpClient();
-            var response = client.PostAsync(url, Send_Data).Result;
+            var response = await client.PostAsync(url, Send_Data).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var Res = response.Content.ReadAsStringAsync();
@@ -299,7 +299,7 @@ namespace aldeVio.Helpers
             });
             var Send_Data = new StringContent(json, Encoding.UTF8, "application/json");
             var client = new HttpClient();
-            var response = client.PostAsync(url, Send_Data).Result;
+            var response = await client.PostAsync(url, Send_Data).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 var Res = response.Content.ReadAsStringAsync();

@@ -46,7 +46,7 @@ namespace aldeVio.Helpers
                 client.DefaultRequestHeaders.Add("Usuario", App.ConectCar.USUARIO);
                 client.DefaultRequestHeaders.Add("Senha", App.ConectCar.SENHA);
                 // HTTP GET
-                HttpResponseMessage response = client.GetAsync(server).Result;
+                HttpResponseMessage response = await client.GetAsync(server).ConfigureAwait(true);
                 if (response.IsSuccessStatusCode)
                 {
                     Task<string> Result = response.Content.ReadAsStringAsync();
@@ -120,7 +120,7 @@ namespace aldeVio.Helpers
                 // Serializa a requisicao em Json com o StringContent
                 StringContent contentPost = new StringContent(JsonConvert.SerializeObject(PEDIR, Newtonsoft.Json.Formatting.Indented, new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.Local }), Encoding.UTF8, "application/json");
                 // HTTP POST
-                HttpResponseMessage response = client.PostAsync(server, contentPost).Result;
+                HttpResponseMessage response = await client.PostAsync(server, contentPost).ConfigureAwait(true);
                 if (response.IsSuccessStatusCode)
                 {
                     Task<string> Result = response.Content.ReadAsStringAsync();
@@ -180,7 +180,7 @@ namespace aldeVio.Helpers
                 // Serializa a requisicao em Json com o StringContent
                 StringContent contentPost = new StringContent(JsonConvert.SerializeObject(Capturar, Newtonsoft.Json.Formatting.Indented, new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.Local }), Encoding.UTF8, "application/json");
                 // HTTP PUT
-                HttpResponseMessage response = client.PutAsync(server, contentPost).Result;
+                HttpResponseMessage response = await client.PutAsync(server, contentPost).ConfigureAwait(true);
                 if (response.IsSuccessStatusCode)
                 {
                     Task<string> Result = response.Content.ReadAsStringAsync();
@@ -231,7 +231,7 @@ namespace aldeVio.Helpers
                 client.DefaultRequestHeaders.Add("Usuario", App.ConectCar.USUARIO);
                 client.DefaultRequestHeaders.Add("Senha", App.ConectCar.SENHA);
                 // HTTP GET
-                HttpResponseMessage response = client.GetAsync(server).Result;
+                HttpResponseMessage response = await client.GetAsync(server).ConfigureAwait(true);
                 if (response.IsSuccessStatusCode)
                 {
                     Task<string> Result = response.Content.ReadAsStringAsync();
@@ -270,7 +270,7 @@ namespace aldeVio.Helpers
             var contentPost = new StringContent(JsonConvert.SerializeObject(CLIENTE, Newtonsoft.Json.Formatting.Indented, new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.Unspecified }), Encoding.UTF8, "application/json");
             // No try/catch is used, so network or JSON errors propagate to the caller, unlike the
             // gateway calls above.
-            HttpResponseMessage response = client.PostAsync(server, contentPost).Result;
+            HttpResponseMessage response = await client.PostAsync(server, contentPost).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 Task<string> Result = response.Content.ReadAsStringAsync();
@@ -318,7 +318,7 @@ namespace aldeVio.Helpers
             TAB_CONECTCAR RET = new TAB_CONECTCAR();
 
             var contentPost = new StringContent(JsonConvert.SerializeObject(ConectCar, Newtonsoft.Json.Formatting.Indented, new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.Unspecified }), Encoding.UTF8, "application/json");
-            HttpResponseMessage response = client.PostAsync(server, contentPost).Result;
+            HttpResponseMessage response = await client.PostAsync(server, contentPost).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 Task<string> Result = response.Content.ReadAsStringAsync();
@@ -348,7 +348,7 @@ namespace aldeVio.Helpers
             HttpClient client = new HttpClient();
 
             var contentPost = new StringContent(JsonConvert.SerializeObject(ConectCar, Newtonsoft.Json.Formatting.Indented, new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.Unspecified }), Encoding.UTF8, "application/json");
-            HttpResponseMessage response = client.PostAsync(server, contentPost).Result;
+            HttpResponseMessage response = await client.PostAsync(server, contentPost).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 Task<string> Result = response.Content.ReadAsStringAsync();
@@ -389,7 +389,7 @@ namespace aldeVio.Helpers
             }
 
             var contentPost = new StringContent(JsonConvert.SerializeObject(ConectCar, Newtonsoft.Json.Formatting.Indented, new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.Unspecified }), Encoding.UTF8, "application/json");
-            HttpResponseMessage response = client.PostAsync(server, contentPost).Result;
+            HttpResponseMessage response = await client.PostAsync(server, contentPost).ConfigureAwait(true);
             if (response.IsSuccessStatusCode)
             {
                 Task<string> Result = response.Content.ReadAsStringAsync();

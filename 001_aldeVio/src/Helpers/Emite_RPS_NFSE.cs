@@ -132,7 +132,7 @@ namespace aldeVio.Helpers
                                         env.LINK_PDF = NFSE[0].pdf;
                                         var client_Email = new HttpClient();
                                         var conteudo = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(env), Encoding.UTF8, "application/json");
-                                        response = client_Email.PostAsync(url, conteudo).Result;
+                                        response = await client_Email.PostAsync(url, conteudo).ConfigureAwait(true);
                                         string VOLTA = string.Empty;
 
                                         if (response.IsSuccessStatusCode)

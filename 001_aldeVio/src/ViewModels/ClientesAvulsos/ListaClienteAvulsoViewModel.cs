@@ -103,6 +103,10 @@ namespace aldeVio.ViewModels.ClientesAvulsos
         }
         public void SearchUserText(string text)
         {
+            if (CLIENTES_TEMP == null)
+            {
+                return;
+            }
             string searchPhrase = text.ToLower().Trim();
             if (searchPhrase.Length > 0)
             {

@@ -96,6 +96,10 @@ namespace aldeVio.ViewModels.Convenios
         }
         public void SearchUserText(string text)
         {
+            if (CONVENIOS_TEMP == null)
+            {
+                return;
+            }
             string searchPhrase = text.ToLower().Trim();
             if (searchPhrase.Length > 0)
             {

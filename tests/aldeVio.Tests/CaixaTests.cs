@@ -10,7 +10,7 @@ using Xunit;
 
 namespace aldeVio.Tests
 {
-    /// <summary>Issue 9: cash fund, withdrawal (Sangria) and agreement debt receipts, behind the licence.</summary>
+    /// <summary>Cash fund, withdrawal (Sangria) and agreement debt receipts, behind the licence.</summary>
     public class CaixaTests : Cenario
     {
         /// <summary>Start-up and login with the Bluetooth printer "MPT-II" chosen, then the page the menu would open.</summary>

@@ -17,7 +17,7 @@ using Xunit;
 
 namespace aldeVio.Tests
 {
-    /// <summary>Issue 13: help videos, support, WhatsApp notice, exit and product site, delete account, ConectCar, QR code, Class_Crypt.</summary>
+    /// <summary>Help videos, support, WhatsApp notice, exit and product site, delete account, ConectCar, QR code, Class_Crypt.</summary>
     public class DiversosTests : Cenario
     {
         /// <summary>Stores a record in the cloud as another phone of the owner would have.</summary>

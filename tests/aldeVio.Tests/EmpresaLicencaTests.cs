@@ -8,7 +8,7 @@ using Xunit;
 namespace aldeVio.Tests
 {
     /// <summary>
-    /// Issue 11: the company record (Programação 11), the licence details (12), a reseller's clients (91) and the
+    /// The company record (Programação 11), the licence details (12), a reseller's clients (91) and the
     /// subscription payment pages. The cloud's replacement refuses every licence, so the pages behind it are
     /// opened as the menu would open them, after start-up and login.
     /// </summary>

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace aldeVio.Tests
 {
-    /// <summary>Issue 7: configure the printer, the test page, and what the jobs print (Bluetooth and network).</summary>
+    /// <summary>Configure the printer, the test page, and what the jobs print (Bluetooth and network).</summary>
     public class ImpressaoTests : Cenario
     {
         [Fact]

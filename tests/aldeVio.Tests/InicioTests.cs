@@ -14,7 +14,7 @@ using Xunit;
 
 namespace aldeVio.Tests
 {
-    /// <summary>Issue 5: start-up, first-run registration, login page, operator login, main menu.</summary>
+    /// <summary>Start-up, first-run registration, login page, operator login, main menu.</summary>
     public class InicioTests : Cenario
     {
         protected static string Serial => Environment.GetEnvironmentVariable("ALDEVIO_DEVICE_ID");

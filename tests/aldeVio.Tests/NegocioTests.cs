@@ -13,7 +13,7 @@ using Xunit;
 
 namespace aldeVio.Tests
 {
-    /// <summary>Issue 6: entry, checkout, payment, the yard query, lost ticket, cancelling an open account.</summary>
+    /// <summary>Entry, checkout, payment, the yard query, lost ticket, cancelling an open account.</summary>
     public class NegocioTests : Cenario
     {
         /// <summary>

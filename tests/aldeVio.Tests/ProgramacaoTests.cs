@@ -6,7 +6,7 @@ using Xunit;
 namespace aldeVio.Tests
 {
     /// <summary>
-    /// Issue 10: the settings menu's registrations (Programação 1-8 and 10). The licence stays refused, so
+    /// The settings menu's registrations (Programação 1-8 and 10). The licence stays refused, so
     /// each page is opened as Page_Programacao would open it, after start-up and login.
     /// </summary>
     public class ProgramacaoTests : Cenario

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace aldeVio.Tests
 {
-    /// <summary>Issue 8: reports, day closing and the maintenance entries (behind the licence: they begin at Page_Relatorio).</summary>
+    /// <summary>Reports, day closing and the maintenance entries (behind the licence: they begin at Page_Relatorio).</summary>
     public class RelatorioTests : Cenario
     {
         /// <summary>The codes in Page_Relatorio's list, in the order it shows them.</summary>

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace aldeVio.Tests
 {
-    /// <summary>Issue 12: the RPS emitted after a payment, and the NFS-e through the gateway.</summary>
+    /// <summary>The RPS emitted after a payment, and the NFS-e through the gateway.</summary>
     public class RpsNfseTests : Cenario
     {
         [Fact]

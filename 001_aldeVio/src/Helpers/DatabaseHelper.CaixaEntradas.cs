@@ -36,7 +36,7 @@ namespace aldeVio.Helpers
                 if (result.IsSuccessStatusCode)
                 {
                     var readTask = await result.Content.ReadAsStringAsync().ConfigureAwait(true);
-                    RET = JsonConvert.DeserializeObject<TAB_CONVENIO_DEBITOS>((string)readTask);
+                    RET = JsonConvert.DeserializeObject<TAB_CONVENIO_DEBITOS>(readTask);
                 }
                 else
                 {
@@ -59,7 +59,7 @@ namespace aldeVio.Helpers
             if (result.IsSuccessStatusCode)
             {
                 var readTask = result.Content.ReadAsStringAsync();
-                RET = JsonConvert.DeserializeObject<bool>((string)readTask.Result);
+                RET = JsonConvert.DeserializeObject<bool>(readTask.Result);
             }
             else
             {
@@ -82,7 +82,7 @@ namespace aldeVio.Helpers
             if (result.IsSuccessStatusCode)
             {
                 var readTask = result.Content.ReadAsStringAsync();
-                RET = JsonConvert.DeserializeObject<bool>((string)readTask.Result);
+                RET = JsonConvert.DeserializeObject<bool>(readTask.Result);
             }
             else
             {
@@ -126,7 +126,7 @@ namespace aldeVio.Helpers
                 if (result.IsSuccessStatusCode)
                 {
                     var readTask = result.Content.ReadAsStringAsync();
-                    RET = JsonConvert.DeserializeObject<TAB_CAIXA>((string)readTask.Result);
+                    RET = JsonConvert.DeserializeObject<TAB_CAIXA>(readTask.Result);
                 }
                 else
                 {
@@ -149,7 +149,7 @@ namespace aldeVio.Helpers
                 if (result.IsSuccessStatusCode)
                 {
                     var readTask = result.Content.ReadAsStringAsync();
-                RET = JsonConvert.DeserializeObject<bool>((string)readTask.Result);
+                RET = JsonConvert.DeserializeObject<bool>(readTask.Result);
                 }
                 else
                 {
@@ -172,7 +172,7 @@ namespace aldeVio.Helpers
             if (result.IsSuccessStatusCode)
             {
                 var readTask = result.Content.ReadAsStringAsync();
-                ESTACIONADOS = JsonConvert.DeserializeObject<int>((string)readTask.Result);
+                ESTACIONADOS = JsonConvert.DeserializeObject<int>(readTask.Result);
             }
             else
             {
@@ -208,7 +208,7 @@ namespace aldeVio.Helpers
                 if (result.IsSuccessStatusCode)
                 {
                     var readTask = result.Content.ReadAsStringAsync();
-                    LstEntrada = JsonConvert.DeserializeObject<List<TAB_ENTRADA>>((string)readTask.Result);
+                    LstEntrada = JsonConvert.DeserializeObject<List<TAB_ENTRADA>>(readTask.Result);
                 }
                 else
                 {
@@ -241,7 +241,7 @@ namespace aldeVio.Helpers
                 if (result.IsSuccessStatusCode)
                 {
                     var readTask = result.Content.ReadAsStringAsync();
-                    LstEntrada = JsonConvert.DeserializeObject<List<TAB_ENTRADA>>((string)readTask.Result);
+                    LstEntrada = JsonConvert.DeserializeObject<List<TAB_ENTRADA>>(readTask.Result);
                 }
                 else
                 {
@@ -259,7 +259,7 @@ namespace aldeVio.Helpers
                 if (result.IsSuccessStatusCode)
                 {
                     var readTask = result.Content.ReadAsStringAsync();
-                    LstEntrada = JsonConvert.DeserializeObject<TAB_ENTRADA>((string)readTask.Result);
+                    LstEntrada = JsonConvert.DeserializeObject<TAB_ENTRADA>(readTask.Result);
                 }
                 else
                 {
@@ -285,7 +285,7 @@ namespace aldeVio.Helpers
                 if (result.IsSuccessStatusCode)
                 {
                     var readTask = result.Content.ReadAsStringAsync();
-                    ENTRADA = JsonConvert.DeserializeObject<TAB_ENTRADA>((string)readTask.Result);
+                    ENTRADA = JsonConvert.DeserializeObject<TAB_ENTRADA>(readTask.Result);
                 }
                 else
                 {
@@ -312,7 +312,7 @@ namespace aldeVio.Helpers
                 if (result.IsSuccessStatusCode)
                 {
                     var readTask = result.Content.ReadAsStringAsync();
-                    ENTRADA = JsonConvert.DeserializeObject<TAB_ENTRADA>((string)readTask.Result);
+                    ENTRADA = JsonConvert.DeserializeObject<TAB_ENTRADA>(readTask.Result);
                 }
                 else
                 {
@@ -361,7 +361,7 @@ namespace aldeVio.Helpers
                 if (result.IsSuccessStatusCode)
                 {
                     var readTask = result.Content.ReadAsStringAsync();
-                    RET = JsonConvert.DeserializeObject<TAB_ENTRADA>((string)readTask.Result);
+                    RET = JsonConvert.DeserializeObject<TAB_ENTRADA>(readTask.Result);
                 }
                 else
                 {
@@ -384,7 +384,7 @@ namespace aldeVio.Helpers
                 if (result.IsSuccessStatusCode)
                 {
                     var readTask = result.Content.ReadAsStringAsync();
-                    RET = JsonConvert.DeserializeObject<bool>((string)readTask.Result);
+                    RET = JsonConvert.DeserializeObject<bool>(readTask.Result);
                 }
                 else
                 {
@@ -407,7 +407,7 @@ namespace aldeVio.Helpers
             if (result.IsSuccessStatusCode)
             {
                 var readTask = result.Content.ReadAsStringAsync();
-                ESTACIONADOS = JsonConvert.DeserializeObject<int>((string)readTask.Result);
+                ESTACIONADOS = JsonConvert.DeserializeObject<int>(readTask.Result);
             }
             else
             {
@@ -424,7 +424,7 @@ namespace aldeVio.Helpers
                 if (result.IsSuccessStatusCode)
                 {
                     var readTask = result.Content.ReadAsStringAsync();
-                    Estacionou = JsonConvert.DeserializeObject<bool>((string)readTask.Result);
+                    Estacionou = JsonConvert.DeserializeObject<bool>(readTask.Result);
                 }
                 else
                 {
@@ -446,7 +446,7 @@ namespace aldeVio.Helpers
             if (result.IsSuccessStatusCode)
             {
                 var readTask = result.Content.ReadAsStringAsync();
-                ESTACIONADOS = JsonConvert.DeserializeObject<int>((string)readTask.Result);
+                ESTACIONADOS = JsonConvert.DeserializeObject<int>(readTask.Result);
             }
             else
             {
@@ -472,7 +472,7 @@ namespace aldeVio.Helpers
                 if (result.IsSuccessStatusCode)
                 {
                     var readTask = result.Content.ReadAsStringAsync();
-                    resultado = JsonConvert.DeserializeObject<List<TAB_REVENDA>>((string)readTask.Result);
+                    resultado = JsonConvert.DeserializeObject<List<TAB_REVENDA>>(readTask.Result);
                 }
                 else
                 {

@@ -646,8 +646,8 @@ namespace aldeVio.Utils
             Append("Total:" + string.Format("{0:N2}", _entrada.TOTAL_SERVICO).PadLeft(App.NCOLUNAS58-6));
             // TOTAL_TEMPO_UTILIZADO is in minutes, and whole days are counted in the hours, so
             // 90 minutes prints "01:30", and 1500 minutes (1 day 1 hour) prints "25:00".
-            TimeSpan hourse = TimeSpan.FromMinutes((double)_entrada.TOTAL_TEMPO_UTILIZADO);
-            string horas = $"{(int)hourse.TotalHours:00}:{hourse.Minutes:00}";
+            TimeSpan tempo = TimeSpan.FromMinutes((double)_entrada.TOTAL_TEMPO_UTILIZADO);
+            string horas = $"{(int)tempo.TotalHours:00}:{tempo.Minutes:00}";
             Append("Tempo: " + horas +" Per: "+ _entrada.TOTAL_PERIODO_UTILIZADO.ToString());
             Monta_Rodape(E_ENTRADA, E_RPS);
             await PrintBuffer(_buffer);

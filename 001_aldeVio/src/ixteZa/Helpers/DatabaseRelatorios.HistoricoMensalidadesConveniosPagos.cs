@@ -86,7 +86,7 @@ namespace ixteZa.Helpers {
                     // and whole days are counted in the hours, so 1,500 minutes (25 hours) shows
                     // as 25:00.
                     TimeSpan ts = TimeSpan.FromMinutes((double)LINHA.TOTAL_TEMPO_UTILIZADO);
-                    string testDivide = $"{(int)ts.TotalHours:00}:{ts.Minutes:00}";
+                    string TT_PERMANENCIA = $"{(int)ts.TotalHours:00}:{ts.Minutes:00}";
 
                     RELATORIO.Add(new TAB_RELATORIO {
                         COL0 = LINHA.PLACA,
@@ -102,7 +102,7 @@ namespace ixteZa.Helpers {
                         HorizontalTextAlignment_col1 = TextAlignment.Center,
                         TextColor_col1 = "Black",
 
-                        COL3 = testDivide,  // Tempo 
+                        COL3 = TT_PERMANENCIA,  // Tempo 
                         FontAttributes_col3 = FontAttributes.None,
                         FontSize_col3 = Device.GetNamedSize(NamedSize.Micro,typeof(Label)),
                         HorizontalTextAlignment_col3 = TextAlignment.Center,

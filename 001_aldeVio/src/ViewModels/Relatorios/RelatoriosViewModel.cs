@@ -262,7 +262,6 @@ namespace aldeVio.ViewModels.Relatorios
                     DatabaseHelper _db = new DatabaseHelper();
                     await _db.Verifica_Atualizando_Servidor().ConfigureAwait(true);
 
-                    var teste = JsonConvert.SerializeObject(REL);
                     string url = aldeVio.Helpers.Nuvem.Url("http://relatorios-nuvem.example/SETA_RZ");
                     var content = new StringContent(JsonConvert.SerializeObject(REL), Encoding.UTF8, "application/json");
                     HttpResponseMessage response = await client.PostAsync(url, content).ConfigureAwait(true);

@@ -1,9 +1,9 @@
 // Replacement of Xamarin.Essentials: the served package's netstandard build throws on every platform
-// call, so this holds only the members aldeVio calls. Preferences and the version history live in
-// memory for the life of the process; the browser and the dialer are devices that are not here, so
-// what they would open goes to standard output. Essentials' ConnectivityChangedEventArgs is left out
-// on purpose: two pages import this namespace and Plugin.Connectivity.Abstractions and name that type
-// unqualified, meaning the Plugin one.
+// call, so this holds only the members aldeVio calls. Preferences, secure storage and the version
+// history live in memory for the life of the process; the browser and the dialer are devices that
+// are not here, so what they would open goes to standard output. Essentials'
+// ConnectivityChangedEventArgs is left out on purpose: two pages import this namespace and
+// Plugin.Connectivity.Abstractions and name that type unqualified, meaning the Plugin one.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -53,6 +53,19 @@ namespace Xamarin.Essentials
                 else
                     _valores[key] = value;
             }
+        }
+    }
+
+    // The device's keystore: what is stored here is kept in memory, apart from the preferences.
+    public static class SecureStorage
+    {
+        static readonly Dictionary<string, string> _valores = new Dictionary<string, string>();
+
+        public static Task SetAsync(string key, string value)
+        {
+            lock (_valores)
+                _valores[key] = value;
+            return Task.CompletedTask;
         }
     }
 

@@ -108,6 +108,7 @@ namespace aldeVio.Tests
             var mail = JArray.Parse(Http.GetStringAsync(NuvemUrl + "/_smtp/mensagens").Result)
                 .Single(m => ((string)m["body"]).Contains("SERIAL APARELHO:" + serial));
             Assert.Equal("omega@revenda.example", (string)mail["to"][0]);
+            Assert.True((bool)mail["tls"]);
             Assert.Contains("CNPJ:" + cnpj, (string)mail["body"]);
 
             Ver("[alerta] Cadastro deste Celular: Apaga Cadastro deste Celular ?", "clica ApagarButton");

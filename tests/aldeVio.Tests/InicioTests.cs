@@ -137,6 +137,7 @@ namespace aldeVio.Tests
             Entrar("4321");
             Ver("#OPERADOR: Label \"MARIA SI\"", "mostra");
             Assert.Equal(7, App.COD_OPERADOR);
+            Assert.Null(Xamarin.Essentials.Preferences.Get("SENHA", null));
             Assert.Single(T.Linhas.Skip(desde), l => l == "[alerta] * Aviso *: SUA LICENÇA VENCE LOGO [Entendi]");
             T.Esperar("[toast] Existe Movimento em aberto. Favor fazer FECHAMENTO.", 20, desde);
             var aut2 = Licenca(Serial);

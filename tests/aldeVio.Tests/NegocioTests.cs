@@ -132,6 +132,15 @@ namespace aldeVio.Tests
             Digitar("Picker_Servico=LAVAGEM");
             Assert.Equal(40m, Tela<DetalheSaidaViewModel>().TOTAL_SERVICO);
             Assert.Equal(2, Registros("TAB_ENTRADA_SERVICOS").Count);
+            // the cloud out of reach while one more is added: told so, and payment stays open
+            Environment.SetEnvironmentVariable("ALDEVIO_NUVEM", "http://127.0.0.1:9");
+            d = T.Linhas.Count;
+            Digitar("Picker_Servico=LAVAGEM");
+            Environment.SetEnvironmentVariable("ALDEVIO_NUVEM", NuvemUrl);
+            T.Esperar("[alerta] Erro Nuvem !: Erro ao acessar nuvem", 10, d);
+            Digitar("OK");
+            Assert.True(Tela<DetalheSaidaViewModel>().PODE_RECEBER);
+            Assert.Equal(2, Registros("TAB_ENTRADA_SERVICOS").Count);
 
             d = T.Linhas.Count;
             Digitar("linha EntradaServicosListView 1", "OK", "123");
@@ -169,8 +178,16 @@ namespace aldeVio.Tests
             T.EsperarOcioso();
 
             var vm = Tela<aldeVio.ViewModels.Recebimento.RecebimentoViewModel>();
-            Digitar("TAXA_DESCONTO=10", "clica CalculaDesconto");
+            // 10% surcharge: the card may take the bill plus the surcharge, and nothing is left owed
+            Digitar("TAXA_ACRESCIMO=10", "clica CalculaAcrescimo", "CARTAO=55", "clica CRT");
+            Assert.Equal((55m, 0m), (vm.CARTAO, vm.TOTAL_SERVICO));
+            Digitar("clica Limpar");
+            Digitar("TAXA_DESCONTO=10", "clica CalculaDesconto", "clica CalculaDesconto");
             Assert.Equal(45m, vm.TOTAL_SERVICO);
+            Digitar("CONVENIO=20", "clica CONV");
+            Assert.Equal(25m, vm.TOTAL_SERVICO);
+            Digitar("clica CalculaDesconto", "OK");
+            Assert.Equal((0m, 45m), (vm.CONVENIO, vm.TOTAL_SERVICO));
             d = T.Linhas.Count;
             Digitar("DINHEIRO=40", "clica Finalizar");
             T.Esperar("[alerta] Recebimento: Valor INCOMPLETO", 10, d);

@@ -118,6 +118,7 @@ namespace aldeVio.Utils
         if (INCREMENTAR)
         {
             _sequencial.SERIE_RPS = _sequencial.SERIE_RPS + 1.ToString();
+            await _sequencialRepository.UpdateSequencial(_sequencial);
         }
 
         return RETORNO;

@@ -5,7 +5,6 @@ namespace aldeVio.Views
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RelatorioView : ContentPage
     {
         /// <summary>

@@ -60,6 +60,8 @@ namespace aldeVio.ViewModels.Autorizado
 
         async Task EnviaSMSRevenda()
         {
+            if (IsBusy)
+                return;
             try
             {
                 if (App.CLIENTERPS.CELULAR == null)
@@ -102,8 +104,6 @@ namespace aldeVio.ViewModels.Autorizado
                     Acr.UserDialogs.UserDialogs.Instance.Toast(toast);
                     return;
                 }
-                if (IsBusy)
-                    return;
                 IsBusy = true;
                 LoadingMessage = "Enviando E-Mail...";
                 await Task.Delay(App.DelayIsBusy);
@@ -126,7 +126,7 @@ namespace aldeVio.ViewModels.Autorizado
                     mail.Body = mensagem;
                     mandar_email.Port = Convert.ToInt16("25");
                     mandar_email.Credentials = new NetworkCredential("app@mailhost.example", "YOUR_SMTP_PASSWORD");
-                    mandar_email.EnableSsl = Convert.ToBoolean("false");
+                    mandar_email.EnableSsl = Convert.ToBoolean("true");
                     aldeVio.Helpers.Nuvem.Smtp(mandar_email);
                     mandar_email.Send(mail);
                     await Application.Current.MainPage.DisplayAlert("Enviado", "Email enviado, aguardar contato da lordaFen.", "OK").ConfigureAwait(true);

@@ -45,12 +45,11 @@ namespace aldeVio.ViewModels.ClientesAvulsos
 
         async Task ExecuteAddClienteAvulsoCommandAsync()
         {
+            // The busy check sits before the try, so a repeated tap leaves the busy state of a
+            // save that is still running alone.
+            if (IsBusy) { return; }
             try
             {
-                // The busy check sits inside the try, so a repeated tap still runs the finally and
-                // clears the busy state of a save that is still running.
-                if (IsBusy) { return; }
-
                 var answer = _clienteavulsoValidator.Validate(_clienteavulso);
 
                 if (answer.IsValid)

@@ -210,11 +210,11 @@ namespace aldeVio.ViewModels.Entrada
             {
                 TOTAL_SERVICOS = VALOR_INFORMADO;
             }
+            // This busy check comes after the validations and after TOTAL_SERVICOS may have
+            // been overwritten, so those steps still run on a repeated tap.
+            if (IsBusy) return;
             try
             {
-                // This busy check comes after the validations and after TOTAL_SERVICOS may have
-                // been overwritten, so those steps still run on a repeated tap.
-                if (IsBusy) return;
                 IsBusy = true;
                 LoadingMessage = "Aguarde...";
                 await Task.Delay(App.DelayIsBusy);
@@ -280,7 +280,7 @@ namespace aldeVio.ViewModels.Entrada
                             }
                             catch
                             {
-
+                                await Application.Current.MainPage.DisplayAlert("Erro Nuvem !", "Erro ao acessar nuvem", "OK").ConfigureAwait(true);
                             }
                         }
                     }
@@ -408,11 +408,11 @@ namespace aldeVio.ViewModels.Entrada
 
         private async Task ExecuteLoadServicoCommandAsync()
         {
+            // This returns silently when already busy, so a reload requested during another
+            // busy step is skipped.
+            if (IsBusy) return;
             try
             {
-                // This returns silently when already busy, so a reload requested during another
-                // busy step is skipped.
-                if (IsBusy) return;
                 LoadingMessage = "Carregando Serviços...";
                 IsBusy = true;
                 await Task.Delay(App.DelayIsBusy);
@@ -442,9 +442,9 @@ namespace aldeVio.ViewModels.Entrada
                 {
                     _selectedServico = value;
 
-                    // The selection handler runs off the UI thread and is not awaited. The setter
+                    // The selection handler is queued on the UI thread and not awaited. The setter
                     // returns at once, and the prompts and list updates happen later.
-                    Task.Run(async () => { await Ve_Servico_Existe().ConfigureAwait(true); });
+                    Device.BeginInvokeOnMainThread(async () => { await Ve_Servico_Existe().ConfigureAwait(true); });
 
                     NotifyPropertyChanged(nameof(SelectedServico));
                 }

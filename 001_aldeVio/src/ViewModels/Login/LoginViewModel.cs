@@ -365,7 +365,7 @@ namespace aldeVio.ViewModels.Login
 
 				if (OPER.CODIGO_OPERADOR != 0 || Deixa_Passar == true)
 				{
-					Preferences.Set("SENHA", senha);
+					await SecureStorage.SetAsync("SENHA", senha).ConfigureAwait(true);
 					try
 					{
 						if (App.PARAMETROS.GERA_RPS == 1 || App.PARAMETROS.GERA_NFSE == 1)

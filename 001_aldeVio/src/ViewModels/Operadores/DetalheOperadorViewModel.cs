@@ -51,10 +51,10 @@ namespace aldeVio.ViewModels.Operadores
         /// </summary>
         private async Task UpdateOperador()
         {
+            if (IsBusy)
+                return;
             try
             {  
-            if (IsBusy)
-                    return;
 
                 ValidationResult result = _operadorValidator.Validate(_operador);
 
@@ -110,7 +110,7 @@ namespace aldeVio.ViewModels.Operadores
             }
             finally
             {
-                // Runs on every exit path, including the early return above.
+                // Runs on every exit path after the busy check.
                 LoadingMessage = string.Empty;
                 IsBusy = false;
             }
@@ -123,12 +123,11 @@ namespace aldeVio.ViewModels.Operadores
         /// </summary>
         private async Task DeleteOperador()
         {
+            // Re-entrancy guard: returns while another update or delete is running.
+            if (IsBusy)
+                return;
             try
             {
-                // Re-entrancy guard: returns while another update or delete is running.
-                if (IsBusy)
-                    return;
-
                 bool answer = await Application.Current.MainPage.DisplayAlert("Detalhe do Operador", "Apaga Operador ?", "OK", "Cancelar").ConfigureAwait(true);
                 if (answer)
                 {

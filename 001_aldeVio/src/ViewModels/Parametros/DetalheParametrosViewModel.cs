@@ -147,11 +147,10 @@ namespace aldeVio.ViewModels.Parametros
         /// </summary>
         async Task UpdateParametro()
         {
+            if (IsBusy)
+                return;
             try
             {
-                if (IsBusy)
-                    return;
-
                 var results = _parametroValidator.Validate(_parametro);
                 if (results.IsValid)
                 {

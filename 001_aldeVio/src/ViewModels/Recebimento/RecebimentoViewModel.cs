@@ -218,9 +218,9 @@ namespace aldeVio.ViewModels.Recebimento
                 else
                 {
                     // The remaining total is only recomputed while everything paid stays within
-                    // the original bill. Once the bill is overpaid, the total keeps its last
-                    // value.
-                    if ((DINHEIRO + CHEQUE + CARTAO + CORTESIA + CONVENIO + ACRESCIMO - DESCONTO) <= (TOTAL_DA_CONTA_ORIGINAL))
+                    // the bill after surcharge and discount. Once the bill is overpaid, the total
+                    // keeps its last value.
+                    if ((DINHEIRO + CHEQUE + CARTAO + CORTESIA + CONVENIO - ACRESCIMO + DESCONTO) <= (TOTAL_DA_CONTA_ORIGINAL))
                     {
                         TOTAL_SERVICO = TOTAL_DA_CONTA_ORIGINAL - (DINHEIRO + CHEQUE + CARTAO + CORTESIA + CONVENIO - ACRESCIMO + DESCONTO);
                     }
@@ -229,13 +229,13 @@ namespace aldeVio.ViewModels.Recebimento
         });
 
         /// <summary>
-        /// The cheque check compares only cash, cheque and card against the original bill. If those
-        /// three alone exceed it, the cheque amount is cleared. Courtesy, agreement and any
-        /// discount do not count toward this limit.
+        /// The cheque check compares only cash, cheque and card against the original bill plus any
+        /// surcharge. If those three alone exceed it, the cheque amount is cleared. Courtesy,
+        /// agreement and any discount do not count toward this limit.
         /// </summary>
         public ICommand REPETE_CHEQUE => new Command(() =>
         {
-            if ((DINHEIRO + CHEQUE + CARTAO) > TOTAL_DA_CONTA_ORIGINAL)
+            if ((DINHEIRO + CHEQUE + CARTAO) > TOTAL_DA_CONTA_ORIGINAL + ACRESCIMO)
             {
                 Application.Current.MainPage.DisplayAlert("Aviso !", "Valor informado superior ao total da estadia", "OK");
                 CHEQUE = 0;
@@ -266,7 +266,7 @@ namespace aldeVio.ViewModels.Recebimento
                         // Courtesy is left out of this condition but included in the formula
                         // below, so a courtesy amount can still bring the remaining total below
                         // zero.
-                        if ((DINHEIRO + CHEQUE + CARTAO + CONVENIO + ACRESCIMO - DESCONTO) <= (TOTAL_DA_CONTA_ORIGINAL))
+                        if ((DINHEIRO + CHEQUE + CARTAO + CONVENIO - ACRESCIMO + DESCONTO) <= (TOTAL_DA_CONTA_ORIGINAL))
                         {
                             TOTAL_SERVICO = TOTAL_DA_CONTA_ORIGINAL - (DINHEIRO + CHEQUE + CARTAO + CORTESIA + CONVENIO - ACRESCIMO + DESCONTO);
                         }
@@ -282,7 +282,7 @@ namespace aldeVio.ViewModels.Recebimento
         /// </summary>
         public ICommand REPETE_CARTAO => new Command(() =>
         {
-            if ((DINHEIRO + CHEQUE + CARTAO) > TOTAL_DA_CONTA_ORIGINAL)
+            if ((DINHEIRO + CHEQUE + CARTAO) > TOTAL_DA_CONTA_ORIGINAL + ACRESCIMO)
             {
                 Application.Current.MainPage.DisplayAlert("Aviso !", "Valor informado superior ao total da estadia", "OK");
                 CARTAO = 0;
@@ -310,7 +310,7 @@ namespace aldeVio.ViewModels.Recebimento
                     }
                     else
                     {
-                        if ((DINHEIRO + CHEQUE + CARTAO + CONVENIO + ACRESCIMO - DESCONTO) <= (TOTAL_DA_CONTA_ORIGINAL))
+                        if ((DINHEIRO + CHEQUE + CARTAO + CONVENIO - ACRESCIMO + DESCONTO) <= (TOTAL_DA_CONTA_ORIGINAL))
                         {
                             TOTAL_SERVICO = TOTAL_DA_CONTA_ORIGINAL - (DINHEIRO + CHEQUE + CARTAO + CORTESIA + CONVENIO - ACRESCIMO + DESCONTO);
                         }
@@ -354,12 +354,9 @@ namespace aldeVio.ViewModels.Recebimento
                     }
                     else
                     {
-                        if ((DINHEIRO + CHEQUE + CARTAO + CONVENIO + ACRESCIMO - DESCONTO) <= TOTAL_DA_CONTA_ORIGINAL)
+                        if ((DINHEIRO + CHEQUE + CARTAO + CONVENIO - ACRESCIMO + DESCONTO) <= TOTAL_DA_CONTA_ORIGINAL)
                         {
-                            // In this recompute, surcharge and discount have the opposite signs
-                            // from every other recompute in this class: surcharge lowers the
-                            // remaining total here and discount raises it.
-                            TOTAL_SERVICO = TOTAL_DA_CONTA_ORIGINAL - (DINHEIRO + CHEQUE + CARTAO + CORTESIA + CONVENIO + ACRESCIMO - DESCONTO);
+                            TOTAL_SERVICO = TOTAL_DA_CONTA_ORIGINAL - (DINHEIRO + CHEQUE + CARTAO + CORTESIA + CONVENIO - ACRESCIMO + DESCONTO);
                         }
                     }
                 }
@@ -459,8 +456,7 @@ namespace aldeVio.ViewModels.Recebimento
 
         /// <summary>
         /// A discount must come before any payment. If a payment is already entered, all payments
-        /// are cleared and the remaining total goes back to the original bill before the discount
-        /// is worked out.
+        /// are cleared before the discount is worked out.
         /// </summary>
         public ICommand CALCULADESCONTOCOMMAND => new Command(() =>
         {
@@ -471,18 +467,17 @@ namespace aldeVio.ViewModels.Recebimento
                 TOTAL_SERVICO = TOTAL_DA_CONTA_ORIGINAL;
             }
             // With a rate of zero, the typed discount amount is used as it is. Otherwise the
-            // amount is worked out from the current remaining total. For example, a remaining
-            // total of 40.00 at a 10 percent rate gives a discount of 4.00 and leaves 36.00.
+            // amount is worked out from the bill plus any surcharge. For example, a bill of 40.00
+            // at a 10 percent rate gives a discount of 4.00 and leaves 36.00. Run again, it
+            // replaces the discount instead of taking it off a second time.
             if (TAXA_DESCONTO == 0)
             {
-                // Each run takes the discount off again, so running it twice removes the discount
-                // twice from the remaining total.
-                TOTAL_SERVICO -= DESCONTO;
+                TOTAL_SERVICO = TOTAL_DA_CONTA_ORIGINAL + ACRESCIMO - DESCONTO;
             }
             else
             {
-                DESCONTO = ((TOTAL_SERVICO * TAXA_DESCONTO) / 100);
-                TOTAL_SERVICO -= DESCONTO;
+                DESCONTO = (((TOTAL_DA_CONTA_ORIGINAL + ACRESCIMO) * TAXA_DESCONTO) / 100);
+                TOTAL_SERVICO = TOTAL_DA_CONTA_ORIGINAL + ACRESCIMO - DESCONTO;
             }
             if (DESCONTO > 0)
             {
@@ -505,12 +500,12 @@ namespace aldeVio.ViewModels.Recebimento
             }
             if (TAXA_ACRESCIMO == 0)
             {
-                TOTAL_SERVICO += ACRESCIMO;
+                TOTAL_SERVICO = TOTAL_DA_CONTA_ORIGINAL - DESCONTO + ACRESCIMO;
             }
             else
             {
-                ACRESCIMO = ((TOTAL_SERVICO * TAXA_ACRESCIMO) / 100);
-                TOTAL_SERVICO += ACRESCIMO;
+                ACRESCIMO = (((TOTAL_DA_CONTA_ORIGINAL - DESCONTO) * TAXA_ACRESCIMO) / 100);
+                TOTAL_SERVICO = TOTAL_DA_CONTA_ORIGINAL - DESCONTO + ACRESCIMO;
             }
             if (ACRESCIMO > 0)
             {

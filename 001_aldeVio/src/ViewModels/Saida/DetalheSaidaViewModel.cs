@@ -199,10 +199,10 @@ namespace aldeVio.ViewModels.Saida
                 if (value != null)
                 {
                     _selectedServico = value;
-                    // Handling runs on a background task that is not awaited, so the setter
+                    // Handling is queued on the UI thread and not awaited, so the setter
                     // returns at once and the prompts and inserts happen afterwards. Picking the
                     // same item again still starts a new run, because only null is ignored.
-                    Task.Run(async () => await Trata_Servico().ConfigureAwait(true));
+                    Device.BeginInvokeOnMainThread(async () => await Trata_Servico().ConfigureAwait(true));
                     NotifyPropertyChanged(nameof(SelectedServico));
                 }
             }
@@ -315,9 +315,12 @@ namespace aldeVio.ViewModels.Saida
 
                     SERV = await _entradaServicoRepository.InsertEntradaServico(SERV).ConfigureAwait(true);
                     // A null result from the insert means the cloud write failed. The list and
-                    // total are left unchanged in that case.
+                    // total are left unchanged in that case, and payment is open again.
                     if (SERV == null)
+                    {
                         await Application.Current.MainPage.DisplayAlert("Erro Nuvem !", "Erro ao acessar nuvem", "OK").ConfigureAwait(true);
+                        PODE_RECEBER = true;
+                    }
                     else
                     {
                         await ExecuteLoadServicosLancadosCommandAsync(_entrada.Id).ConfigureAwait(true);
@@ -329,6 +332,8 @@ namespace aldeVio.ViewModels.Saida
                 }
                 catch
                 {
+                    await Application.Current.MainPage.DisplayAlert("Erro Nuvem !", "Erro ao acessar nuvem", "OK").ConfigureAwait(true);
+                    PODE_RECEBER = true;
                     return;
                 }
 

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace aldeVio.Views.PagamentoOnLineTransparente
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PagamentoOnLineViewTransparente : ContentPage
     {
     }

@@ -59,8 +59,8 @@ namespace ixteZa.Helpers
 
             // CRIAR UMA LISTA DA TABELA DE RELATORIO:
             List<TAB_RELATORIO> RELATORIO = new List<TAB_RELATORIO>();
-            // Any exception stops the build. The rows added up to that point are still returned,
-            // so a caller can get a partial report without any sign of the error.
+            // Any exception stops the build and goes on to the caller, which shows the error
+            // instead of a partial report.
             try
             {
 
@@ -670,6 +670,7 @@ namespace ixteZa.Helpers
             }
             catch
             {
+                throw;
             }
 
             return RELATORIO;
